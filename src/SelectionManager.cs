@@ -2,8 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Stage picker for Grass, Rock and Water. Grass is always selectable. A Grass award above Silver
-/// unlocks Rock, and a Rock award above Silver unlocks Water. The first tap on an unlocked stage
+/// Stage picker for Grass, Rock and Water. Grass is always selectable. A Grass award above Level2 (silver)
+/// unlocks Rock, and a Rock award above Level2 unlocks Water. The first tap on an unlocked stage
 /// loads its scene.
 /// </summary>
 public class SelectionManager : MonoBehaviour
@@ -76,7 +76,7 @@ public class SelectionManager : MonoBehaviour
       Award grassAward = Singleton<PinAwardStateManager>.Instance.GetAwardByReference(grassReference);
       Award rockAward = Singleton<PinAwardStateManager>.Instance.GetAwardByReference(rockReference);
 
-      if (grassAward.AchievedLevel > Award.AchievementLevel.Silver)
+      if (grassAward.AchievedLevel > Award.AchievementLevel.Level2)
       {
         // The StateManager int is a seen-flag: below 1 means this unlock has not been shown yet,
         // so the celebration plays only the first time.
@@ -84,7 +84,7 @@ public class SelectionManager : MonoBehaviour
         Singleton<StateManager>.Instance.SetInt(grassReference, 1);
       }
 
-      if (rockAward.AchievedLevel > Award.AchievementLevel.Silver)
+      if (rockAward.AchievedLevel > Award.AchievementLevel.Level2)
       {
         // Runs after the Rock unlock so that, when both are unlocked at once, the Water panel is
         // the one left showing.

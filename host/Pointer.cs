@@ -1,0 +1,101 @@
+// The host's finger: delivers taps, swipes and drags the way Unity and its input plug-ins would
+// (EasyTouch events, NGUI messages, uGUI buttons, mouse and touch state).
+using System.Linq;
+using UnityEngine;
+
+public static class Pointer
+{
+	/// <summary>Where an object shows on the screen: through the main camera, else the screen centre.</summary>
+	public static Vector3 ScreenPoint(GameObject go)
+	{
+		Camera cam = Camera.main;
+		if (cam != null && go.GetComponent<UIWidget>() == null) return cam.WorldToScreenPoint(go.transform.position);
+		return new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+	}
+
+	public static void Tap(GameObject go)
+	{
+		Vector3 pos = ScreenPoint(go);
+		Press(go, pos);
+		HostLoop.Frame(GameHost.FrameTime);
+		Release(go, pos, true);
+		HostLoop.Run(0.2f, GameHost.FrameTime);
+	}
+
+	public static void Drag(GameObject go, float dx, float dy)
+	{
+		Vector3 start = ScreenPoint(go);
+		Press(go, start);
+		const int steps = 10;
+		Vector3 step = new Vector3(dx, dy, 0f) / steps;
+		Vector3 pos = start;
+		for (int i = 0; i < steps; i++)
+		{
+			pos += step;
+			Input.SetMouse(pos, true);
+			Input.SetTouches(Touch(pos, step, TouchPhase.Moved));
+			Gesture g = Gesture(go, pos, step);
+			EasyTouch.Raise(EasyTouch.EvtType.On_TouchDown, g);
+			UICamera.Notify(go, "OnDrag", new Vector2(step.x, step.y));
+			HostLoop.Frame(GameHost.FrameTime);
+		}
+		Release(go, pos, false);
+		HostLoop.Run(0.2f, GameHost.FrameTime);
+	}
+
+	public static void Swipe(string direction)
+	{
+		Vector2 d = direction == "left" ? Vector2.left : direction == "right" ? Vector2.right : direction == "up" ? Vector2.up : Vector2.down;
+		Vector3 centre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Vector3 end = centre + (Vector3)(d * Screen.width / 3f);
+		Gesture g = Gesture(null, end, end - centre);
+		g.swipeVector = d * Screen.width / 3f;
+		g.swipeLength = Screen.width / 3f;
+		g.swipe = direction == "left" ? EasyTouch.SwipeType.Left : direction == "right" ? EasyTouch.SwipeType.Right : direction == "up" ? EasyTouch.SwipeType.Up : EasyTouch.SwipeType.Down;
+		EasyTouch.Raise(EasyTouch.EvtType.On_Swipe, g);
+		EasyTouch.Raise(EasyTouch.EvtType.On_SwipeEnd, g);
+		HostLoop.Run(0.2f, GameHost.FrameTime);
+	}
+
+	static void Press(GameObject go, Vector3 pos)
+	{
+		Input.SetMouse(pos, true);
+		Input.SetTouches(Touch(pos, Vector2.zero, TouchPhase.Began));
+		Gesture g = Gesture(go, pos, Vector2.zero);
+		EasyTouch.Raise(EasyTouch.EvtType.On_TouchStart, g);
+		EasyTouch.Raise(EasyTouch.EvtType.On_TouchDown, g);
+		UICamera.Notify(go, "OnPress", true);
+		go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+	}
+
+	static void Release(GameObject go, Vector3 pos, bool click)
+	{
+		Input.SetMouse(pos, false);
+		Input.SetTouches(Touch(pos, Vector2.zero, TouchPhase.Ended));
+		Gesture g = Gesture(go, pos, Vector2.zero);
+		EasyTouch.Raise(EasyTouch.EvtType.On_TouchUp, g);
+		if (click) EasyTouch.Raise(EasyTouch.EvtType.On_SimpleTap, g);
+		if (!go) return;
+		UICamera.Notify(go, "OnPress", false);
+		if (click)
+		{
+			UICamera.Notify(go, "OnClick", null);
+			UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
+			if (button != null && button.interactable) button.onClick.Invoke();
+			go.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+		}
+		go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+		HostLoop.Frame(GameHost.FrameTime);
+		Input.SetTouches();
+	}
+
+	static Touch Touch(Vector3 pos, Vector2 delta, TouchPhase phase)
+	{
+		return new Touch { fingerId = 0, position = pos, deltaPosition = delta, phase = phase };
+	}
+
+	static Gesture Gesture(GameObject go, Vector3 pos, Vector2 delta)
+	{
+		return new Gesture { pickObject = go, position = pos, deltaPosition = delta, touchCount = 1, fingerIndex = 0 };
+	}
+}

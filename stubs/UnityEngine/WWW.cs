@@ -1,0 +1,80 @@
+// Stand-in for UnityEngine's WWW (Unity engine, not in the repo): a real HTTP GET (HttpClient) or file:// read run in the
+// background; coroutines wait on it through IYieldWait. Reading a result before it is done waits for it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public sealed class WWW : IDisposable, IYieldWait
+	{
+		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		readonly Task task;
+		byte[] _bytes = new byte[0];
+		string _error;
+		Dictionary<string, string> _headers = new();
+		Texture2D _texture;
+		public string url { get; }
+		public WWW(string url)
+		{
+			this.url = url;
+			task = Task.Run(() => Fetch(url));
+		}
+		async Task Fetch(string u)
+		{
+			try
+			{
+				if (u.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+				{
+					string path = Uri.UnescapeDataString(u.Substring(7));
+					if (!File.Exists(path)) { _error = "Couldn't open file " + path; return; }
+					_bytes = await File.ReadAllBytesAsync(path);
+					_headers = new Dictionary<string, string> { ["STATUS"] = "HTTP/1.1 200 OK", ["CONTENT-LENGTH"] = _bytes.Length.ToString() };
+					return;
+				}
+				using var resp = await http.GetAsync(u);
+				_bytes = await resp.Content.ReadAsByteArrayAsync();
+				var h = new Dictionary<string, string> { ["STATUS"] = $"HTTP/{resp.Version} {(int)resp.StatusCode} {resp.ReasonPhrase}" };
+				foreach (var kv in resp.Headers) h[kv.Key] = string.Join(", ", kv.Value);
+				foreach (var kv in resp.Content.Headers) h[kv.Key] = string.Join(", ", kv.Value);
+				_headers = h;
+				if (!resp.IsSuccessStatusCode) _error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
+			}
+			catch (Exception e) { _error = e is TaskCanceledException ? "Request timeout" : e.InnerException?.Message ?? e.Message; }
+		}
+		void Wait() { try { task.Wait(); } catch (AggregateException) { } }
+		public bool isDone => task.IsCompleted;
+		bool IYieldWait.KeepWaiting => !task.IsCompleted;
+		public float progress => isDone ? 1f : 0f;
+		public float uploadProgress => isDone ? 1f : 0f;
+		public int bytesDownloaded => isDone ? _bytes.Length : 0;
+		public string error { get { Wait(); return _error; } }
+		public byte[] bytes { get { Wait(); return _bytes; } }
+		public Dictionary<string, string> responseHeaders { get { Wait(); return _headers; } }
+		public string text
+		{
+			get
+			{
+				Wait(); var b = _bytes;
+				int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
+				return Encoding.UTF8.GetString(b, skip, b.Length - skip);
+			}
+		}
+		public Texture2D texture { get { if (_texture == null) { _texture = new Texture2D(2, 2); LoadImageIntoTexture(_texture); } return _texture; } }
+		public Texture2D textureNonReadable => texture;
+		// Non-image data leaves an 8x8 placeholder, as Unity's "?" texture.
+		public void LoadImageIntoTexture(Texture2D tex)
+		{
+			if (tex == null) return;
+			if (!tex.LoadImage(bytes)) { tex.Resize(8, 8); var q = new Color[64]; for (int i = 0; i < 64; i++) q[i] = Color.red; tex.SetPixels(q); }
+		}
+		public AudioClip GetAudioClip(bool threeD = false) => AudioClip.Create(Path.GetFileNameWithoutExtension(url), 44100, 1, 44100, false);
+		public void Dispose() { }
+		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
+		public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
+	}
+}
