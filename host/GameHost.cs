@@ -42,9 +42,14 @@ public class GameHost
 				case "quit": return false;
 				case "scene": SceneManager.LoadScene(p[1]); HostLoop.Run(0.5f, FrameTime); break;
 				case "wait": HostLoop.Run(Num(p[1]), FrameTime); break;
-				case "tap": Pointer.Tap(Find(string.Join(" ", p.Skip(1)))); break;
+				case "tap": // an object by name, else a button an OnGUI pass drew with that text
+					string name = string.Join(" ", p.Skip(1));
+					if (GameObject.Find(name) == null && GUI.Press(name)) HostLoop.Run(0.2f, FrameTime); else Pointer.Tap(Find(name)); break;
+				case "twist": Pointer.Twist(p.Length > 1 ? Num(p[1]) : 90f); break;
 				case "swipe": Pointer.Swipe(p[1]); break;
-				case "drag": Pointer.Drag(Find(string.Join(" ", p.Skip(1).Take(p.Length - 3))), Num(p[p.Length - 2]), Num(p[p.Length - 1])); break;
+				case "drag": // drag OBJECT X Y [SECONDSs]: a last token such as "2.5s" makes it a gesture of that length, holding at the end
+					int n = p.Length > 4 && p[p.Length - 1].EndsWith("s") ? 1 : 0;
+					Pointer.Drag(Find(string.Join(" ", p.Skip(1).Take(p.Length - 3 - n))), Num(p[p.Length - 2 - n]), Num(p[p.Length - 1 - n]), n == 1 ? Num(p[p.Length - 1].TrimEnd('s')) : 0f); break;
 				case "tilt": Input.acceleration = new Vector3(Num(p[1]), Num(p[2]), -1f); HostLoop.Run(0.1f, FrameTime); break;
 				case "show": Show(); break;
 				case "state": State(); break;
@@ -75,7 +80,8 @@ public class GameHost
 		_out.WriteLine("scene: " + SceneManager.GetActiveScene().name);
 		foreach (UILabel label in UILabel.VisibleLabels()) _out.WriteLine(label.name + ": " + label.text.Replace("\n", " "));
 		foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
-			if (text.enabled && text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text)) _out.WriteLine(text.name + ": " + text.text.Replace("\n", " "));
+			if (text.enabled && text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text) && text.canvasRenderer.GetAlpha() > 0.001f) _out.WriteLine(text.name + ": " + text.text.Replace("\n", " "));
+		foreach (var (kind, text) in GUI.Drawn) _out.WriteLine("GUI " + kind + ": " + text);
 	}
 
 	/// <summary>The saved progress, as PlayerPrefs holds it.</summary>

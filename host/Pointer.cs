@@ -22,10 +22,12 @@ public static class Pointer
 		HostLoop.Run(0.2f, GameHost.FrameTime);
 	}
 
-	public static void Drag(GameObject go, float dx, float dy)
+	/// <summary>Presses, moves by (dx, dy) over ten frames and, for a gesture of the given length, holds still there until it ends.</summary>
+	public static void Drag(GameObject go, float dx, float dy, float seconds = 0f)
 	{
 		Vector3 start = ScreenPoint(go);
 		Press(go, start);
+		HostLoop.Frame(GameHost.FrameTime); // the press has a frame of its own before the finger moves (touch Began is seen)
 		const int steps = 10;
 		Vector3 step = new Vector3(dx, dy, 0f) / steps;
 		Vector3 pos = start;
@@ -39,7 +41,24 @@ public static class Pointer
 			UICamera.Notify(go, "OnDrag", new Vector2(step.x, step.y));
 			HostLoop.Frame(GameHost.FrameTime);
 		}
+		for (int i = steps + 1; i < Mathf.RoundToInt(seconds / GameHost.FrameTime); i++)
+		{
+			Input.SetTouches(Touch(pos, Vector2.zero, TouchPhase.Stationary));
+			EasyTouch.Raise(EasyTouch.EvtType.On_TouchDown, Gesture(go, pos, Vector2.zero));
+			HostLoop.Frame(GameHost.FrameTime);
+		}
 		Release(go, pos, false);
+		HostLoop.Run(0.2f, GameHost.FrameTime);
+	}
+
+	/// <summary>Two fingers turning by the angle (degrees) at the screen centre.</summary>
+	public static void Twist(float angle)
+	{
+		Gesture g = Gesture(null, new Vector3(Screen.width / 2f, Screen.height / 2f, 0f), Vector2.zero);
+		g.touchCount = 2;
+		g.twistAngle = angle;
+		EasyTouch.Raise(EasyTouch.EvtType.On_Twist, g);
+		EasyTouch.Raise(EasyTouch.EvtType.On_TwistEnd, g);
 		HostLoop.Run(0.2f, GameHost.FrameTime);
 	}
 
@@ -64,7 +83,7 @@ public static class Pointer
 		Gesture g = Gesture(go, pos, Vector2.zero);
 		EasyTouch.Raise(EasyTouch.EvtType.On_TouchStart, g);
 		EasyTouch.Raise(EasyTouch.EvtType.On_TouchDown, g);
-		UICamera.Notify(go, "OnPress", true);
+		if (UICamera.IsTouchable(go)) UICamera.Notify(go, "OnPress", true);
 		go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 	}
 
@@ -76,12 +95,13 @@ public static class Pointer
 		EasyTouch.Raise(EasyTouch.EvtType.On_TouchUp, g);
 		if (click) EasyTouch.Raise(EasyTouch.EvtType.On_SimpleTap, g);
 		if (!go) return;
-		UICamera.Notify(go, "OnPress", false);
+		bool touchable = UICamera.IsTouchable(go);
+		if (touchable) UICamera.Notify(go, "OnPress", false);
 		if (click)
 		{
-			UICamera.Notify(go, "OnClick", null);
+			if (touchable) UICamera.Notify(go, "OnClick", null);
 			UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
-			if (button != null && button.interactable) button.onClick.Invoke();
+			if (button != null) button.Press();
 			go.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
 		}
 		go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Sits on the root of each activity screen prefab and hands the screen's buttons to the
@@ -22,11 +23,14 @@ public class ActivityScene : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Play or replay: straight to the game.
+	/// Play or replay: straight to the game, through the tutorial on a first visit.
 	/// </summary>
 	public void OnPlayButtonClicked()
 	{
-		ShowScreen(ActivityManager.ActivityScreen.Game);
+		string playedKey = SceneManager.GetActiveScene().name + "played";
+		bool played = Singleton<StateManager>.Instance.GetInt(playedKey) == 1;
+		Singleton<StateManager>.Instance.SetInt(playedKey, 1);
+		ShowScreen(played ? ActivityManager.ActivityScreen.Game : ActivityManager.ActivityScreen.Tutorial);
 	}
 
 	public void OnTutorialButtonClicked()

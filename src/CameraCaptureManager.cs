@@ -38,6 +38,9 @@ public class CameraCaptureManager : MonoBehaviour
 	
 	void OnEnable ()
 	{
+		EtceteraAndroidManager.albumChooserSucceededEvent += HandleImagePickerChoseImageEvent;
+		EtceteraAndroidManager.albumChooserCancelledEvent += HandleImagePickerCancelEvent;
+		EtceteraAndroidManager.albumChooserFailedEvent += HandleHandleImagePickerTextureFailed;
 		Debug.Log("successfully attaching events");
 		TakePhotoHolderSprite.SetActive(false);
 		SwapCamweraHolderSprite.transform.localPosition 
@@ -176,6 +179,7 @@ public class CameraCaptureManager : MonoBehaviour
 	{
 		_counselor.gameObject.SetActive(false);
 		Singleton<AudioManager>.Instance.PlaySFX("activities_safari_savePhoto");
+		EtceteraAndroid.promptForPictureFromAlbum("photo");
 	}
 	
 	public void TakePhoto()
@@ -303,6 +307,9 @@ public class CameraCaptureManager : MonoBehaviour
 
 	void OnDestroy ()
 	{
+		EtceteraAndroidManager.albumChooserSucceededEvent -= HandleImagePickerChoseImageEvent;
+		EtceteraAndroidManager.albumChooserCancelledEvent -= HandleImagePickerCancelEvent;
+		EtceteraAndroidManager.albumChooserFailedEvent -= HandleHandleImagePickerTextureFailed;
 		Debug.Log("Image picker bindings destroyed");
 		if(Singleton<AudioManager>.Instance)
 		{

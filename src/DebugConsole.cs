@@ -76,6 +76,7 @@ public class DebugConsole : MonoBehaviour
 
     void OnEnable()
     {
+        EasyTouch.On_Twist += HandleTwist;
     }
 
     void HandleTwist(Gesture gesture)
@@ -85,6 +86,7 @@ public class DebugConsole : MonoBehaviour
 
     void OnDisable()
     {
+        EasyTouch.On_Twist -= HandleTwist;
     }
     public static void Create()
     {

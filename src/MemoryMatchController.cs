@@ -65,6 +65,12 @@ public class MemoryMatchController : MonoBehaviour
 
     void Awake()
     {
+        _activityManager = ActivityManager.Instance;
+        environment = _activityManager.EnvironmentType;
+        Singleton<SceneStateManager>.Instance.ResetState();
+        // The quiz name includes the environment, so scores and high scores are kept per
+        // environment.
+        Singleton<SceneStateManager>.Instance.QuizName = "MemoryMatch" + _activityManager.EnvironmentType.ToString();
         Resources.UnloadUnusedAssets();
         GC.Collect();
 
@@ -93,12 +99,6 @@ public class MemoryMatchController : MonoBehaviour
 
     void Start()
     {
-        _activityManager = ActivityManager.Instance;
-        environment = _activityManager.EnvironmentType;
-        Singleton<SceneStateManager>.Instance.ResetState();
-        // The quiz name includes the environment, so scores and high scores are kept per
-        // environment.
-        Singleton<SceneStateManager>.Instance.QuizName = "MemoryMatch" + _activityManager.EnvironmentType.ToString();
         AttachCardAnimationFinishedEvents();
 
         StartCoroutine(WaitForCardManager());
@@ -126,7 +126,7 @@ public class MemoryMatchController : MonoBehaviour
         // is stacked.
         cardSet = new List<Card>();
 
-        if (environment == ActivityManager.GameEnvironmentType.Fire)
+        if (environment == ActivityManager.GameEnvironmentType.Grass)
         {
             cardSet = Singleton<CardManager>.Instance.GetRandomPairs(9, CardLoadedCallback);
         }
@@ -241,7 +241,7 @@ public class MemoryMatchController : MonoBehaviour
         TweenAlpha.Begin(NameText.gameObject, .1f, 0);
         AnimateEnergySymbolOut(EnergyImage2);
 
-        if (environment == ActivityManager.GameEnvironmentType.Fire)
+        if (environment == ActivityManager.GameEnvironmentType.Grass)
         {
             // Plain pairs record one card per match. The other environments record every card in
             // the matched set.
@@ -250,7 +250,7 @@ public class MemoryMatchController : MonoBehaviour
 
         for (int i = 0; i < _cardList.Count; i++)
         {
-            if (environment != ActivityManager.GameEnvironmentType.Fire)
+            if (environment != ActivityManager.GameEnvironmentType.Grass)
             {
                 Singleton<SceneStateManager>.Instance.Cards.Add(_cardList[i].CardData);
             }

@@ -33,9 +33,11 @@ public class CreaturePin : Pin {
 
 	public CreaturePin(Daldedor p) {
 		this._Daldedor = p;
-		// The Id is the creature name's hash code, so two creatures with equal names share an Id,
-		// and string hashes are not guaranteed stable across runtimes.
-		this.Id = this.Daldedor.Name.GetHashCode().ToString();
+		// The Id is a hash of the creature name, the same in every run, so two creatures with equal
+		// names share an Id.
+		int hash = 0;
+		foreach (char c in this.Daldedor.Name) hash = unchecked(hash * 31 + c);
+		this.Id = hash.ToString();
 	}
 
 	public Daldedor Daldedor {

@@ -40,7 +40,7 @@ public class WaterFloorGenerator : MonoBehaviour
         // appended.
         for (int i = 0; i < boardLayout.Blocks.Count; i++)
         {
-            if (boardLayout.Blocks[i].Type == BlockTypes.BarrierBlock)
+            if (boardLayout.Blocks[i].Type == BlockType.Barrier)
             {
                 BarrierBlock block = (BarrierBlock)boardLayout.Blocks[i];
                 position = block.Position;

@@ -30,6 +30,8 @@ public static partial class SceneBuilders
 	{
 		string scene = root.name.Replace("Scene", ""), p = "Prefabs/" + scene + "/";
 		var a = System.Array.Find(Activities, x => x.scene == scene);
+		// A scene's own set pieces, when a job's file builds them as [Builds("SCENE/Set")].
+		if (Scenes.TryGetValue(scene + "/Set", out var set)) set.Invoke(null, new object[] { root });
 		Activity(root, p + "Tutorial", p + "Game", p + "Completion", p + "Awards", a.baseName == null ? p + "Intro" : null);
 		if (a.baseName != null) StageChoice(root, a.baseName, p + "Intro", scene == "MemoryMatch");
 	}
@@ -100,9 +102,7 @@ public static partial class PrefabBuilders
 		return root;
 	}
 
-	[Builds("Prefabs/MemoryMatch/Intro")] static GameObject MemoryMatchIntro() => Intro("memoryMatch");
 	[Builds("Prefabs/Labyrinth/Intro")] static GameObject LabyrinthIntro() => Intro("labyrinth");
-	[Builds("Prefabs/PokeCapture/Intro")] static GameObject PokeCaptureIntro() => Intro("captureDaldedor");
 	[Builds("Prefabs/IdentifyDaldedor/Intro")] static GameObject IdentifyIntro() => Intro("identifyDaldedor");
 	[Builds("Prefabs/GuessDaldedor/Intro")] static GameObject GuessIntro() => Intro("quizGuess");
 	[Builds("Prefabs/QuizEvolution/Intro")] static GameObject EvolutionIntro() => Intro("quizEvolution");

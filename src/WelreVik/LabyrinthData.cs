@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using SimpleJSON;
 
@@ -19,6 +20,8 @@ namespace WelreVik {
 
         void Awake() {
             CreateBoardLayoutList();
+            // Levels the manager downloads join the list as each one is saved.
+            LabyrinthLevelManager.Instance.CheckIfNewAsync(10f, isNew => { if (isNew) AddBoardLayouts(LoadDownloadedLevels()); });
         }
 
         /// <summary>
@@ -29,13 +32,18 @@ namespace WelreVik {
             TextAsset[] resources = Resources.LoadAll<TextAsset>(_labyrinthyDataFilePath);
             Debug.LogFormat("LabyrinthData.CreateBoardLayoutList() -> resources.Count: {0}", resources.Count());
 
+            AddBoardLayouts(resources.Concat(LoadDownloadedLevels()));
+            Debug.LogFormat("LabyrinthData.CreateFileList() -> _BoardLayouts.Count: {0}", _BoardLayouts.Count);
+        }
+
+        void AddBoardLayouts(IEnumerable<TextAsset> resources) {
             foreach (TextAsset textAsset in resources) {
                 JSONNode jsonNode = LoadData(textAsset);
                 
                 BoardLayout boardLayout = BoardLayout.FromJSON(jsonNode);
                 // Files that parse as JSON but yield no layout are skipped silently; unparseable
                 // JSON throws in LoadData and stops the whole load.
-                if (boardLayout != null) {
+                if (boardLayout != null && GetBoardLayout(boardLayout.LevelType, boardLayout.LevelId) == null) {
                     Debug.LogFormat("LabyrinthData.CreateBoardLayoutList() -> processing boardLayout: {0} - {1} - {2}", boardLayout.LevelName, boardLayout.LevelId, boardLayout.LevelType);
                     Singleton<DaldedorQuizData>.Instance.Reset();
                     var boardDaldedors = Singleton<DaldedorQuizData>.Instance.GetRandomDaldedor(6, GetDaldedorEnvironment(boardLayout.LevelType));
@@ -45,7 +53,17 @@ namespace WelreVik {
                     _BoardLayouts.Add(boardLayout);
                 }
             }
-            Debug.LogFormat("LabyrinthData.CreateFileList() -> _BoardLayouts.Count: {0}", _BoardLayouts.Count);
+        }
+
+        /// <summary>
+        /// Level files that LabyrinthLevelManager saved under the persistent data path.
+        /// </summary>
+        IEnumerable<TextAsset> LoadDownloadedLevels() {
+            string path = Application.persistentDataPath + _persistenDataSubPath;
+            if (!Directory.Exists(path)) {
+                return new TextAsset[0];
+            }
+            return Directory.GetFiles(path).OrderBy(f => f).Select(f => new TextAsset(File.ReadAllText(f))).ToList();
         }
 
         public BoardLayout GetBoardLayout(LevelType levelType) {

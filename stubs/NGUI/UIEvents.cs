@@ -138,7 +138,7 @@ public class UICamera : MonoBehaviour
 	/// <summary>NGUI only reaches objects whose collider is on (when they have one).</summary>
 	public static bool IsTouchable(GameObject go)
 	{
-		if (go == null || !go.activeInHierarchy) return false;
+		if (go == null || !go.activeInHierarchy || go.transform.lossyScale.x == 0f || go.transform.lossyScale.y == 0f) return false;
 		Collider col = go.GetComponent<Collider>();
 		return col == null || col.enabled;
 	}

@@ -1,7 +1,8 @@
 // Stand-in for Prime31's Etcetera plug-in (iOS EtceteraBinding/EtceteraManager, Android EtceteraAndroid/EtceteraAndroidManager,
 // AbstractManager; not in the repo). Device calls are recorded in EtceteraLog; the camera roll/gallery is the folder
 // <Application.persistentDataPath>/CameraRoll; the photo picker hands back the file named by env GAME_PICKER_IMAGE
-// (its success event with that path) or raises its cancel event when the setting is empty or the file is missing.
+// (its success event with that path), raises its cancel event when the setting is empty, and (Android) its failed event when
+// the named file is missing or not an image.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -131,8 +132,13 @@ namespace Prime31
         public static void promptForPictureFromAlbum(string name)
         {
             EtceteraLog.Record("promptForPictureFromAlbum", name);
-            string picked = EtceteraLog.PickerImage();
-            AbstractManager.Post(() => { if (picked != null) EtceteraAndroidManager.RaiseAlbumChosen(picked); else EtceteraAndroidManager.RaiseAlbumCancelled(); });
+            string named = Environment.GetEnvironmentVariable("GAME_PICKER_IMAGE"), picked = EtceteraLog.PickerImage();
+            AbstractManager.Post(() =>
+            {
+                if (string.IsNullOrEmpty(named)) EtceteraAndroidManager.RaiseAlbumCancelled();
+                else if (picked == null || !new Texture2D(1, 1).LoadImage(File.ReadAllBytes(picked))) EtceteraAndroidManager.RaiseAlbumFailed("cannot read image " + named);
+                else EtceteraAndroidManager.RaiseAlbumChosen(picked);
+            });
         }
 
         public static void showAlert(string title, string message, string positiveButton)
@@ -147,10 +153,12 @@ namespace Prime31
     {
         public static event Action<string> albumChooserSucceededEvent;
         public static event Action albumChooserCancelledEvent;
+        public static event Action<string> albumChooserFailedEvent;
         public static event Action<string> alertButtonClickedEvent;
 
         internal static void RaiseAlbumChosen(string path) => albumChooserSucceededEvent?.Invoke(path);
         internal static void RaiseAlbumCancelled() => albumChooserCancelledEvent?.Invoke();
+        internal static void RaiseAlbumFailed(string error) => albumChooserFailedEvent?.Invoke(error);
         internal static void RaiseAlertButton(string b) => alertButtonClickedEvent?.Invoke(b);
     }
 }

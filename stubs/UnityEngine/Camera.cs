@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Camera (Unity engine, not in the repo): nothing is rendered; points are projected with a plain
+// Stand-in for UnityEngine's Camera (Unity engine, not in the repo): Render() paints its target texture (Compositor.cs); points are projected with a plain
 // perspective (vertical field of view) or orthographic model from the camera's transform, looking down its +Z.
 using System;
 using System.Linq;
@@ -41,7 +41,7 @@ namespace UnityEngine
 		public static Camera current => null;
 		public static Camera[] allCameras => Enabled().OrderBy(c => c.depth).ToArray();
 		public static int allCamerasCount => Enabled().Count();
-		public void Render() { }
+		public void Render() => Compositor.Render(this);
 
 		// Viewport (0..1 across the camera's rect, z = distance along forward) <-> world.
 		public Vector3 WorldToViewportPoint(Vector3 p)

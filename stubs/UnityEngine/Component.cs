@@ -82,9 +82,10 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			var m = HostLoop.FindMethod(GetType(), methodName, value != null ? 1 : 0);
-			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-			return HostLoop.StartCoroutine(this, routine, methodName);
+			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+			// As in Unity, a method that is no coroutine is simply run.
+			var result = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
+			return result is IEnumerator routine ? HostLoop.StartCoroutine(this, routine, methodName) : null;
 		}
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
 		public void StopCoroutine(IEnumerator routine) => HostLoop.StopCoroutines(this, c => c.routine == routine);

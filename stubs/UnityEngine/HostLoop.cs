@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop (Unity engine, not in the repo): the registry of live objects, the frame loop that
-// calls Awake/OnEnable/Start/FixedUpdate/Update/LateUpdate/OnDisable/OnDestroy, coroutines, Invoke, destroys and scene loads.
+// calls Awake/OnEnable/Start/FixedUpdate/Update/LateUpdate/OnGUI/OnDisable/OnDestroy, coroutines, Invoke, destroys and scene loads.
 // The host program drives it (HostLoop.Frame/Run) and supplies the scene and prefab builders.
 using System;
 using System.Collections;
@@ -71,6 +71,7 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines(0);
 			Broadcast("LateUpdate");
+			GUI.BeginPass(); Broadcast("OnGUI"); GUI.EndPass();
 			RunCoroutines(1);
 			RunDestroys();
 			if (pendingScene != null) DoLoadScene();

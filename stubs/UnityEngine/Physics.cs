@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's physics (Unity engine, not in the repo): colliders with world bounds from their transform,
 // Rigidbody velocities/forces integrated each fixed step (no collision response), trigger enter/stay/exit from overlapping
-// colliders (any pair where one is a trigger), and raycasts against collider bounds (exact for spheres).
+// colliders (any pair where one is a trigger), and raycasts against collider bounds (exact for spheres). Solid contact only for
+// a moving sphere: it is pushed out of solid colliders (bounds; mesh triangles) and loses its speed into them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -175,6 +176,7 @@ namespace UnityEngine
 			foreach (var rb in HostLoop.liveObjects.Where(g => g.IsLive && g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody>().ToList())
 				if (!rb.destroyed) rb.Integrate(dt);
 			var all = LiveColliders();
+			Collide(all);
 			var now = new Dictionary<(int, int), (Collider, Collider)>();
 			foreach (var t in all.Where(c => c.isTrigger))
 				foreach (var o in all)
@@ -199,6 +201,56 @@ namespace UnityEngine
 			}
 		}
 		internal static void Reset() { touching.Clear(); ignored.Clear(); }
+		static void Collide(List<Collider> all)
+		{
+			foreach (var s in all.OfType<SphereCollider>())
+			{
+				var rb = s.attachedRigidbody;
+				if (s.isTrigger || rb == null || rb.isKinematic || !rb.detectCollisions) continue;
+				foreach (var o in all)
+				{
+					if (o.isTrigger || o == s || o.attachedRigidbody == rb || ignored.Contains(Key(s, o))) continue;
+					s.Sphere(out var c, out var r);
+					var d = c - (o is MeshCollider m && m.sharedMesh != null && m.sharedMesh.vertexCount > 0 ? ClosestOnMesh(m, c) : o.ClosestPoint(c));
+					float dist = d.magnitude;
+					if (dist >= r) continue;
+					var n = dist > 1e-5f ? d / dist : Vector3.up;
+					rb.transform.position += n * (r - dist);
+					float vn = Vector3.Dot(rb.velocity, n);
+					if (vn < 0) rb.velocity -= n * vn;
+				}
+			}
+		}
+		static Vector3 ClosestOnMesh(MeshCollider m, Vector3 p)
+		{
+			Vector3[] v = m.sharedMesh.vertices; int[] t = m.sharedMesh.triangles; var tr = m.transform;
+			Vector3 best = tr.TransformPoint(v[0]); float bd = float.MaxValue;
+			for (int i = 0; i + 2 < t.Length; i += 3)
+			{
+				var q = ClosestOnTriangle(p, tr.TransformPoint(v[t[i]]), tr.TransformPoint(v[t[i + 1]]), tr.TransformPoint(v[t[i + 2]]));
+				float d = (q - p).sqrMagnitude; if (d < bd) { bd = d; best = q; }
+			}
+			return best;
+		}
+		// Closest point of triangle abc to p, by the Voronoi region p falls in.
+		static Vector3 ClosestOnTriangle(Vector3 p, Vector3 a, Vector3 b, Vector3 c)
+		{
+			Vector3 ab = b - a, ac = c - a, ap = p - a;
+			float d1 = Vector3.Dot(ab, ap), d2 = Vector3.Dot(ac, ap);
+			if (d1 <= 0 && d2 <= 0) return a;
+			Vector3 bp = p - b; float d3 = Vector3.Dot(ab, bp), d4 = Vector3.Dot(ac, bp);
+			if (d3 >= 0 && d4 <= d3) return b;
+			float vc = d1 * d4 - d3 * d2;
+			if (vc <= 0 && d1 >= 0 && d3 <= 0) return a + ab * (d1 / (d1 - d3));
+			Vector3 cp = p - c; float d5 = Vector3.Dot(ab, cp), d6 = Vector3.Dot(ac, cp);
+			if (d6 >= 0 && d5 <= d6) return c;
+			float vb = d5 * d2 - d1 * d6;
+			if (vb <= 0 && d2 >= 0 && d6 <= 0) return a + ac * (d2 / (d2 - d6));
+			float va = d3 * d6 - d5 * d4;
+			if (va <= 0 && d4 - d3 >= 0 && d5 - d6 >= 0) return b + (c - b) * ((d4 - d3) / ((d4 - d3) + (d5 - d6)));
+			float den = 1f / (va + vb + vc);
+			return a + ab * (vb * den) + ac * (vc * den);
+		}
 		// Each side hears about the other collider: its own object, and its rigidbody's object when that is another one.
 		static void Send(string msg, Collider a, Collider b)
 		{

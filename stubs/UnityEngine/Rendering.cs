@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's rendering side (Unity engine, not in the repo): Shader, Material, Mesh, MeshFilter, Renderer and
-// its kinds, GUITexture, Light, ParticleSystem, Animation, GL, GUI. Nothing is drawn; each keeps the values it is given.
+// its kinds, GUITexture, Light, ParticleSystem, Animation, GL, GUI. Nothing is drawn; each keeps the values it is given (GUI records each OnGUI pass and takes host clicks).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -337,18 +337,37 @@ namespace UnityEngine
 		public static void Clear(bool clearDepth, bool clearColor, Color background) { }
 	}
 
+	// Immediate-mode GUI: each OnGUI pass (one a frame) records what it draws; a button drawn with the text the host
+	// presses returns true in the next pass, when the click lands in its rectangle.
 	public static class GUI
 	{
 		public static Color color { get; set; } = UnityEngine.Color.white;
 		public static Color backgroundColor { get; set; } = UnityEngine.Color.white;
 		public static bool enabled { get; set; } = true;
 		public static int depth { get; set; }
-		// Immediate-mode GUI: nothing is drawn and no button is ever pressed.
-		public static void Label(Rect r, string text) { }
-		public static void Label(Rect r, string text, GUIStyle style) { }
-		public static void Box(Rect r, string text) { }
-		public static bool Button(Rect r, string text) => false;
-		public static bool Button(Rect r, string text, GUIStyle style) => false;
+		static List<(string kind, Rect rect, string text)> pass = new(), last = new();
+		static Vector2? click, pending;
+		/// <summary>What the last OnGUI pass drew: ("Label" | "Box" | "Button", text).</summary>
+		public static IEnumerable<(string kind, string text)> Drawn => last.Select(d => (d.kind, d.text));
+		/// <summary>Clicks the centre of the button with this text drawn in the last pass; false if there is none.</summary>
+		public static bool Press(string text)
+		{
+			foreach (var d in last) if (d.kind == "Button" && d.text == text) { pending = d.rect.center; return true; }
+			return false;
+		}
+		internal static void BeginPass() { pass = new(); click = pending; pending = null; }
+		internal static void EndPass() { last = pass; click = null; }
+		public static void Label(Rect r, string text) => pass.Add(("Label", r, text));
+		public static void Label(Rect r, string text, GUIStyle style) => Label(r, text);
+		public static void Box(Rect r, string text) => pass.Add(("Box", r, text));
+		public static bool Button(Rect r, string text)
+		{
+			pass.Add(("Button", r, text));
+			bool hit = click is Vector2 c && r.Contains(c);
+			if (hit) click = null;
+			return hit;
+		}
+		public static bool Button(Rect r, string text, GUIStyle style) => Button(r, text);
 		public static void DrawTexture(Rect r, Texture t) { }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scroll, Rect view) => scroll;
 		public static Vector2 BeginScrollView(Rect position, Vector2 scroll, Rect view, bool alwaysH, bool alwaysV) => scroll;

@@ -93,10 +93,10 @@ namespace UnityEngine
 		public bool Resize(int width, int height) { Alloc(width, height); return true; }
 		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; Alloc(width, height); return true; }
 		public bool Reinitialize(int width, int height) => Resize(width, height);
-		// Copies from RenderTexture.active (bottom-left origin); with no active target the "screen" is black.
+		// Copies from RenderTexture.active (bottom-left origin), first drawn by the cameras that target it; with no active target the "screen" is black.
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
 		{
-			var src = RenderTexture.active;
+			var src = RenderTexture.active; if (src != null) Compositor.RenderCamerasInto(src);
 			for (int j = 0; j < (int)source.height; j++) for (int i = 0; i < (int)source.width; i++)
 			{
 				int sx = (int)source.x + i, sy = (int)source.y + j, dx = destX + i, dy = destY + j;

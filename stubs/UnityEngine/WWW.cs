@@ -22,7 +22,14 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
-			task = Task.Run(() => Fetch(url));
+			// A local file is read at once, so its result is ready on the next frame however fast frames run.
+			task = url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Fetch(url) : Task.Run(() => Fetch(GameServer(url)));
+		}
+		// The game server's name resolves to the machine the setting GAME_SERVER_URL names, as a hosts entry would.
+		static string GameServer(string u)
+		{
+			string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+			return !string.IsNullOrEmpty(server) && u != null && u.StartsWith("http://gameserver/") ? server.TrimEnd('/') + u.Substring(17) : u;
 		}
 		async Task Fetch(string u)
 		{
@@ -32,7 +39,7 @@ namespace UnityEngine
 				{
 					string path = Uri.UnescapeDataString(u.Substring(7));
 					if (!File.Exists(path)) { _error = "Couldn't open file " + path; return; }
-					_bytes = await File.ReadAllBytesAsync(path);
+					_bytes = File.ReadAllBytes(path);
 					_headers = new Dictionary<string, string> { ["STATUS"] = "HTTP/1.1 200 OK", ["CONTENT-LENGTH"] = _bytes.Length.ToString() };
 					return;
 				}
@@ -47,8 +54,9 @@ namespace UnityEngine
 			catch (Exception e) { _error = e is TaskCanceledException ? "Request timeout" : e.InnerException?.Message ?? e.Message; }
 		}
 		void Wait() { try { task.Wait(); } catch (AggregateException) { } }
-		public bool isDone => task.IsCompleted;
-		bool IYieldWait.KeepWaiting => !task.IsCompleted;
+		// Frames run faster than real time: a frame that asks about a pending request gives it up to 30 ms of real time.
+		public bool isDone => task.IsCompleted || task.Wait(30);
+		bool IYieldWait.KeepWaiting => !isDone;
 		public float progress => isDone ? 1f : 0f;
 		public float uploadProgress => isDone ? 1f : 0f;
 		public int bytesDownloaded => isDone ? _bytes.Length : 0;

@@ -44,7 +44,8 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
-	public class UnityEvent
+	// Serializable, so each instantiated copy gets an event of its own.
+	[Serializable] public class UnityEvent
 	{
 		readonly List<UnityAction> listeners = new();
 		public void AddListener(UnityAction call) => listeners.Add(call);
@@ -53,7 +54,7 @@ namespace UnityEngine.Events
 		public int GetListenerCount() => listeners.Count;
 		public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
 	}
-	public class UnityEvent<T0>
+	[Serializable] public class UnityEvent<T0>
 	{
 		readonly List<UnityAction<T0>> listeners = new();
 		public void AddListener(UnityAction<T0> call) => listeners.Add(call);
@@ -156,7 +157,7 @@ namespace UnityEngine.UI
 	public class Button : Selectable, IPointerClickHandler
 	{
 		// Invoking the click event selects the button first, as a real click does.
-		public class ButtonClickedEvent : UnityEvent
+		[Serializable] public class ButtonClickedEvent : UnityEvent
 		{
 			internal Button owner;
 			public new void Invoke() { if (owner != null && owner.gameObject != null) owner.Select(); base.Invoke(); }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Floor decoration laid on a cell.
+/// </summary>
+public class FloorAccentController : BlockController { }

@@ -1,0 +1,58 @@
+using UnityEngine;
+using Xunit;
+
+public class ActivityFlowTests
+{
+	static TestGame AtStageChoice(string building, System.Action<PinAwardStateManager> progress = null)
+	{
+		var game = new TestGame();
+		progress?.Invoke(Singleton<PinAwardStateManager>.Instance);
+		game.Do("tap " + building, "wait 2", "tap ActivityPlayButton", "wait 3");
+		return game;
+	}
+
+	static void SetLevel(PinAwardStateManager awards, string reference, Award.AchievementLevel level)
+	{
+		awards.SetAchieved(awards.GetAwardByReference(reference), level);
+	}
+
+	[Fact]
+	public void AStagePickRunsTheIntroThenTheTutorialOnAFirstVisit()
+	{
+		var game = AtStageChoice("LabyrinthBuilding");
+		Assert.Contains("TitleLabel:", game.Do("show"));
+		game.Do("tap GrassSelection", "wait 3");
+		Assert.Equal(ActivityManager.GameEnvironmentType.Grass, ActivityManager.Instance.EnvironmentType);
+		Assert.Contains("IntroContent:", game.Do("show"));
+		game.Do("tap NextIntroButton", "wait 1", "tap NextIntroButton", "wait 2", "tap NextIntroButton", "wait 2");
+		Assert.Equal(ActivityManager.ActivityScreen.Tutorial, ActivityManager.Instance.CurrentScreen);
+		Assert.Contains("Labyrinthplayed = 1", game.Do("state"));
+	}
+
+	[Fact]
+	public void RockAndWaterUnlockOnlyAboveSilverOfThePreviousStage()
+	{
+		var locked = AtStageChoice("MemoryMatchBuilding", a => SetLevel(a, "MemoryMatchGrass", Award.AchievementLevel.Level2));
+		locked.Do("tap RockSelection", "wait 2");
+		Assert.DoesNotContain("IntroContent:", locked.Do("show"));
+
+		var open = AtStageChoice("MemoryMatchBuilding", a => SetLevel(a, "MemoryMatchGrass", Award.AchievementLevel.Level3));
+		Assert.Contains("AchievedRockTitleLabel:", open.Do("show"));
+		open.Do("tap WaterSelection", "wait 2");
+		Assert.DoesNotContain("IntroContent:", open.Do("show"));
+		open.Do("tap RockSelection", "wait 3");
+		Assert.Equal(ActivityManager.GameEnvironmentType.Rock, ActivityManager.Instance.EnvironmentType);
+		Assert.Contains("IntroContent:", open.Do("show"));
+	}
+
+	[Fact]
+	public void AwardLevelsOnlyRiseAndAreKept()
+	{
+		var game = new TestGame();
+		var awards = Singleton<PinAwardStateManager>.Instance;
+		SetLevel(awards, "ShadowQuiz", Award.AchievementLevel.Level3);
+		SetLevel(awards, "ShadowQuiz", Award.AchievementLevel.Level1);
+		new TestGame(game.DataDir);
+		Assert.Equal(Award.AchievementLevel.Level3, Singleton<PinAwardStateManager>.Instance.GetAwardByReference("ShadowQuiz").AchievedLevel);
+	}
+}
