@@ -81,14 +81,14 @@ public class PinbookTests
 		var game = new TestGame();
 		Awards.AchieveEnergyPin("Fire");
 		game.Do(OpenBook);
-		game.Do("swipe left", "swipe left", "swipe left", "swipe left");   // page 5: slot 6 is the second energy pin
+		game.Do("swipe left", "swipe left", "swipe left", "swipe left", "wait 1");   // page 5: slot 6 is the second energy pin
 		string fire = game.Do("tap Pin6", "wait 1", "show");
 		Assert.Contains("PinName: FIRE", fire);
 		Assert.Contains("PinDescription: Collect the fire energy pin.", fire);
 		Assert.True(GameHost.Find("EnergyCard1").activeInHierarchy && GameHost.Find("EnergyCard2").activeInHierarchy);
 		Assert.DoesNotContain("TypeHeading", fire);
 
-		game.Do("tap ModalCloseButton", "swipe left");
+		game.Do("tap ModalCloseButton", "wait 1", "swipe left", "wait 1");
 		Assert.Contains("PinDescription: Scan a card to unlock", game.Do("tap Pin3", "wait 1", "show"));
 	}
 
