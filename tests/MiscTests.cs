@@ -42,6 +42,8 @@ public class MiscTests
 		Assert.DoesNotContain("Close Menu", shown);
 		game.Do("twist", "tap Cave Tests");
 		Assert.Contains("GUI Button: Back", game.Do("show"));
+		game.Do("tap Unlock All Megas");
+		Assert.Equal(24, Regex.Matches(game.Do("state"), "pin_state_.* = 1").Count);
 		game.Do("tap Unlock Ending");
 		Assert.Equal(Singleton<DaldedorData>.Instance.GetAllDaldedor(false).Count, Regex.Matches(game.Do("state"), "pin_state_.* = 1").Count);
 		Assert.Contains("GUI Button: Cave Tests", game.Do("tap Back", "show"));

@@ -23,7 +23,7 @@ public class PinbookTests
 		game.Do(OpenBook);
 		string book = game.Do("show");
 		Assert.Matches(@"PercentageLabel: [1-9]\d?% complete", book);
-		Assert.Contains("PinsPageLabel: Page 1/6", book);
+		Assert.Matches(@"PinsPageLabel: Page 1/\d+", book);
 
 		var sorted = Awards.GetAllPinsSorted();
 		int locked = sorted.FindIndex(p => !p.Achieved), achieved = sorted.FindIndex(p => p.Name.ToUpper() == caught);
@@ -81,15 +81,18 @@ public class PinbookTests
 		var game = new TestGame();
 		Awards.AchieveEnergyPin("Fire");
 		game.Do(OpenBook);
-		game.Do("swipe left", "swipe left", "swipe left", "swipe left", "wait 1");   // page 5: slot 6 is the second energy pin
-		string fire = game.Do("tap Pin6", "wait 1", "show");
+		var sorted = Awards.GetAllPinsSorted();
+		int firePin = sorted.FindIndex(p => p.Id == "fire"), dragonPin = sorted.FindIndex(p => p.Id == "dragon");
+		for (int p = 0; p < firePin / 12; p++) game.Do("swipe left", "wait 1");
+		string fire = game.Do("tap Pin" + (firePin % 12 + 1), "wait 1", "show");
 		Assert.Contains("PinName: FIRE", fire);
 		Assert.Contains("PinDescription: Collect the fire energy pin.", fire);
 		Assert.True(GameHost.Find("EnergyCard1").activeInHierarchy && GameHost.Find("EnergyCard2").activeInHierarchy);
 		Assert.DoesNotContain("TypeHeading", fire);
 
-		game.Do("tap ModalCloseButton", "wait 1", "swipe left", "wait 1");
-		Assert.Contains("PinDescription: Scan a card to unlock", game.Do("tap Pin3", "wait 1", "show"));
+		game.Do("tap ModalCloseButton", "wait 1");
+		for (int p = firePin / 12; p < dragonPin / 12; p++) game.Do("swipe left", "wait 1");
+		Assert.Contains("PinDescription: Scan a card to unlock", game.Do("tap Pin" + (dragonPin % 12 + 1), "wait 1", "show"));
 	}
 
 	[Fact]
