@@ -24,6 +24,7 @@ public class GameHost
 		EasyTouch.ResetAll();
 		string seed = Environment.GetEnvironmentVariable("GAME_SEED");
 		if (!string.IsNullOrEmpty(seed)) UnityEngine.Random.InitState(int.Parse(seed));
+		GameServer.StartFromSetting();
 		HostLoop.SceneBuilder = SceneBuilders.Build;
 		HostLoop.PrefabBuilder = PrefabBuilders.Build;
 		SceneManager.LoadScene(firstScene);

@@ -34,7 +34,7 @@ public class LabyrinthTests
 	[Fact]
 	public void ALevelDownloadedFromTheGameServerIsPlayable()
 	{
-		using var server = new LevelServer(Path.Combine(Here(), "LabyrinthServer"));
+		using var server = new GameServer(Path.Combine(Here(), "LabyrinthServer"));
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 		try
 		{

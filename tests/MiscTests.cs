@@ -56,7 +56,7 @@ public class MiscTests
 		string dir = Directory.CreateTempSubdirectory().FullName, doc = Path.Combine(dir, WebContentPage.Document);
 		DateTime stamp = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 		void Serve(string text, DateTime modified) { File.WriteAllText(doc, text); File.SetLastWriteTimeUtc(doc, modified); }
-		using var server = new LevelServer(dir);
+		using var server = new GameServer(dir);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 		try
 		{
