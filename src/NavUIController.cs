@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The navigation bar's home button. While a game asks for it (SetRequireModalBool(true)), leaving
-/// first shows an exit confirmation pop-up; otherwise home goes straight back to the island.
+/// The navigation bar's home button. While a screen asks for it (SetRequireModalBool(true)), home
+/// raises PopUpShown instead of leaving; otherwise it goes straight back to the island.
 /// </summary>
 public class NavUIController : Singleton<NavUIController>
 {
@@ -12,8 +12,6 @@ public class NavUIController : Singleton<NavUIController>
 	protected NavUIController() { }
 
 	public event EventHandler PopUpShown;
-
-	public bool PopUpVisible { get; private set; }
 
 	public void SetRequireModalBool(bool requireModal)
 	{
@@ -25,7 +23,6 @@ public class NavUIController : Singleton<NavUIController>
 		Singleton<AudioManager>.Instance.PlaySFX("activities_genericBtnPress");
 		if (_requireModal)
 		{
-			PopUpVisible = true;
 			if (PopUpShown != null)
 			{
 				PopUpShown(this, EventArgs.Empty);
@@ -37,23 +34,11 @@ public class NavUIController : Singleton<NavUIController>
 		}
 	}
 
-	public void OnExitConfirmClicked()
-	{
-		Singleton<AudioManager>.Instance.PlaySFX("global_modal_confirm");
-		GoHome();
-	}
-
-	public void OnExitDeclineClicked()
-	{
-		PopUpVisible = false;
-	}
-
 	/// <summary>
 	/// The run is abandoned, so its results are cleared before the island loads.
 	/// </summary>
 	private void GoHome()
 	{
-		PopUpVisible = false;
 		_requireModal = false;
 		Singleton<SceneStateManager>.Instance.ResetState();
 		Singleton<SceneTransitionController>.Instance.LoadLevel("Island");

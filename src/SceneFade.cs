@@ -12,19 +12,6 @@ public class SceneFade : MonoBehaviour
 	private float _speed;
 	private bool _fadeBackIn;
 
-	/// <summary>
-	/// 0 is clear, 1 fully covered.
-	/// </summary>
-	public static float Alpha
-	{
-		get { return _instance != null ? _instance._alpha : 0f; }
-	}
-
-	public static Color FadeColor
-	{
-		get { return _instance != null ? _instance._color : Color.black; }
-	}
-
 	public static void FadeOut(Color color)
 	{
 		FadeOut(color, false, 0.5f);
