@@ -173,31 +173,8 @@ public static partial class PrefabBuilders
 	}
 
 	[Builds("Prefabs/MemoryMatch/Completion")]
-	static GameObject MemoryMatchCompletionScreen()
-	{
-		GameObject root = Screen("MemoryMatchCompletion");
-		Transform t = root.transform;
-		UIWidget capture = Widget(t, "CaptureContainer"), noCapture = Widget(t, "NoCaptureContainer");
-		GameObject scroll = B.Go("ScrollPanel", capture.transform);
-		scroll.Add<UIScrollView>();
-		GameObject next = B.Sprite(capture.transform, "ContinueButton", 0f, -300f).gameObject;
-		UISprite replay = B.Sprite(noCapture.transform, "ReplayButton", 200f, -300f), tutorial = B.Sprite(noCapture.transform, "TutorialButton", -200f, -300f);
-		SceneButton(next, root, "OnContinueButtonClicked");
-		SceneButton(replay.gameObject, root, "OnPlayButtonClicked");
-		SceneButton(tutorial.gameObject, root, "OnTutorialButtonClicked");
-		root.Add<MemoryMatchCompletion>(new
-		{
-			_counselorType = Counselor.CounselorType.Female, _counselorMountPoint = B.Go("CounselorMountPoint", noCapture.transform, -300f, 0f),
-			_titleLabel = B.Label(capture.transform, "CompletionTitle", "", 0f, 300f), _contentLabel = B.Label(capture.transform, "CompletionContent", "", 0f, 240f),
-			_continueBtn = next, _replayBtn = replay, _tutorialBtn = tutorial,
-			_replayLabel = B.Label(replay.transform, "ReplayLabel"), _tutorialLabel = B.Label(tutorial.transform, "TutorialLabel"),
-			_continueLabel = B.Label(next.transform, "ContinueLabel"),
-			_toughOneLabel = B.Label(noCapture.transform, "ToughOneLabel", "", 0f, 200f), _toughOneContentLabel = B.Label(noCapture.transform, "ToughOneContentLabel", "", 0f, 140f),
-			_cardNGUIPrefab = Resources.Load<GameObject>("Prefabs/MemoryMatch/CardTile"), _scrollPanel = scroll.Add<UIPanel>(),
-			_captureContainer = capture, _noCaptureContainer = noCapture, _localizationPrefix = "memoryMatch",
-		});
-		return root;
-	}
+	static GameObject MemoryMatchCompletionScreen() =>
+		Completion<MemoryMatchCompletion>("MemoryMatchCompletion", "memoryMatch", new { _cardNGUIPrefab = Resources.Load<GameObject>("Prefabs/MemoryMatch/CardTile") });
 
 	/// <summary>The Poke Capture awards screen with the match times: a lost game records the whole 60 s and earns nothing.</summary>
 	[Builds("Prefabs/MemoryMatch/Awards")]

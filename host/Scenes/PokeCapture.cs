@@ -182,9 +182,13 @@ public static partial class PrefabBuilders
 	}
 
 	/// <summary>The completion screen (PokeCaptureCompletion): the caught creatures' tiles, or the counselor with replay and tutorial.</summary>
-	internal static GameObject CaptureCompletion(string localizationPrefix)
+	internal static GameObject CaptureCompletion(string localizationPrefix) =>
+		Completion<PokeCaptureCompletion>("CompletionScene", localizationPrefix, new { _DaldedorNGUIPrefab = Resources.Load<GameObject>("Prefabs/PokeCapture/DaldedorPanel") });
+
+	/// <summary>A completion screen of T: its tiles (fields in tile), or the counselor with replay and tutorial.</summary>
+	internal static GameObject Completion<T>(string name, string localizationPrefix, object tile) where T : MonoBehaviour
 	{
-		GameObject root = Screen("CompletionScene");
+		GameObject root = Screen(name);
 		Transform t = root.transform;
 		UIWidget capture = Widget(t, "CaptureContainer"), noCapture = Widget(t, "NoCaptureContainer");
 		GameObject scroll = B.Go("ScrollPanel", capture.transform);
@@ -194,7 +198,7 @@ public static partial class PrefabBuilders
 		SceneButton(next, root, "OnContinueButtonClicked");
 		SceneButton(replay.gameObject, root, "OnPlayButtonClicked");
 		SceneButton(tutorial.gameObject, root, "OnTutorialButtonClicked");
-		root.Add<PokeCaptureCompletion>(new
+		root.Add<T>(new
 		{
 			_counselorType = Counselor.CounselorType.Female, _counselorMountPoint = B.Go("CounselorMountPoint", noCapture.transform, -300f, 0f),
 			_titleLabel = B.Label(capture.transform, "CompletionTitle", "", 0f, 300f), _contentLabel = B.Label(capture.transform, "CompletionContent", "", 0f, 240f),
@@ -202,9 +206,8 @@ public static partial class PrefabBuilders
 			_replayLabel = B.Label(replay.transform, "ReplayLabel"), _tutorialLabel = B.Label(tutorial.transform, "TutorialLabel"),
 			_continueLabel = B.Label(next.transform, "ContinueLabel"),
 			_toughOneLabel = B.Label(noCapture.transform, "ToughOneLabel", "", 0f, 200f), _toughOneContentLabel = B.Label(noCapture.transform, "ToughOneContentLabel", "", 0f, 140f),
-			_DaldedorNGUIPrefab = Resources.Load<GameObject>("Prefabs/PokeCapture/DaldedorPanel"), _scrollPanel = scroll.Add<UIPanel>(),
-			_captureContainer = capture, _noCaptureContainer = noCapture, _localizationPrefix = localizationPrefix,
-		});
+			_scrollPanel = scroll.Add<UIPanel>(), _captureContainer = capture, _noCaptureContainer = noCapture, _localizationPrefix = localizationPrefix,
+		}).Set(tile);
 		return root;
 	}
 
