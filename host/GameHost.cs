@@ -47,6 +47,7 @@ public class GameHost
 					string name = string.Join(" ", p.Skip(1));
 					if (GameObject.Find(name) == null && GUI.Press(name)) HostLoop.Run(0.2f, FrameTime); else Pointer.Tap(Find(name)); break;
 				case "twist": Pointer.Twist(p.Length > 1 ? Num(p[1]) : 90f); break;
+				case "pinch": Pointer.Pinch(p[1] == "out", p.Length > 2 ? Num(p[2]) : 1f); break;
 				case "swipe": Pointer.Swipe(p[1]); break;
 				case "drag": // drag OBJECT X Y [SECONDSs]: a last token such as "2.5s" makes it a gesture of that length, holding at the end
 					int n = p.Length > 4 && p[p.Length - 1].EndsWith("s") ? 1 : 0;
@@ -66,11 +67,19 @@ public class GameHost
 
 	static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-	/// <summary>An active object by name (or path); the most recently made one when several share the name.</summary>
+	/// <summary>An active object by name (or path); the most recently made one when several share the name; else the button
+	/// whose label shows that text.</summary>
 	public static GameObject Find(string name)
 	{
 		GameObject go = HostLoop.SceneObjects.LastOrDefault(o => o && o.activeInHierarchy && o.name == name);
 		if (go == null) go = GameObject.Find(name);
+		if (go == null)
+		{
+			Component label = UILabel.VisibleLabels().FirstOrDefault(l => l.text == name) ??
+				(Component)UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.text == name);
+			for (Transform t = label != null ? label.transform : null; t != null && go == null; t = t.parent)
+				if (t.GetComponent<Collider>() != null || t.GetComponent<UnityEngine.UI.Button>() != null) go = t.gameObject;
+		}
 		if (go == null) throw new ArgumentException("no active object named " + name);
 		return go;
 	}

@@ -62,6 +62,21 @@ public static class Pointer
 		HostLoop.Run(0.2f, GameHost.FrameTime);
 	}
 
+	/// <summary>Two fingers moving apart (out) or together (in) for the given seconds, then lifted.</summary>
+	public static void Pinch(bool outwards, float seconds)
+	{
+		Gesture g = Gesture(null, new Vector3(Screen.width / 2f, Screen.height / 2f, 0f), Vector2.zero);
+		g.touchCount = 2;
+		g.deltaPinch = 50f;
+		for (float t = 0f; t < seconds; t += GameHost.FrameTime)
+		{
+			EasyTouch.Raise(outwards ? EasyTouch.EvtType.On_PinchOut : EasyTouch.EvtType.On_PinchIn, g);
+			HostLoop.Frame(GameHost.FrameTime);
+		}
+		EasyTouch.Raise(EasyTouch.EvtType.On_PinchEnd, g);
+		HostLoop.Run(0.2f, GameHost.FrameTime);
+	}
+
 	public static void Swipe(string direction)
 	{
 		Vector2 d = direction == "left" ? Vector2.left : direction == "right" ? Vector2.right : direction == "up" ? Vector2.up : Vector2.down;

@@ -1,4 +1,5 @@
-// Stand-in for Adobe Mobile analytics (com.adobe.mobile.ADBMobile, not in the repo): records each call in Calls; sends nothing.
+// Stand-in for Adobe Mobile analytics (com.adobe.mobile.ADBMobile, not in the repo): records each call in Calls and logs it
+// (Debug.Log, seen with GAME_VERBOSE=1); sends nothing.
 using System.Collections.Generic;
 
 namespace com.adobe.mobile
@@ -20,7 +21,9 @@ namespace com.adobe.mobile
 
         static void Record(string kind, string name, Dictionary<string, object> data)
         {
-            lock (Calls) Calls.Add(new Call { Kind = kind, Name = name, Data = data == null ? null : new Dictionary<string, object>(data) });
+            var call = new Call { Kind = kind, Name = name, Data = data == null ? null : new Dictionary<string, object>(data) };
+            lock (Calls) Calls.Add(call);
+            UnityEngine.Debug.Log("[ADBMobile] " + call);
         }
     }
 }

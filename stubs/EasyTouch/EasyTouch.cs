@@ -7,10 +7,8 @@ public class Gesture
 {
     public int fingerIndex;
     public int touchCount = 1;
-    public Vector2 startPosition;
     public Vector2 position;
     public Vector2 deltaPosition;
-    public float actionTime;
     public float deltaTime;
     public EasyTouch.SwipeType swipe = EasyTouch.SwipeType.None;
     public float swipeLength;
@@ -18,7 +16,6 @@ public class Gesture
     public float deltaPinch;
     public float twistAngle;
     public GameObject pickObject;
-    public GameObject pickedObject { get => pickObject; set => pickObject = value; }
 }
 
 public class EasyTouch : MonoBehaviour
@@ -79,16 +76,6 @@ public class EasyTouch : MonoBehaviour
             case EvtType.On_PinchOut: On_PinchOut?.Invoke(g); break;
             case EvtType.On_PinchEnd: On_PinchEnd?.Invoke(g); break;
         }
-    }
-
-    // Host helper: a whole swipe (start, swipe, end) along screen vector v from position 'from'.
-    public static void RaiseSwipe(Vector2 from, Vector2 v)
-    {
-        Raise(EvtType.On_TouchStart, new Gesture { position = from, startPosition = from });
-        Raise(EvtType.On_SwipeStart, new Gesture { position = from, startPosition = from });
-        Raise(EvtType.On_Swipe, new Gesture { position = from + v, startPosition = from, deltaPosition = v, swipeVector = v });
-        Raise(EvtType.On_SwipeEnd, new Gesture { position = from + v, startPosition = from, swipeVector = v });
-        Raise(EvtType.On_TouchUp, new Gesture { position = from + v, startPosition = from });
     }
 
     public static SwipeType Classify(Vector2 v)

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's event plumbing (EventDelegate, UICamera, UIButton, UIEventListener; NGUI plug-in, not in the repo).
-// The host delivers input with UICamera.Tap/Drag (or UICamera.Notify), which send OnPress/OnClick/OnDrag like NGUI does.
+// The host delivers input with UICamera.Notify, which sends OnPress/OnClick/OnDrag like NGUI does.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -15,13 +15,9 @@ public class EventDelegate
 	[NonSerialized] Callback mCallback;   // only for callbacks that are not a method of a MonoBehaviour
 	public bool oneShot;
 
-	public EventDelegate() { }
+	public EventDelegate() { }   // Instantiate copies [Serializable] objects through it
 	public EventDelegate(Callback call) { Set(call); }
 	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
-
-	public MonoBehaviour target { get => mTarget; set { mTarget = value; mCallback = null; } }
-	public string methodName { get => mMethodName; set { mMethodName = value; mCallback = null; } }
-	public bool isValid => mCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName));
 
 	public void Set(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; mCallback = null; }
 
@@ -84,27 +80,6 @@ public class EventDelegate
 		return ed;
 	}
 
-	public static void Add(List<EventDelegate> list, EventDelegate ev) => Add(list, ev, ev != null && ev.oneShot);
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
-	{
-		if (list == null || ev == null) return;
-		foreach (EventDelegate d in list)
-			if (d != null && (d == ev || (d.mCallback == ev.mCallback && d.mTarget == ev.mTarget && d.mMethodName == ev.mMethodName))) return;
-		list.Add(new EventDelegate { mTarget = ev.mTarget, mMethodName = ev.mMethodName, mCallback = ev.mCallback, oneShot = oneShot });
-	}
-
-	public static void Set(List<EventDelegate> list, Callback callback) { if (list == null) return; list.Clear(); list.Add(new EventDelegate(callback)); }
-
-	public static bool Remove(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return false;
-		int i = list.FindIndex(d => d != null && d.Matches(callback));
-		if (i < 0) return false;
-		list.RemoveAt(i);
-		return true;
-	}
-
 	public override string ToString() => mCallback != null ? mCallback.Method.Name : (mTarget != null ? mTarget.GetType().Name + "." + mMethodName : "(none)");
 }
 
@@ -112,8 +87,6 @@ public class UICamera : MonoBehaviour
 {
 	/// <summary>The object the current (or last) touch is over; set while events are delivered.</summary>
 	public static GameObject hoveredObject;
-	/// <summary>The object that got the last press (NGUI selects what is pressed).</summary>
-	public static GameObject selectedObject;
 	/// <summary>Name of the event being delivered, or null.</summary>
 	public static string currentEvent;
 
@@ -142,31 +115,6 @@ public class UICamera : MonoBehaviour
 		Collider col = go.GetComponent<Collider>();
 		return col == null || col.enabled;
 	}
-
-	/// <summary>Host: a finger press and release on go: OnPress(true), OnPress(false), OnClick.</summary>
-	public static bool Tap(GameObject go)
-	{
-		if (!IsTouchable(go)) return false;
-		selectedObject = go;
-		Notify(go, "OnPress", true);
-		Notify(go, "OnPress", false);
-		Notify(go, "OnClick", null);
-		return true;
-	}
-
-	/// <summary>Host: a drag across go: OnPress(true), OnDragStart, OnDrag(delta) in steps, OnDragEnd, OnPress(false).</summary>
-	public static bool Drag(GameObject go, Vector2 delta, int steps = 1)
-	{
-		if (!IsTouchable(go)) return false;
-		steps = Mathf.Max(1, steps);
-		selectedObject = go;
-		Notify(go, "OnPress", true);
-		Notify(go, "OnDragStart", null);
-		for (int i = 0; i < steps; i++) Notify(go, "OnDrag", delta / steps);
-		Notify(go, "OnDragEnd", null);
-		Notify(go, "OnPress", false);
-		return true;
-	}
 }
 
 public class UIButton : MonoBehaviour
@@ -176,7 +124,7 @@ public class UIButton : MonoBehaviour
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 	public GameObject tweenTarget;
-	public string normalSprite, hoverSprite, pressedSprite, disabledSprite;
+	public string normalSprite, pressedSprite, disabledSprite;
 	[NonSerialized] bool mPressed;
 
 	UISprite TargetSprite => (tweenTarget != null ? tweenTarget : gameObject).GetComponent<UISprite>();
@@ -233,7 +181,6 @@ public class UIEventListener : MonoBehaviour
 	public delegate void BoolDelegate(GameObject go, bool state);
 	public delegate void VectorDelegate(GameObject go, Vector2 delta);
 
-	public object parameter;
 	public VoidDelegate onClick, onDragStart, onDragEnd;
 	public BoolDelegate onPress;
 	public VectorDelegate onDrag;

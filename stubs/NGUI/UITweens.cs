@@ -16,7 +16,6 @@ public abstract class UITweener : MonoBehaviour
 	public bool ignoreTimeScale = true;
 	public float delay;
 	public float duration = 1f;
-	public int tweenGroup;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	float mFactor;
@@ -24,7 +23,6 @@ public abstract class UITweener : MonoBehaviour
 	bool mStarted;
 	float mDelayLeft;
 
-	public float tweenFactor { get => mFactor; set => mFactor = Mathf.Clamp01(value); }
 	/// <summary>Change of tweenFactor per second, signed by direction.</summary>
 	public float amountPerDelta => (duration > 0f ? 1f / duration : 1000f) * mDirection;
 
@@ -90,27 +88,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
-
-	public void Play(bool forward)
-	{
-		mDirection = forward ? 1f : -1f;
-		enabled = true;
-		Update();
-	}
-
-	public void PlayForward() => Play(true);
-	public void PlayReverse() => Play(false);
-
-	/// <summary>Back to the start of the current direction (restarting the delay).</summary>
-	public void ResetToBeginning()
-	{
-		mStarted = false;
-		mFactor = mDirection < 0f ? 1f : 0f;
-		Sample(mFactor, false);
-	}
-
-	public void SetOnFinished(EventDelegate.Callback del) => EventDelegate.Set(onFinished, del);
-	public void AddOnFinished(EventDelegate.Callback del) => EventDelegate.Add(onFinished, del);
 
 	/// <summary>Gets (or adds) a T on go and sets it up to play forward once over duration seconds.</summary>
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
@@ -189,8 +166,6 @@ public class TypewriterEffect : MonoBehaviour
 	public bool isActive => mActive;
 
 	void OnEnable() { mReset = true; mActive = true; }
-
-	public void ResetToBeginning() { Finish(false); mReset = true; mActive = true; }
 
 	/// <summary>Shows the whole text now and fires onFinished.</summary>
 	public void Finish() => Finish(true);

@@ -33,16 +33,12 @@ public class UIWidget : UIRect
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
-	[SerializeField] protected int mDepth;
 	[System.NonSerialized] public int changeCount;
 
 	public virtual Color color { get => mColor; set { if (mColor != value) { mColor = value; MarkAsChanged(); } } }
 	public override float alpha { get => mColor.a; set { Color c = mColor; c.a = value; color = c; } }
-	public Pivot pivot { get => mPivot; set => mPivot = value; }
 	public virtual int width { get => mWidth; set { mWidth = Mathf.Max(2, value); MarkAsChanged(); } }
 	public virtual int height { get => mHeight; set { mHeight = Mathf.Max(2, value); MarkAsChanged(); } }
-	public int depth { get => mDepth; set { mDepth = value; MarkAsChanged(); } }
-	public Vector2 localSize => new Vector2(mWidth, mHeight);
 
 	/// <summary>Offset of the pivot inside the rectangle: (0,0) bottom-left .. (1,1) top-right.</summary>
 	public Vector2 pivotOffset => PivotOffset(mPivot);
@@ -64,7 +60,6 @@ public class UIWidget : UIRect
 		}
 	}
 
-	public void SetDimensions(int w, int h) { width = w; height = h; }
 	public virtual void MarkAsChanged() { changeCount++; }
 }
 
@@ -78,11 +73,8 @@ public class UILabel : UIWidget
 	public int spacingY;
 	public Overflow overflowMethod = Overflow.ShrinkContent;
 	public Effect effectStyle = Effect.None;
-	public Color effectColor = Color.black;
-	public NGUIText.Alignment alignment = NGUIText.Alignment.Automatic;
 
 	public string text { get => mText; set { value ??= ""; if (mText != value) { mText = value; MarkAsChanged(); } } }
-	public int fontSize { get => mFontSize; set { mFontSize = Mathf.Clamp(value, 0, 256); MarkAsChanged(); } }
 	/// <summary>Height of one printed line: font size plus line spacing.</summary>
 	public float lineHeight => mFontSize + spacingY;
 
@@ -103,21 +95,13 @@ public class UILabel : UIWidget
 	}
 }
 
-public static class NGUIText
-{
-	public enum Alignment { Automatic, Left, Center, Right, Justified }
-}
-
 public class UISprite : UIWidget
 {
 	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-	public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
 	[SerializeField] string mSpriteName;
 	[SerializeField] float mFillAmount = 1f;
 	public Type type = Type.Simple;
-	public FillDirection fillDirection = FillDirection.Radial360;
-	public bool invert;
 
 	public string spriteName { get => mSpriteName; set { if (mSpriteName != value) { mSpriteName = value; MarkAsChanged(); } } }
 	public float fillAmount { get => mFillAmount; set { float v = Mathf.Clamp01(value); if (mFillAmount != v) { mFillAmount = v; MarkAsChanged(); } } }
@@ -127,24 +111,18 @@ public class UITexture : UIWidget
 {
 	[SerializeField] Texture mTexture;
 	[SerializeField] Material mMat;
-	[SerializeField] Shader mShader;
-	[SerializeField] Rect mRect = new Rect(0f, 0f, 1f, 1f);
 
 	public Texture mainTexture { get => mTexture != null ? mTexture : (mMat != null ? mMat.mainTexture : null); set { mTexture = value; MarkAsChanged(); } }
 	public Material material { get => mMat; set { mMat = value; MarkAsChanged(); } }
-	public Shader shader { get => mMat != null ? mMat.shader : mShader; set { mShader = value; if (mMat != null) mMat.shader = value; MarkAsChanged(); } }
-	public Rect uvRect { get => mRect; set { mRect = value; MarkAsChanged(); } }
 }
 
 public class UIPanel : UIRect
 {
 	[SerializeField] float mAlpha = 1f;
-	[SerializeField] int mDepth;
 	[SerializeField] Vector2 mClipOffset;
 	[SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
 
 	public override float alpha { get => mAlpha; set => mAlpha = Mathf.Clamp01(value); }
-	public int depth { get => mDepth; set => mDepth = value; }
 	public Vector2 clipOffset { get => mClipOffset; set => mClipOffset = value; }
 	/// <summary>Clip rectangle: x,y centre and z,w size, in the panel's local space before clipOffset.</summary>
 	public Vector4 baseClipRegion { get => mClipRange; set => mClipRange = value; }

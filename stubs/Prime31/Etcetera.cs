@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Etcetera plug-in (iOS EtceteraBinding/EtceteraManager, Android EtceteraAndroid/EtceteraAndroidManager,
+// Stand-in for Prime31's Etcetera plug-in (Android EtceteraAndroid/EtceteraAndroidManager,
 // AbstractManager; not in the repo). Device calls are recorded in EtceteraLog; the camera roll/gallery is the folder
 // <Application.persistentDataPath>/CameraRoll; the photo picker hands back the file named by env GAME_PICKER_IMAGE
 // (its success event with that path), raises its cancel event when the setting is empty, and (Android) its failed event when
@@ -15,7 +15,6 @@ namespace Prime31
     {
         public static readonly List<string> Calls = new List<string>();        // "method arg1 arg2..."
         public static readonly List<string> SavedImages = new List<string>();  // files written into the camera roll folder
-        public static readonly List<string> Alerts = new List<string>();       // "title: message"
         public static string CameraRollPath => Path.Combine(Application.persistentDataPath, "CameraRoll");
         internal static void Record(string method, params object[] args) => Calls.Add(method + (args.Length > 0 ? " " + string.Join(" ", args) : ""));
 
@@ -72,46 +71,6 @@ namespace Prime31
         }
     }
 
-    public enum PhotoPromptType { Camera, Album, CameraAndAlbum }
-
-    // iOS binding.
-    public static class EtceteraBinding
-    {
-        public static void saveImageToPhotoAlbum(string filePath)
-        {
-            EtceteraLog.Record("saveImageToPhotoAlbum", filePath);
-            EtceteraLog.SaveToCameraRoll(filePath);
-        }
-
-        public static void promptForPhoto(float scaledToSize, PhotoPromptType promptType = PhotoPromptType.CameraAndAlbum, float jpegCompression = 0.8f, bool allowsEditing = false)
-        {
-            EtceteraLog.Record("promptForPhoto", scaledToSize, promptType);
-            string picked = EtceteraLog.PickerImage();
-            AbstractManager.Post(() => { if (picked != null) EtceteraManager.RaiseChose(picked); else EtceteraManager.RaiseCancelled(); });
-        }
-
-        public static void showAlertWithTitleMessageAndButtons(string title, string message, string[] buttons)
-        {
-            EtceteraLog.Record("showAlertWithTitleMessageAndButtons", title, message);
-            EtceteraLog.Alerts.Add(title + ": " + message);
-            string first = buttons != null && buttons.Length > 0 ? buttons[0] : "";
-            AbstractManager.Post(() => EtceteraManager.RaiseAlertButton(first));
-        }
-    }
-
-    public class EtceteraManager : AbstractManager
-    {
-        public static event Action<string> imagePickerChoseImageEvent;
-        public static event Action imagePickerCancelledEvent;
-        public static event Action<string> alertButtonClickedEvent;
-
-        internal static void RaiseChose(string path) => imagePickerChoseImageEvent?.Invoke(path);
-        internal static void RaiseCancelled() => imagePickerCancelledEvent?.Invoke();
-        internal static void RaiseAlertButton(string b) => alertButtonClickedEvent?.Invoke(b);
-
-        public static Texture2D textureFromFileAtPath(string filePath) => EtceteraAndroid.textureFromFileAtPath(filePath);
-    }
-
     // Android binding.
     public static class EtceteraAndroid
     {
@@ -140,13 +99,6 @@ namespace Prime31
                 else EtceteraAndroidManager.RaiseAlbumChosen(picked);
             });
         }
-
-        public static void showAlert(string title, string message, string positiveButton)
-        {
-            EtceteraLog.Record("showAlert", title, message);
-            EtceteraLog.Alerts.Add(title + ": " + message);
-            AbstractManager.Post(() => EtceteraAndroidManager.RaiseAlertButton(positiveButton));
-        }
     }
 
     public class EtceteraAndroidManager : AbstractManager
@@ -154,11 +106,9 @@ namespace Prime31
         public static event Action<string> albumChooserSucceededEvent;
         public static event Action albumChooserCancelledEvent;
         public static event Action<string> albumChooserFailedEvent;
-        public static event Action<string> alertButtonClickedEvent;
 
         internal static void RaiseAlbumChosen(string path) => albumChooserSucceededEvent?.Invoke(path);
         internal static void RaiseAlbumCancelled() => albumChooserCancelledEvent?.Invoke();
         internal static void RaiseAlbumFailed(string error) => albumChooserFailedEvent?.Invoke(error);
-        internal static void RaiseAlertButton(string b) => alertButtonClickedEvent?.Invoke(b);
     }
 }

@@ -16,14 +16,9 @@ namespace SimpleJSON
         public virtual JSONNode this[int index] { get => null; set { } }
         public virtual JSONNode this[string key] { get => null; set { } }
         public virtual string Value { get => ""; set { } }
-        public virtual int Count => 0;
         public virtual void Add(string key, JSONNode item) { }
         public virtual void Add(JSONNode item) => Add("", item);
-        public virtual JSONNode Remove(string key) => null;
-        public virtual JSONNode Remove(int index) => null;
-        public virtual JSONNode Remove(JSONNode node) => node;
         public virtual IEnumerable<JSONNode> Childs { get { yield break; } }
-        public IEnumerable<JSONNode> Children => Childs;
         public virtual IEnumerable<string> Keys { get { yield break; } }
 
         public virtual int AsInt
@@ -37,17 +32,7 @@ namespace SimpleJSON
             get => double.TryParse(Value, NumberStyles.Float, Inv, out double d) ? d : 0.0;
             set => Value = value.ToString("R", Inv);
         }
-        public virtual bool AsBool
-        {
-            get
-            {
-                if (bool.TryParse(Value, out bool b)) return b;
-                return !string.IsNullOrEmpty(Value) && Value != "0";
-            }
-            set => Value = value ? "true" : "false";
-        }
         public virtual JSONArray AsArray => this as JSONArray;
-        public virtual JSONClass AsObject => this as JSONClass;
 
         public static implicit operator JSONNode(string s) => new JSONData(s);
         public static implicit operator string(JSONNode d) => d == null ? null : d.Value;
@@ -64,7 +49,6 @@ namespace SimpleJSON
         public override int GetHashCode() => base.GetHashCode();
 
         public override string ToString() { var sb = new StringBuilder(); Write(sb, -1, 0); return sb.ToString(); }
-        public string ToJSON(int indent) { var sb = new StringBuilder(); Write(sb, indent, 0); return sb.ToString(); }
         internal virtual void Write(StringBuilder sb, int indent, int level) { sb.Append("null"); }
 
         internal static void Quote(StringBuilder sb, string s)
@@ -106,14 +90,7 @@ namespace SimpleJSON
             set { if (index >= 0 && index < list.Count) list[index] = value; else list.Add(value); }
         }
         public override JSONNode this[string key] { get => new JSONLazyCreator(this); set => list.Add(value); }
-        public override int Count => list.Count;
         public override void Add(string key, JSONNode item) => list.Add(item);
-        public override JSONNode Remove(int index)
-        {
-            if (index < 0 || index >= list.Count) return null;
-            var n = list[index]; list.RemoveAt(index); return n;
-        }
-        public override JSONNode Remove(JSONNode node) { list.Remove(node); return node; }
         public override IEnumerable<JSONNode> Childs => list.ToList();
         public IEnumerator GetEnumerator() => list.ToList().GetEnumerator();
         internal override void Write(StringBuilder sb, int indent, int level)
@@ -144,30 +121,12 @@ namespace SimpleJSON
             get => index >= 0 && index < items.Count ? items[index].Value : null;
             set { if (index >= 0 && index < items.Count) items[index] = new KeyValuePair<string, JSONNode>(items[index].Key, value); else Add(value); }
         }
-        public override int Count => items.Count;
         public override void Add(string key, JSONNode item)
         {
             if (string.IsNullOrEmpty(key)) key = Guid.NewGuid().ToString();
             int i = IndexOf(key);
             if (i >= 0) items[i] = new KeyValuePair<string, JSONNode>(key, item);
             else items.Add(new KeyValuePair<string, JSONNode>(key, item));
-        }
-        public override JSONNode Remove(string key)
-        {
-            int i = IndexOf(key);
-            if (i < 0) return null;
-            var n = items[i].Value; items.RemoveAt(i); return n;
-        }
-        public override JSONNode Remove(int index)
-        {
-            if (index < 0 || index >= items.Count) return null;
-            var n = items[index].Value; items.RemoveAt(index); return n;
-        }
-        public override JSONNode Remove(JSONNode node)
-        {
-            int i = items.FindIndex(p => ReferenceEquals(p.Value, node));
-            if (i >= 0) items.RemoveAt(i);
-            return node;
         }
         public override IEnumerable<JSONNode> Childs => items.Select(p => p.Value).ToList();
         public override IEnumerable<string> Keys => items.Select(p => p.Key).ToList();
@@ -199,7 +158,6 @@ namespace SimpleJSON
         public JSONData(float data) { this.data = data.ToString("R", Inv); kind = Kind.Number; }
         public JSONData(double data) { this.data = data.ToString("R", Inv); kind = Kind.Number; }
         public JSONData(int data) { this.data = data.ToString(Inv); kind = Kind.Number; }
-        public JSONData(bool data) { this.data = data ? "true" : "false"; kind = Kind.Bool; }
         internal JSONData(string raw, Kind k) { data = raw; kind = k; }
         internal override void Write(StringBuilder sb, int indent, int level)
         {
@@ -225,9 +183,7 @@ namespace SimpleJSON
         public override int AsInt { get => 0; set => Set(new JSONData(value)); }
         public override float AsFloat { get => 0f; set => Set(new JSONData(value)); }
         public override double AsDouble { get => 0.0; set => Set(new JSONData(value)); }
-        public override bool AsBool { get => false; set => Set(new JSONData(value)); }
         public override JSONArray AsArray { get { var a = new JSONArray(); Set(a); return a; } }
-        public override JSONClass AsObject { get { var c = new JSONClass(); Set(c); return c; } }
         public override string Value { get => ""; set => Set(new JSONData(value)); }
         public override bool Equals(object obj) => obj == null || obj is JSONLazyCreator || ReferenceEquals(this, obj);
         public override int GetHashCode() => 0;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Camera (Unity engine, not in the repo): Render() paints its target texture (Compositor.cs); points are projected with a plain
+// Stand-in for UnityEngine's Camera (Unity engine, not in the repo): its target texture is painted when read back (Compositor.cs); points are projected with a plain
 // perspective (vertical field of view) or orthographic model from the camera's transform, looking down its +Z.
 using System;
 using System.Linq;
@@ -14,17 +14,13 @@ namespace UnityEngine
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public int cullingMask { get; set; } = -1;
-		public int eventMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
 		public float depth { get; set; }
 		public RenderTexture targetTexture { get; set; }
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-		public bool useOcclusionCulling { get; set; } = true;
 		public float aspect { get => _aspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => _aspect = value; }
-		public void ResetAspect() => _aspect = null;
 		int TargetW => targetTexture != null ? targetTexture.width : Screen.width;
 		int TargetH => targetTexture != null ? targetTexture.height : Screen.height;
 		public Rect pixelRect
@@ -38,10 +34,7 @@ namespace UnityEngine
 		static System.Collections.Generic.IEnumerable<Camera> Enabled() => HostLoop.liveObjects.Where(g => g.IsLive && g.activeInHierarchy)
 			.SelectMany(g => g.components).OfType<Camera>().Where(c => c.enabled && !c.destroyed);
 		public static Camera main => Enabled().FirstOrDefault(c => c.gameObject.tag == "MainCamera");
-		public static Camera current => null;
 		public static Camera[] allCameras => Enabled().OrderBy(c => c.depth).ToArray();
-		public static int allCamerasCount => Enabled().Count();
-		public void Render() => Compositor.Render(this);
 
 		// Viewport (0..1 across the camera's rect, z = distance along forward) <-> world.
 		public Vector3 WorldToViewportPoint(Vector3 p)

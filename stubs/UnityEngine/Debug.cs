@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Debug (Unity engine, not in the repo): Log/LogWarning to stderr only with GAME_VERBOSE=1;
-// errors, failed asserts and exceptions always to stderr; every message also raised as Application.logMessageReceived.
+// errors and exceptions always to stderr; every message also raised as Application.logMessageReceived.
 using System;
 
 namespace UnityEngine
@@ -7,7 +7,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		static readonly bool verbose = Environment.GetEnvironmentVariable("GAME_VERBOSE") == "1";
-		public static bool isDebugBuild => true;
 
 		static void Write(LogType type, object message, Object context, string stack = "")
 		{
@@ -20,25 +19,14 @@ namespace UnityEngine
 		public static void Log(object message) => Write(LogType.Log, message, null);
 		public static void Log(object message, Object context) => Write(LogType.Log, message, context);
 		public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args), null);
-		public static void LogFormat(Object context, string format, params object[] args) => Write(LogType.Log, string.Format(format, args), context);
 		public static void LogWarning(object message) => Write(LogType.Warning, message, null);
 		public static void LogWarning(object message, Object context) => Write(LogType.Warning, message, context);
-		public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args), null);
 		public static void LogError(object message) => Write(LogType.Error, message, null);
 		public static void LogError(object message, Object context) => Write(LogType.Error, message, context);
-		public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args), null);
 		public static void LogException(Exception exception) => LogException(exception, null);
 		public static void LogException(Exception exception, Object context) =>
 			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, context, exception.StackTrace ?? "");
-		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
-		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message, null); }
-		public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message, null); }
-		public static void Assert(bool condition, object message, Object context) { if (!condition) Write(LogType.Assert, message, context); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-		public static void Break() { }
 	}
 }
 
@@ -46,8 +34,6 @@ namespace UnityEngine
 {
 	public class UnityException : System.Exception
 	{
-		public UnityException() { }
 		public UnityException(string message) : base(message) { }
-		public UnityException(string message, System.Exception innerException) : base(message, innerException) { }
 	}
 }

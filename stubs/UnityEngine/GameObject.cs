@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.GameObject (Unity engine, not in the repo): component list, activation (Awake/OnEnable/OnDisable),
-// Find by name/path/tag, and SendMessage/BroadcastMessage/SendMessageUpwards by reflection.
+// Find by name/path, and SendMessage by reflection.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +15,6 @@ namespace UnityEngine
 		Transform t;
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -25,7 +24,6 @@ namespace UnityEngine
 			t = (Transform)AddComponentRaw(typeof(Transform));
 			if (!isAsset) HostLoop.liveObjects.Add(this);
 		}
-		public GameObject(string name, params Type[] components) : this(name) { foreach (var c in components) AddComponent(c); }
 
 		public Transform transform => t;
 		public GameObject gameObject => this;
@@ -40,7 +38,6 @@ namespace UnityEngine
 			activeSelf0 = value;
 			if (was != activeInHierarchy) HostLoop.HierarchyActiveChanged(this, !was);
 		}
-		[Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
 
 		internal void ReplaceTransform(Type rectType)
 		{
@@ -77,11 +74,7 @@ namespace UnityEngine
 		// ---- GetComponent family ----
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c));
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type || c.GetType().FullName == type);
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-		public Component[] GetComponents(Type type) => components.Where(type.IsInstanceOfType).ToArray();
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(components.OfType<T>()); }
 
 		internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
 		{
@@ -97,31 +90,14 @@ namespace UnityEngine
 		}
 		public Component GetComponentInChildren(Type type, bool includeInactive = false) => SelfAndDescendants(includeInactive).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
 		public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => SelfAndDescendants(includeInactive).SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => SelfAndDescendants(includeInactive).SelectMany(g => g.components).OfType<T>().ToArray();
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
 		public Component GetComponentInParent(Type type, bool includeInactive = false) => SelfAndAncestors(includeInactive).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
 		public T GetComponentInParent<T>(bool includeInactive = false) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => SelfAndAncestors(includeInactive).SelectMany(g => g.components).OfType<T>().ToArray();
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false) => SelfAndAncestors(includeInactive).SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray();
-
-		public bool CompareTag(string tag) => this.tag == tag;
 
 		// ---- messages ----
-		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => Send(new[] { this }, methodName, value, options);
-		public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => Send(SelfAndDescendants(false).ToList(), methodName, parameter, options);
-		public void SendMessageUpwards(string methodName) => SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessageUpwards(string methodName, object value) => SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => Send(SelfAndAncestors(false).ToList(), methodName, value, options);
 
 		void Send(IList<GameObject> gos, string method, object value, SendMessageOptions options)
 		{
@@ -153,9 +129,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject[] FindGameObjectsWithTag(string tag) => HostLoop.liveObjects.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
 
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{

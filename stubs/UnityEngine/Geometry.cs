@@ -8,27 +8,19 @@ namespace UnityEngine
 	{
 		float _x, _y, _w, _h;
 		public Rect(float x, float y, float width, float height) { _x = x; _y = y; _w = width; _h = height; }
-		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 		public Rect(Rect r) : this(r._x, r._y, r._w, r._h) { }
-		public static Rect zero => new Rect(0, 0, 0, 0);
 		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
 		public float x { get => _x; set => _x = value; }
 		public float y { get => _y; set => _y = value; }
 		public float width { get => _w; set => _w = value; }
 		public float height { get => _h; set => _h = value; }
-		public Vector2 position { get => new Vector2(_x, _y); set { _x = value.x; _y = value.y; } }
 		public Vector2 size { get => new Vector2(_w, _h); set { _w = value.x; _h = value.y; } }
 		public Vector2 center { get => new Vector2(_x + _w / 2f, _y + _h / 2f); set { _x = value.x - _w / 2f; _y = value.y - _h / 2f; } }
-		public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
-		public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
 		public float xMin { get => Math.Min(_x, _x + _w); set { float m = xMax; _x = value; _w = m - _x; } }
 		public float yMin { get => Math.Min(_y, _y + _h); set { float m = yMax; _y = value; _h = m - _y; } }
 		public float xMax { get => Math.Max(_x, _x + _w); set => _w = value - _x; }
 		public float yMax { get => Math.Max(_y, _y + _h); set => _h = value - _y; }
-		public void Set(float x, float y, float w, float h) { _x = x; _y = y; _w = w; _h = h; }
 		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-		public bool Contains(Vector3 p) => Contains((Vector2)p);
-		public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
 		public static bool operator ==(Rect a, Rect b) => a._x == b._x && a._y == b._y && a._w == b._w && a._h == b._h;
 		public static bool operator !=(Rect a, Rect b) => !(a == b);
 		public bool Equals(Rect o) => this == o;
@@ -47,17 +39,11 @@ namespace UnityEngine
 		public Vector3 min { get => _c - _e; set => SetMinMax(value, max); }
 		public Vector3 max { get => _c + _e; set => SetMinMax(min, value); }
 		public void SetMinMax(Vector3 mn, Vector3 mx) { _e = (mx - mn) * 0.5f; _c = mn + _e; }
-		public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
 		public bool Intersects(Bounds o) { Vector3 a = min, b = max, c = o.min, d = o.max; return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z; }
 		public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
-		public void Encapsulate(Bounds o) { Encapsulate(o.min); Encapsulate(o.max); }
-		public void Expand(float amount) { _e += Vector3.one * (amount * 0.5f); }
-		public void Expand(Vector3 amount) { _e += amount * 0.5f; }
 		public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
 		public float SqrDistance(Vector3 p) => (ClosestPoint(p) - p).sqrMagnitude;
-		public bool IntersectRay(Ray r) => IntersectRay(r, out _);
 		// Slab test; distance is 0 when the origin is inside.
-		public bool IntersectRay(Ray r, out float distance) => IntersectRay(r, out distance, out _);
 		internal bool IntersectRay(Ray r, out float distance, out Vector3 normal)
 		{
 			float tmin = 0, tmax = float.PositiveInfinity; Vector3 mn = min, mx = max, o = r.origin, d = r.direction; normal = -d; distance = 0;
@@ -96,7 +82,5 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; internal set; }
-		public Transform transform => collider != null ? collider.transform : null;
-		public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
 	}
 }

@@ -16,8 +16,6 @@ namespace UnityEngine
 		public static string DataPath = DefaultDataPath();
 		public static string ResourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static float FixedDeltaTime = 0.02f;
-		/// <summary>Scene names by build index, for SceneManager.LoadScene(int) (host fills it).</summary>
-		public static List<string> SceneNames = new();
 		public static event Action<string> SceneLoaded;
 		public static IReadOnlyList<GameObject> SceneObjects => liveObjects.Where(g => !g.destroyed).ToList();
 
@@ -89,10 +87,7 @@ namespace UnityEngine
 			Input.ResetState();
 			SceneManagement.SceneManager.activeName = "";
 			PlayerPrefs.Unload();
-			Application.ResetState();
 		}
-
-		internal static int RootIndex(Transform t) => liveObjects.Where(g => !g.destroyed && g.transform.parent0 == null).Select(g => g.transform).ToList().IndexOf(t);
 
 		// ---------- reflection messages ----------
 		static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new();
@@ -235,20 +230,33 @@ namespace UnityEngine
 		internal static void DestroyGameObject(GameObject g)
 		{
 			if (g.destroyed) return;
-			foreach (var ch in g.transform.children.ToList()) DestroyGameObject(ch.gameObject);
-			foreach (var c in g.components.ToList()) if (!(c is Transform)) DestroyComponent(c);
-			g.transform.destroyed = true;
-			g.destroyed = true;
+			// As in Unity, the whole hierarchy is still there while its OnDisable/OnDestroy messages run.
+			var all = Subtree(g).ToList();
+			foreach (var x in all) foreach (var c in x.components.ToList()) if (!(c is Transform)) EndComponent(c);
+			foreach (var x in all)
+			{
+				if (x.destroyed) continue;
+				foreach (var c in x.components.ToList()) if (!(c is Transform)) DestroyComponent(c);
+				x.transform.destroyed = true;
+				x.destroyed = true;
+				liveObjects.Remove(x);
+			}
 			g.transform.parent0?.children.Remove(g.transform);
-			liveObjects.Remove(g);
+		}
+
+		static void EndComponent(Component c)
+		{
+			if (c.destroyed || c.ended) return;
+			c.ended = true;
+			if (c.enableNotified) { c.enableNotified = false; if (Has(c.GetType(), "OnDisable")) Call(c, "OnDisable"); }
+			if (c.awoken && Has(c.GetType(), "OnDestroy")) Call(c, "OnDestroy");
 		}
 
 		internal static void DestroyComponent(Component c)
 		{
 			if (c.destroyed) return;
 			if (c is Transform) { DestroyGameObject(c.go); return; }
-			if (c.enableNotified) { c.enableNotified = false; if (Has(c.GetType(), "OnDisable")) Call(c, "OnDisable"); }
-			if (c.awoken && Has(c.GetType(), "OnDestroy")) Call(c, "OnDestroy");
+			EndComponent(c);
 			c.destroyed = true;
 			c.go?.components.Remove(c);
 			if (c is MonoBehaviour mb) { StopCoroutines(mb, _ => true); invokes.RemoveAll(i => i.owner == mb); }
@@ -378,14 +386,11 @@ namespace UnityEngine
 		public static float timeSinceLevelLoad { get; internal set; }
 		public static float deltaTime => HostLoop.inFixed ? HostLoop.FixedDeltaTime : dt;
 		public static float unscaledDeltaTime { get; private set; }
-		public static float smoothDeltaTime => dt;
 		public static float fixedDeltaTime { get => HostLoop.FixedDeltaTime; set => HostLoop.FixedDeltaTime = value; }
-		public static float fixedUnscaledDeltaTime => HostLoop.FixedDeltaTime;
 		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static bool inFixedTimeStep => HostLoop.inFixed;
 
 		internal static void BeginFrame(float delta)
 		{

@@ -1,14 +1,11 @@
-// Stand-in for UnityEngine.Input and Screen (Unity engine, not in the repo): mouse, touches, keys and acceleration as set by
-// the host; button/key edges are true on the frame the state changed. Screen defaults to 1024x768.
+// Stand-in for UnityEngine.Input and Screen (Unity engine, not in the repo): mouse, touches and acceleration as set by
+// the host; button edges are true on the frame the state changed. Screen defaults to 1024x768.
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-	public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-	public enum DeviceOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6 }
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Delete = 127,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, LeftShift = 304, LeftControl = 306, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
@@ -17,13 +14,8 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
-		public TouchType type { get; set; }
-		public float pressure { get; set; }
 	}
 
 	public static class Input
@@ -33,18 +25,12 @@ namespace UnityEngine
 		static Touch[] touchList = new Touch[0];
 
 		public static Vector3 mousePosition { get; set; }
-		public static Vector2 mouseScrollDelta { get; set; }
 		public static Vector3 acceleration { get; set; }
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported => true;
-		public static bool mousePresent => true;
-		public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.LandscapeLeft;
 
 		// ---- host side ----
 		public static void SetMouse(Vector3 screenPos, bool buttonHeld) { mousePosition = screenPos; held[0] = buttonHeld; }
-		public static void SetMouseButton(int button, bool buttonHeld) => held[button] = buttonHeld;
 		public static void SetTouches(params Touch[] touches) { touchList = touches ?? new Touch[0]; }
-		public static void SetKey(KeyCode key, bool isHeld) { if (isHeld) keys.Add(key); else keys.Remove(key); }
 
 		internal static void BeginFrame()
 		{
@@ -74,36 +60,13 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) => button >= 0 && button < 3 && up[button];
 		public static int touchCount => touchList.Length;
 		public static Touch[] touches => (Touch[])touchList.Clone();
-		public static Touch GetTouch(int index) => touchList[index];
-		public static bool GetKey(KeyCode key) => keys.Contains(key);
-		public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
-		public static bool GetKey(string name) => false;
-		public static bool GetKeyDown(string name) => false;
-		public static bool GetKeyUp(string name) => false;
-		public static bool GetButton(string name) => false;
-		public static bool GetButtonDown(string name) => false;
-		public static bool GetButtonUp(string name) => false;
-		public static float GetAxis(string name) => 0f;
-		public static float GetAxisRaw(string name) => 0f;
-		public static bool anyKey => keys.Count > 0 || held.Any(h => h) || touchList.Length > 0;
-		public static bool anyKeyDown => keysDown.Count > 0 || down.Any(d => d);
 	}
-
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class Screen
 	{
 		public static int width { get; set; } = 1024;
 		public static int height { get; set; } = 768;
-		public static float dpi { get; set; } = 132f;
-		public static bool fullScreen { get; set; } = true;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static bool autorotateToPortrait { get; set; }
-		public static bool autorotateToPortraitUpsideDown { get; set; }
 		public static bool autorotateToLandscapeLeft { get; set; } = true;
 		public static bool autorotateToLandscapeRight { get; set; } = true;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 }

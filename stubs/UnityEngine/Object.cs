@@ -8,20 +8,16 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
 	public class Object
 	{
 		static int nextId;
 		internal readonly int instanceId = ++nextId;
 		internal bool destroyed;
 		internal string objName = "";
-		public HideFlags hideFlags { get; set; }
 
 		public string name { get => GetName(); set => SetName(value); }
 		internal virtual string GetName() => objName;
 		internal virtual void SetName(string v) => objName = v;
-		public int GetInstanceID() => instanceId;
 		public override string ToString() => destroyed ? "null" : name + " (" + GetType().FullName + ")";
 		public override bool Equals(object o) => o is Object other ? this == other : (o == null && destroyed);
 		public override int GetHashCode() => instanceId;
@@ -34,14 +30,10 @@ namespace UnityEngine
 		// ---- Instantiate ----
 		public static Object Instantiate(Object original) => Clone(original, null, false, default, default, false);
 		public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, default, default, false);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, false, default, default, instantiateInWorldSpace);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation, false);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, position, rotation, false);
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-		public static T Instantiate<T>(T original, Transform parent, bool worldSpace) where T : Object => (T)Instantiate((Object)original, parent, worldSpace);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
 		static Object Clone(Object original, Transform parent, bool placed, Vector3 pos, Quaternion rot, bool worldStays)
 		{
@@ -168,7 +160,6 @@ namespace UnityEngine
 		}
 		public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (!IsNull(obj)) obj.DestroyNow(); }
-		public static void DestroyObject(Object obj, float t = 0f) => Destroy(obj, t);
 
 		internal virtual void DestroyNow() { destroyed = true; }
 

@@ -11,8 +11,6 @@ namespace UnityEngine
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 	public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
 	[Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
-	public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
 
 	public class Collider : Component
 	{
@@ -20,7 +18,6 @@ namespace UnityEngine
 		public bool enabled { get => _enabled; set => _enabled = value; }
 		internal override bool IsEnabled => _enabled;
 		public bool isTrigger { get; set; }
-		public Material sharedMaterial { get; set; }
 		public Rigidbody attachedRigidbody => go != null ? GetComponentInParent<Rigidbody>() : null;
 		internal virtual Bounds LocalBounds() => new Bounds(Vector3.zero, Vector3.one);
 		public Bounds bounds => transform != null ? Renderer.TransformBounds(transform, LocalBounds()) : default;
@@ -32,7 +29,6 @@ namespace UnityEngine
 			if (Sphere(out var c, out var r)) { var d = p - c; return d.magnitude <= r ? p : c + d.normalized * r; }
 			return bounds.ClosestPoint(p);
 		}
-		public Vector3 ClosestPointOnBounds(Vector3 p) => bounds.ClosestPoint(p);
 		public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
 		{
 			hit = default;
@@ -89,7 +85,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
 		internal override Bounds LocalBounds() => sharedMesh != null ? sharedMesh.bounds : base.LocalBounds();
 	}
 
@@ -104,22 +99,9 @@ namespace UnityEngine
 		public float angularDrag { get; set; } = 0.05f;
 		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
-		public bool freezeRotation { get => (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; set => constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
 		public RigidbodyConstraints constraints { get; set; }
-		public RigidbodyInterpolation interpolation { get; set; }
-		public CollisionDetectionMode collisionDetectionMode { get; set; }
 		public bool detectCollisions { get; set; } = true;
-		public Vector3 centerOfMass { get; set; }
-		public float maxAngularVelocity { get; set; } = 7f;
-		public Vector3 position { get => transform.position; set => transform.position = value; }
-		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-		public void MovePosition(Vector3 p) => transform.position = p;
-		public void MoveRotation(Quaternion r) => transform.rotation = r;
-		public void Sleep() { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-		public void WakeUp() => sleeping = false;
-		public bool IsSleeping() => sleeping;
 		public void AddForce(Vector3 f) => AddForce(f, ForceMode.Force);
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
 		// Forces act at the next fixed step, as in Unity.
 		public void AddForce(Vector3 f, ForceMode mode)
 		{
@@ -131,13 +113,6 @@ namespace UnityEngine
 				case ForceMode.Impulse: pendingDeltaV += f / m; break;
 				default: pendingDeltaV += f; break;
 			}
-		}
-		public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(f), mode);
-		public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force) { sleeping = false; angularVelocity += mode is ForceMode.Impulse or ForceMode.VelocityChange ? t : t * Time.fixedDeltaTime; }
-		public void AddExplosionForce(float force, Vector3 at, float radius, float up = 0, ForceMode mode = ForceMode.Force)
-		{
-			var d = position - at; float dist = d.magnitude; if (radius > 0 && dist > radius) return;
-			AddForce((dist > 0 ? d / dist : Vector3.up) * force * (radius > 0 ? 1 - dist / radius : 1), mode);
 		}
 		internal void Integrate(float dt)
 		{
@@ -160,7 +135,7 @@ namespace UnityEngine
 
 	public static partial class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public const int DefaultRaycastLayers = -5;
 		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 		public static bool queriesHitTriggers { get; set; } = true;
 		static readonly Dictionary<(int, int), (Collider a, Collider b)> touching = new();
@@ -169,7 +144,6 @@ namespace UnityEngine
 		static List<Collider> LiveColliders() => HostLoop.liveObjects.Where(g => g.IsLive && g.activeInHierarchy)
 			.SelectMany(g => g.components).OfType<Collider>().Where(c => c.Live).ToList();
 		static (int, int) Key(Collider a, Collider b) => a.instanceId < b.instanceId ? (a.instanceId, b.instanceId) : (b.instanceId, a.instanceId);
-		public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { if (ignore) ignored.Add(Key(a, b)); else ignored.Remove(Key(a, b)); }
 
 		internal static void Step(float dt)
 		{
@@ -273,17 +247,11 @@ namespace UnityEngine
 				if (Hits(c, layerMask, q) && c.Raycast(ray, out var h, maxDistance)) hits.Add(h);
 			return hits.ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => RaycastAll(new Ray(origin, direction), maxDistance, layerMask, q);
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
 		{
 			hit = default; bool found = false;
 			foreach (var h in RaycastAll(ray, maxDistance, layerMask, q)) if (!found || h.distance < hit.distance) { hit = h; found = true; }
 			return found;
 		}
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => Raycast(ray, out _, maxDistance, layerMask, q);
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask, q);
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => Raycast(new Ray(origin, direction), out _, maxDistance, layerMask, q);
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) =>
-			LiveColliders().Where(c => Hits(c, layerMask, q) && (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
 	}
 }

@@ -32,14 +32,10 @@ namespace UnityEngine
 		static string Get(string key, string type) => Values.TryGetValue(key, out var e) && e[0] == type ? e[1] : null;
 
 		public static void SetInt(string key, int value) => Put(key, "i", value.ToString(CultureInfo.InvariantCulture));
-		public static void SetFloat(string key, float value) => Put(key, "f", value.ToString("R", CultureInfo.InvariantCulture));
 		public static void SetString(string key, string value) => Put(key, "s", value ?? "");
 		public static int GetInt(string key, int defaultValue = 0) => Get(key, "i") is string s ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => Get(key, "f") is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Get(key, "s") ?? defaultValue;
 		public static bool HasKey(string key) => Values.ContainsKey(key);
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(HostLoop.DataPath);

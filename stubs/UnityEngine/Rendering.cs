@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's rendering side (Unity engine, not in the repo): Shader, Material, Mesh, MeshFilter, Renderer and
-// its kinds, GUITexture, Light, ParticleSystem, Animation, GL, GUI. Nothing is drawn; each keeps the values it is given (GUI records each OnGUI pass and takes host clicks).
+// its kinds, GUITexture, Light, ParticleSystem, GL, GUI. Nothing is drawn; each keeps the values it is given (GUI records each OnGUI pass and takes host clicks).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +15,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Shader> known = new();
 		// Any name is found: there is no shader compiler to refuse one.
 		public static Shader Find(string name) { if (string.IsNullOrEmpty(name)) return null; if (!known.TryGetValue(name, out var s)) known[name] = s = new Shader(name); return s; }
-		public static int PropertyToID(string name) => name.GetHashCode();
 	}
 
 	public class Material : Object
@@ -36,26 +35,13 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = 2000;
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-		public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
-		public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
 		public void SetColor(string name, Color value) => colors[name] = value;
 		public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : name == "_Color" ? Color.white : Color.clear;
 		public void SetFloat(string name, float value) => floats[name] = value;
 		public float GetFloat(string name) => floats.TryGetValue(name, out var f) ? f : 0f;
-		public void SetInt(string name, int value) => floats[name] = value;
-		public int GetInt(string name) => (int)GetFloat(name);
 		public void SetTexture(string name, Texture value) => textures[name] = value;
 		public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;
-		public void SetTextureOffset(string name, Vector2 v) => offsets[name] = v;
-		public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
-		public void SetTextureScale(string name, Vector2 v) => scales[name] = v;
-		public Vector2 GetTextureScale(string name) => scales.TryGetValue(name, out var v) ? v : Vector2.one;
-		public bool HasProperty(string name) => colors.ContainsKey(name) || floats.ContainsKey(name) || textures.ContainsKey(name) || name is "_Color" or "_MainTex";
-		public void EnableKeyword(string k) => keywords.Add(k);
-		public void DisableKeyword(string k) => keywords.Remove(k);
-		public bool IsKeywordEnabled(string k) => keywords.Contains(k);
 		public bool SetPass(int pass) => true;
-		public void CopyPropertiesFromMaterial(Material m) { colors = new(m.colors); floats = new(m.floats); textures = new(m.textures); offsets = new(m.offsets); scales = new(m.scales); }
 	}
 
 	public sealed class Mesh : Object
@@ -66,31 +52,15 @@ namespace UnityEngine
 		public Vector3[] normals { get => (Vector3[])_n.Clone(); set => _n = (Vector3[])(value ?? new Vector3[0]).Clone(); }
 		public Vector2[] uv { get => (Vector2[])_uv.Clone(); set => _uv = (Vector2[])(value ?? new Vector2[0]).Clone(); }
 		public int[] triangles { get => (int[])_t.Clone(); set => _t = (int[])(value ?? new int[0]).Clone(); }
-		public Color[] colors { get => (Color[])_c.Clone(); set => _c = (Color[])(value ?? new Color[0]).Clone(); }
 		public int vertexCount => _v.Length;
 		public Bounds bounds { get; set; }
 		public void Clear() { _v = new Vector3[0]; _n = new Vector3[0]; _uv = new Vector2[0]; _t = new int[0]; _c = new Color[0]; bounds = default; }
-		public void SetVertices(List<Vector3> v) => vertices = v.ToArray();
-		public void SetTriangles(int[] t, int submesh) => triangles = t;
-		public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); }
 		public void RecalculateBounds()
 		{
 			if (_v.Length == 0) { bounds = default; return; }
 			var b = new Bounds(_v[0], Vector3.zero); foreach (var p in _v) b.Encapsulate(p); bounds = b;
 		}
-		public void RecalculateNormals()
-		{
-			var n = new Vector3[_v.Length];
-			for (int i = 0; i + 2 < _t.Length; i += 3)
-			{
-				var f = Vector3.Cross(_v[_t[i + 1]] - _v[_t[i]], _v[_t[i + 2]] - _v[_t[i]]);
-				n[_t[i]] += f; n[_t[i + 1]] += f; n[_t[i + 2]] += f;
-			}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			_n = n;
-		}
 		internal Mesh Copy() { var m = new Mesh { _v = (Vector3[])_v.Clone(), _n = (Vector3[])_n.Clone(), _uv = (Vector2[])_uv.Clone(), _t = (int[])_t.Clone(), _c = (Color[])_c.Clone(), bounds = bounds }; m.objName = objName + " Instance"; return m; }
-		internal static Mesh UnitCube() { var m = new Mesh { objName = "Cube" }; m.bounds = new Bounds(Vector3.zero, Vector3.one); return m; }
 	}
 
 	public class MeshFilter : Component
@@ -108,13 +78,7 @@ namespace UnityEngine
 		bool instanced;
 		public bool enabled { get => _enabled; set => _enabled = value; }
 		internal override bool IsEnabled => _enabled;
-		public bool isVisible => _enabled && gameObject != null && gameObject.activeInHierarchy;
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
-		public bool receiveShadows { get; set; } = true;
 		public Material sharedMaterial { get => _shared.Length > 0 ? _shared[0] : null; set { _shared = new[] { value }; instanced = false; } }
-		public Material[] sharedMaterials { get => (Material[])_shared.Clone(); set { _shared = (Material[])(value ?? new Material[0]).Clone(); instanced = false; } }
 		// Reading material(s) gives this renderer its own copies, as Unity does.
 		public Material material
 		{
@@ -147,17 +111,9 @@ namespace UnityEngine
 		}
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer
-	{
-		public Mesh sharedMesh { get; set; }
-		internal override Bounds LocalBounds() => sharedMesh != null ? sharedMesh.bounds : base.LocalBounds();
-	}
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		internal override Bounds LocalBounds() => sprite != null ? sprite.bounds : new Bounds(Vector3.zero, Vector3.zero);
 	}
 
@@ -166,23 +122,11 @@ namespace UnityEngine
 	{
 		public Texture texture { get; set; }
 		public Rect pixelInset { get; set; }
-		public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public int border { get; set; }
-		public bool HitTest(Vector3 screenPosition) => pixelInset.Contains(new Vector2(screenPosition.x - transform.position.x * Screen.width, screenPosition.y - transform.position.y * Screen.height));
 	}
-	public sealed class GUILayer : Behaviour { }
 
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-	public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
 	public sealed class Light : Behaviour
 	{
-		public LightType type { get; set; } = LightType.Point;
 		public float intensity { get; set; } = 1f;
-		public Color color { get; set; } = Color.white;
-		public float range { get; set; } = 10f;
-		public float spotAngle { get; set; } = 30f;
-		public LightShadows shadows { get; set; }
-		public int cullingMask { get; set; } = -1;
 	}
 
 	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
@@ -193,27 +137,16 @@ namespace UnityEngine
 		{
 			internal ParticleSystem ps;
 			public bool enabled { get => ps.emissionEnabled; set => ps.emissionEnabled = value; }
-			public MinMaxCurve rateOverTime { get => ps.rate; set => ps.rate = value; }
-			public float rateOverTimeMultiplier { get => ps.rate.constant; set => ps.rate = value; }
-			[Obsolete] public MinMaxCurve rate { get => ps.rate; set => ps.rate = value; }
 		}
 		public struct MainModule
 		{
 			internal ParticleSystem ps;
-			public bool loop { get => ps.loop; set => ps.loop = value; }
-			public float duration { get => ps.duration; set => ps.duration = value; }
 			public MinMaxCurve startLifetime { get => ps.startLifetime; set => ps.startLifetime = value.constant; }
-			public MinMaxCurve startSpeed { get => ps.startSpeed; set => ps.startSpeed = value.constant; }
-			public MinMaxCurve startSize { get => ps.startSize; set => ps.startSize = value.constant; }
-			public MinMaxGradient startColor { get => ps.startColor; set => ps.startColor = value.color; }
-			public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
 		}
 		public struct ShapeModule
 		{
 			internal ParticleSystem ps;
-			public bool enabled { get => ps.shapeEnabled; set => ps.shapeEnabled = value; }
 			public float radius { get => ps.shapeRadius; set => ps.shapeRadius = value; }
-			public float angle { get => ps.shapeAngle; set => ps.shapeAngle = value; }
 		}
 		public struct MinMaxCurve
 		{
@@ -227,28 +160,14 @@ namespace UnityEngine
 			public MinMaxGradient(Color c) { color = c; }
 			public static implicit operator MinMaxGradient(Color c) => new MinMaxGradient(c);
 		}
-		internal bool emissionEnabled = true, loop = true, playOnAwake = true, playing, paused;
-		internal MinMaxCurve rate = 10f;
-		internal bool shapeEnabled = true; internal float shapeRadius = 1f, shapeAngle = 25f;
+		internal bool emissionEnabled = true, playOnAwake = true, playing, paused;
+		internal float shapeRadius = 1f;
 		internal float startedAt;
-		public float duration { get; private set; } = 5f;
 		public float startLifetime { get; set; } = 5f;
-		public float startSpeed { get; set; } = 5f;
-		public float startSize { get; set; } = 1f;
-		public Color startColor { get; set; } = Color.white;
-		public float playbackSpeed { get; set; } = 1f;
-		public float time { get; set; }
 		public EmissionModule emission => new EmissionModule { ps = this };
 		public MainModule main => new MainModule { ps = this };
 		public ShapeModule shape => new ShapeModule { ps = this };
-		[Obsolete] public bool enableEmission { get => emissionEnabled; set => emissionEnabled = value; }
-		[Obsolete] public float emissionRate { get => rate.constant; set => rate = value; }
 		// Playing until a non-looping system's duration has passed.
-		public bool isPlaying => playing && !paused && (loop || Time.time - startedAt < duration);
-		public bool isPaused => paused;
-		public bool isStopped => !isPlaying && !paused;
-		public bool isEmitting => isPlaying && emissionEnabled;
-		public int particleCount => isEmitting ? Math.Max(1, (int)rate.constant) : 0;
 		IEnumerable<ParticleSystem> Tree(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 		void OnEnable() { if (playOnAwake) Play(false); }
 		void OnDisable() { playing = paused = false; }
@@ -258,83 +177,18 @@ namespace UnityEngine
 		public void Stop(bool withChildren, ParticleSystemStopBehavior b = ParticleSystemStopBehavior.StopEmitting) { foreach (var p in Tree(withChildren)) { p.playing = false; p.paused = false; } }
 		public void Pause() => Pause(true);
 		public void Pause(bool withChildren) { foreach (var p in Tree(withChildren)) if (p.playing) p.paused = true; }
-		public void Clear() => Clear(true);
-		public void Clear(bool withChildren) { }
-		public void Simulate(float t) { }
-		public void Simulate(float t, bool withChildren, bool restart = true) { }
-		public void Emit(int count) { }
-		public bool IsAlive() => IsAlive(true);
-		public bool IsAlive(bool withChildren) => Tree(withChildren).Any(p => p.isPlaying);
-	}
-
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public class AnimationClip : Object
-	{
-		public float length { get; set; } = 1f;
-		public WrapMode wrapMode { get; set; }
-	}
-	public sealed class AnimationState
-	{
-		public string name { get; internal set; }
-		public AnimationClip clip { get; internal set; }
-		public float speed { get; set; } = 1f;
-		public float time { get; set; }
-		public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
-		public float length => clip != null ? clip.length : 0f;
-		public bool enabled { get; set; }
-		public float weight { get; set; }
-		public WrapMode wrapMode { get; set; }
-	}
-	// Clips are kept by name; Play starts one which plays for its length (forever if it loops).
-	public sealed class Animation : Behaviour, IEnumerable
-	{
-		readonly List<AnimationState> states = new();
-		string playing; float startedAt;
-		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
-		public WrapMode wrapMode { get; set; }
-		public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
-		public void AddClip(AnimationClip c, string name) { states.RemoveAll(s => s.name == name); states.Add(new AnimationState { name = name, clip = c }); }
-		public int GetClipCount() => states.Count;
-		public AnimationClip GetClip(string name) => this[name]?.clip;
-		public bool Play() => Play(clip != null ? (states.FirstOrDefault(s => s.clip == clip)?.name ?? clip.name) : states.FirstOrDefault()?.name);
-		public bool Play(PlayMode mode) => Play();
-		public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
-		{
-			if (name == null) return false;
-			if (this[name] == null) { if (clip != null && clip.name == name) AddClip(clip, name); else { Debug.LogWarning("The animation state " + name + " could not be played because it couldn't be found!"); return false; } }
-			foreach (var s in states) s.enabled = s.name == name;
-			playing = name; startedAt = Time.time; this[name].time = 0; return true;
-		}
-		public void CrossFade(string name, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) => Play(name, mode);
-		public void Stop() { playing = null; foreach (var s in states) s.enabled = false; }
-		public void Stop(string name) { if (playing == name) Stop(); }
-		public void Rewind() { startedAt = Time.time; }
-		public void Sample() { }
-		public bool isPlaying => IsPlaying(playing);
-		public bool IsPlaying(string name)
-		{
-			if (name == null || name != playing) return false;
-			var s = this[name]; var wm = s.wrapMode != WrapMode.Default ? s.wrapMode : s.clip != null && s.clip.wrapMode != WrapMode.Default ? s.clip.wrapMode : wrapMode;
-			return wm is WrapMode.Loop or WrapMode.PingPong or WrapMode.ClampForever || (Time.time - startedAt) * Math.Abs(s.speed) < s.length;
-		}
-		public IEnumerator GetEnumerator() => states.GetEnumerator();
 	}
 
 	public static class GL
 	{
-		public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1;
+		public const int QUADS = 7;
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
 		public static void LoadOrtho() { }
 		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void Vertex3(float x, float y, float z) { }
-		public static void Vertex(Vector3 v) { }
 		public static void TexCoord2(float x, float y) { }
-		public static void Color(Color c) { }
-		public static void Clear(bool clearDepth, bool clearColor, Color background) { }
 	}
 
 	// Immediate-mode GUI: each OnGUI pass (one a frame) records what it draws; a button drawn with the text the host
@@ -342,9 +196,6 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static Color color { get; set; } = UnityEngine.Color.white;
-		public static Color backgroundColor { get; set; } = UnityEngine.Color.white;
-		public static bool enabled { get; set; } = true;
-		public static int depth { get; set; }
 		static List<(string kind, Rect rect, string text)> pass = new(), last = new();
 		static Vector2? click, pending;
 		/// <summary>What the last OnGUI pass drew: ("Label" | "Box" | "Button", text).</summary>
@@ -368,16 +219,10 @@ namespace UnityEngine
 			return hit;
 		}
 		public static bool Button(Rect r, string text, GUIStyle style) => Button(r, text);
-		public static void DrawTexture(Rect r, Texture t) { }
-		public static Vector2 BeginScrollView(Rect position, Vector2 scroll, Rect view) => scroll;
 		public static Vector2 BeginScrollView(Rect position, Vector2 scroll, Rect view, bool alwaysH, bool alwaysV) => scroll;
 		public static void EndScrollView() { }
 	}
 	public class GUIStyle
 	{
-		public int fontSize { get; set; }
-		public bool wordWrap { get; set; }
-		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { if (other != null) { fontSize = other.fontSize; wordWrap = other.wordWrap; } }
 	}
 }

@@ -11,10 +11,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes, string name) { data = bytes; objName = name; }
-		public byte[] bytes => data;
 		public string text
 		{
 			get
@@ -39,9 +37,6 @@ namespace UnityEngine
 			}
 			return so;
 		}
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-		public static ScriptableObject CreateInstance(string className) =>
-			CreateInstance(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).First(t => t != null));
 	}
 
 	public static class Resources
@@ -79,7 +74,6 @@ namespace UnityEngine
 		static Object ConvertAsset(Object o, Type t) => Converter?.Invoke(o, t);
 
 		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			path = (path ?? "").Replace('\\', '/').Trim('/');

@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine's Texture, Texture2D, RenderTexture, WebCamTexture, Sprite and Graphics.Blit (Unity engine, not in
+// Stand-in for UnityEngine's Texture, Texture2D, RenderTexture, WebCamTexture and Sprite (Unity engine, not in
 // the repo): textures hold real pixels (rows bottom-up as in Unity); PNG encode/decode through BigGustave (JPEG bytes are not
-// decoded; EncodeToJPG writes PNG); the webcam serves frames read from the PNG named by env GAME_WEBCAM_IMAGE.
+// decoded); the webcam serves frames read from the PNG named by env GAME_WEBCAM_IMAGE.
 using System;
 using System.IO;
 using BigGustave;
@@ -8,10 +8,8 @@ using BigGustave;
 namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, RFloat = 18, RGBAFloat = 20, PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34, ETC2_RGBA8 = 47, R8 = 63 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, RGB565 = 4, ARGBFloat = 11 }
-	public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
 
 	public class Texture : Object
 	{
@@ -19,10 +17,7 @@ namespace UnityEngine
 		internal Color32[] px = new Color32[0];
 		public virtual int width { get => w; set => throw new NotSupportedException("width is read-only for this texture"); }
 		public virtual int height { get => h; set => throw new NotSupportedException("height is read-only for this texture"); }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
 		internal void Alloc(int nw, int nh) { w = Math.Max(0, nw); h = Math.Max(0, nh); px = new Color32[w * h]; }
 		internal int Index(int x, int y)
 		{
@@ -31,12 +26,6 @@ namespace UnityEngine
 			return y * w + x;
 		}
 		internal Color32 Sample(int x, int y) => w == 0 || h == 0 ? default : px[Index(x, y)];
-		// Nearest copy of another texture's pixels, scaled to this size.
-		internal void CopyScaled(Texture src)
-		{
-			if (src == null || src.w == 0 || src.h == 0) return;
-			for (int y = 0; y < h; y++) for (int x = 0; x < w; x++) px[y * w + x] = src.px[(y * src.h / h) * src.w + x * src.w / w];
-		}
 		internal Color[] Region(int x, int y, int bw, int bh)
 		{
 			if (x < 0 || y < 0 || bw < 0 || bh < 0 || x + bw > w || y + bh > h) throw new ArgumentException("Texture rectangle is out of bounds");
@@ -54,45 +43,21 @@ namespace UnityEngine
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) { this.format = format; Alloc(width, height); mipmapCount = mipmap ? 1 + (int)Math.Floor(Math.Log2(Math.Max(1, Math.Max(width, height)))) : 1; }
-		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.Fill(new Color32(255, 255, 255, 255)); return t; } }
-		public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.Fill(new Color32(0, 0, 0, 255)); return t; } }
-		void Fill(Color32 c) { for (int i = 0; i < px.Length; i++) px[i] = c; }
 		bool HasAlpha => format is TextureFormat.Alpha8 or TextureFormat.ARGB4444 or TextureFormat.RGBA32 or TextureFormat.ARGB32 or TextureFormat.BGRA32 or TextureFormat.RGBA4444 or TextureFormat.RGBAFloat or TextureFormat.DXT5 or TextureFormat.PVRTC_RGBA2 or TextureFormat.PVRTC_RGBA4 or TextureFormat.ETC2_RGBA8;
 		Color32 Store(Color32 c) { if (!HasAlpha) c.a = 255; return c; }
 
 		public Color GetPixel(int x, int y) => Sample(x, y);
-		public Color GetPixelBilinear(float u, float v)
-		{
-			if (w == 0 || h == 0) return Color.clear;
-			float fx = u * w - 0.5f, fy = v * h - 0.5f; int x0 = (int)Math.Floor(fx), y0 = (int)Math.Floor(fy); float tx = fx - x0, ty = fy - y0;
-			return Color.LerpUnclamped(Color.LerpUnclamped(Sample(x0, y0), Sample(x0 + 1, y0), tx), Color.LerpUnclamped(Sample(x0, y0 + 1), Sample(x0 + 1, y0 + 1), tx), ty);
-		}
 		public Color[] GetPixels() => ToColors(px);
-		public Color[] GetPixels(int miplevel) => GetPixels();
-		public Color[] GetPixels(int x, int y, int bw, int bh) => Region(x, y, bw, bh);
 		public Color32[] GetPixels32() => (Color32[])px.Clone();
-		public Color32[] GetPixels32(int miplevel) => GetPixels32();
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) px[y * w + x] = Store(c); }
 		public void SetPixels(Color[] colors) => SetPixels(0, 0, w, h, colors);
-		public void SetPixels(Color[] colors, int miplevel) => SetPixels(colors);
 		public void SetPixels(int x, int y, int bw, int bh, Color[] colors)
 		{
 			if (colors == null || colors.Length < bw * bh) throw new ArgumentException("Array size must be at least width*height");
 			for (int j = 0; j < bh; j++) for (int i = 0; i < bw; i++) px[(y + j) * w + x + i] = Store(colors[j * bw + i]);
 		}
-		public void SetPixels32(Color32[] colors) => SetPixels32(0, 0, w, h, colors);
-		public void SetPixels32(Color32[] colors, int miplevel) => SetPixels32(colors);
-		public void SetPixels32(int x, int y, int bw, int bh, Color32[] colors)
-		{
-			if (colors == null || colors.Length < bw * bh) throw new ArgumentException("Array size must be at least width*height");
-			for (int j = 0; j < bh; j++) for (int i = 0; i < bw; i++) px[(y + j) * w + x + i] = Store(colors[j * bw + i]);
-		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 		public bool Resize(int width, int height) { Alloc(width, height); return true; }
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; Alloc(width, height); return true; }
-		public bool Reinitialize(int width, int height) => Resize(width, height);
 		// Copies from RenderTexture.active (bottom-left origin), first drawn by the cameras that target it; with no active target the "screen" is black.
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
 		{
@@ -104,19 +69,6 @@ namespace UnityEngine
 				px[dy * w + dx] = Store(src != null && sx >= 0 && sy >= 0 && sx < src.w && sy < src.h ? src.px[sy * src.w + sx] : new Color32(0, 0, 0, 255));
 			}
 		}
-		public byte[] GetRawTextureData()
-		{
-			var b = new byte[px.Length * 4];
-			for (int i = 0; i < px.Length; i++) { b[i * 4] = px[i].r; b[i * 4 + 1] = px[i].g; b[i * 4 + 2] = px[i].b; b[i * 4 + 3] = px[i].a; }
-			return b;
-		}
-		public void LoadRawTextureData(byte[] data)
-		{
-			int bpp = format == TextureFormat.RGB24 ? 3 : format is TextureFormat.Alpha8 or TextureFormat.R8 ? 1 : 4;
-			if (data == null || data.Length < px.Length * bpp) throw new ArgumentException("LoadRawTextureData: not enough data provided (will result in overread).");
-			for (int i = 0; i < px.Length; i++)
-				px[i] = bpp == 4 ? new Color32(data[i * 4], data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3]) : bpp == 3 ? new Color32(data[i * 3], data[i * 3 + 1], data[i * 3 + 2], 255) : new Color32(data[i], data[i], data[i], data[i]);
-		}
 
 		public byte[] EncodeToPNG()
 		{
@@ -124,8 +76,6 @@ namespace UnityEngine
 			for (int y = 0; y < h; y++) for (int x = 0; x < w; x++) { var c = px[y * w + x]; b.SetPixel(new Pixel(c.r, c.g, c.b, c.a, false), x, h - 1 - y); }
 			using var ms = new MemoryStream(); b.Save(ms); return ms.ToArray();
 		}
-		public byte[] EncodeToJPG() => EncodeToPNG();
-		public byte[] EncodeToJPG(int quality) => EncodeToPNG();
 		// Decodes PNG bytes into this texture (resizing it); other data leaves it unchanged and returns false.
 		public bool LoadImage(byte[] data) => LoadImage(data, false);
 		public bool LoadImage(byte[] data, bool markNonReadable)
@@ -145,26 +95,10 @@ namespace UnityEngine
 		public static RenderTexture active { get; set; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-		public bool useMipMap { get; set; }
-		public int antiAliasing { get; set; } = 1;
-		bool created;
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { Alloc(width, height); this.depth = depth; this.format = format; }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite rw) : this(width, height, depth, format) { }
 		public override int width { get => w; set { Alloc(value, h); } }
 		public override int height { get => h; set { Alloc(w, value); } }
-		public bool Create() { created = true; return true; }
-		public bool IsCreated() => created;
-		public void Release() { created = false; }
-		public void DiscardContents() { }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) => new RenderTexture(width, height, depthBuffer);
-		public static void ReleaseTemporary(RenderTexture temp) { }
-	}
-
-	public static class Graphics
-	{
-		// Nothing is rendered: Blit copies the source's pixels (scaled) into the destination texture.
-		public static void Blit(Texture source, RenderTexture dest) { if (dest != null) dest.CopyScaled(source); }
 	}
 
 	public struct WebCamDevice
@@ -182,14 +116,8 @@ namespace UnityEngine
 		public int requestedHeight { get; set; }
 		public float requestedFPS { get; set; }
 		public bool isPlaying { get; private set; }
-		public int videoRotationAngle => 0;
-		public bool videoVerticallyMirrored => false;
-		public bool didUpdateThisFrame => isPlaying;
 		string loadedPath; DateTime loadedStamp;
 
-		public WebCamTexture() : this(DeviceName, 0, 0, 0) { }
-		public WebCamTexture(string deviceName) : this(deviceName, 0, 0, 0) { }
-		public WebCamTexture(int requestedWidth, int requestedHeight) : this(DeviceName, requestedWidth, requestedHeight, 0) { }
 		public WebCamTexture(int requestedWidth, int requestedHeight, int requestedFPS) : this(DeviceName, requestedWidth, requestedHeight, requestedFPS) { }
 		public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight) : this(deviceName, requestedWidth, requestedHeight, 0) { }
 		public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
@@ -218,23 +146,14 @@ namespace UnityEngine
 				for (int i = 0; i < px.Length; i++) px[i] = new Color32(128, 128, 128, 255);
 			}
 		}
-		public Color GetPixel(int x, int y) { if (isPlaying) Refresh(); return Sample(x, y); }
 		public Color[] GetPixels() { if (isPlaying) Refresh(); return ToColors(px); }
 		public Color[] GetPixels(int x, int y, int bw, int bh) { if (isPlaying) Refresh(); return Region(x, y, bw, bh); }
-		public Color32[] GetPixels32() { if (isPlaying) Refresh(); return (Color32[])px.Clone(); }
-		public Color32[] GetPixels32(Color32[] colors)
-		{
-			if (isPlaying) Refresh();
-			if (colors == null || colors.Length != px.Length) colors = new Color32[px.Length];
-			Array.Copy(px, colors, px.Length); return colors;
-		}
 	}
 
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Rect textureRect => rect;
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; } = 100f;
 		public Bounds bounds => new Bounds(new Vector3((rect.width / 2 - pivot.x) / pixelsPerUnit, (rect.height / 2 - pivot.y) / pixelsPerUnit, 0), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));

@@ -17,7 +17,6 @@ namespace UnityEngine
 		byte[] _bytes = new byte[0];
 		string _error;
 		Dictionary<string, string> _headers = new();
-		Texture2D _texture;
 		public string url { get; }
 		public WWW(string url)
 		{
@@ -57,9 +56,6 @@ namespace UnityEngine
 		// Frames run faster than real time: a frame that asks about a pending request gives it up to 30 ms of real time.
 		public bool isDone => task.IsCompleted || task.Wait(30);
 		bool IYieldWait.KeepWaiting => !isDone;
-		public float progress => isDone ? 1f : 0f;
-		public float uploadProgress => isDone ? 1f : 0f;
-		public int bytesDownloaded => isDone ? _bytes.Length : 0;
 		public string error { get { Wait(); return _error; } }
 		public byte[] bytes { get { Wait(); return _bytes; } }
 		public Dictionary<string, string> responseHeaders { get { Wait(); return _headers; } }
@@ -72,17 +68,13 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(b, skip, b.Length - skip);
 			}
 		}
-		public Texture2D texture { get { if (_texture == null) { _texture = new Texture2D(2, 2); LoadImageIntoTexture(_texture); } return _texture; } }
-		public Texture2D textureNonReadable => texture;
 		// Non-image data leaves an 8x8 placeholder, as Unity's "?" texture.
 		public void LoadImageIntoTexture(Texture2D tex)
 		{
 			if (tex == null) return;
 			if (!tex.LoadImage(bytes)) { tex.Resize(8, 8); var q = new Color[64]; for (int i = 0; i < 64; i++) q[i] = Color.red; tex.SetPixels(q); }
 		}
-		public AudioClip GetAudioClip(bool threeD = false) => AudioClip.Create(Path.GetFileNameWithoutExtension(url), 44100, 1, 44100, false);
 		public void Dispose() { }
 		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-		public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
 	}
 }
