@@ -122,20 +122,19 @@ public class PhotoTests
 		game.Do("tap ImportButton", "wait 4", "tap DecorationButton", "tap DecorationPanel/DecorationScrollView/0");
 		Sticker s = UnityEngine.Object.FindObjectOfType<Sticker>();
 		Assert.Equal(2f, s.transform.localScale.x);
-		EasyTouch.Raise(EasyTouch.EvtType.On_Twist, new Gesture { twistAngle = 30f });
+		game.Do("twist 30");
 		Assert.Equal(30f, s.transform.eulerAngles.z, 3);
-		for (int i = 0; i < 200; i++) EasyTouch.Raise(EasyTouch.EvtType.On_PinchOut, new Gesture { deltaPinch = 100f });
+		game.Do("pinch out 4");
 		Assert.InRange(s.transform.localScale.x, 7f, 8f);
-		for (int i = 0; i < 400; i++) EasyTouch.Raise(EasyTouch.EvtType.On_PinchIn, new Gesture { deltaPinch = 100f });
+		game.Do("pinch in 4");
 		Assert.InRange(s.transform.localScale.x, 1.2f, 2f);
-		EasyTouch.Raise(EasyTouch.EvtType.On_PinchEnd, new Gesture());
 		Assert.True(s.IsScaling);
 		game.Do("wait 1.2");
 		Assert.False(s.IsScaling);
 
 		game.Do("tap Done");
 		float z = s.transform.eulerAngles.z;
-		EasyTouch.Raise(EasyTouch.EvtType.On_Twist, new Gesture { twistAngle = 30f });
+		game.Do("twist 30");
 		Assert.Equal(z, s.transform.eulerAngles.z);
 		game.Do("tap Decoration0(Clone)", "tap Delete");
 		Assert.Null(UnityEngine.Object.FindObjectOfType<Sticker>());
