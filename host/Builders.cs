@@ -107,6 +107,12 @@ public static class B
 		return button;
 	}
 
+	/// <summary>The navigation bar's home button, on the game's NavUIController.</summary>
+	public static void HomeButton(Transform ui)
+	{
+		Button(Sprite(ui, "HomeButton", -450f, 330f, 80, 80).gameObject, NavUIController.Instance, "OnHomeButtonClicked");
+	}
+
 	public static Camera Camera(Transform parent, string name = "Main Camera", float x = 0f, float y = 1f, float z = -10f)
 	{
 		GameObject go = Go(name, parent, x, y, z);

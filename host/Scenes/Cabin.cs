@@ -10,8 +10,7 @@ public static partial class SceneBuilders
 	{
 		B.Camera(root);
 		Transform ui = B.Go("UI Root", root).transform;
-		NavUIController nav = B.Go("NavUI", ui).Add<NavUIController>();
-		B.Button(B.Sprite(ui, "HomeButton", -450f, 330f, 80, 80).gameObject, nav, "OnHomeButtonClicked");
+		B.HomeButton(ui);
 		// The book waits in the scene switched off; its button opens it (Pinbook.Show wakes it up).
 		Pinbook book = PinbookObject(ui);
 		B.Button(B.Sprite(ui, "PinbookButton", -200f, -250f, 160, 120).gameObject, book, "Show");

@@ -10,6 +10,7 @@ public static partial class SceneBuilders
 		Camera cam = B.Camera(root, "Main Camera", 0f, 0f, -10f);
 		cam.orthographic = true;
 		Object.Instantiate(Resources.Load<GameObject>("Prefabs/PhotoBooth/Capture"), root);
+		B.HomeButton(B.Go("NavUI", root).transform);
 	}
 }
 
