@@ -189,11 +189,21 @@ namespace UnityEngine
 					float dist = d.magnitude;
 					if (dist >= r) continue;
 					var n = dist > 1e-5f ? d / dist : Vector3.up;
+					// A centre inside a box leaves by the nearest face, as far as that face is deep.
+					if (dist <= 1e-5f && !(o is MeshCollider)) { n = NearestFace(o.bounds, c, out float depth); dist = -depth; }
 					rb.transform.position += n * (r - dist);
 					float vn = Vector3.Dot(rb.velocity, n);
 					if (vn < 0) rb.velocity -= n * vn;
 				}
 			}
+		}
+		static Vector3 NearestFace(Bounds b, Vector3 c, out float depth)
+		{
+			var faces = new[] { (Vector3.left, c.x - b.min.x), (Vector3.right, b.max.x - c.x), (Vector3.back, c.z - b.min.z),
+				(Vector3.forward, b.max.z - c.z), (Vector3.up, b.max.y - c.y), (Vector3.down, c.y - b.min.y) };
+			var face = faces.OrderBy(f => f.Item2).First();
+			depth = face.Item2;
+			return face.Item1;
 		}
 		static Vector3 ClosestOnMesh(MeshCollider m, Vector3 p)
 		{

@@ -1,6 +1,6 @@
 // Stand-in for the iTween plug-in (not in the repo): each call adds an iTween component to its target that waits "delay",
 // then eases the property ("time" or "speed", "easetype") over frames, calls onstart/onupdate/oncomplete by SendMessage
-// (on the "...target" object, with "...params"), and loops (loop/pingPong) or removes itself.
+// (on the "...target" object, with "...params"), and loops (loop/pingPong; each leg waits "delay" and calls onstart) or removes itself.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -64,7 +64,7 @@ public class iTween : MonoBehaviour
         // "from" tweens jump to the given value at once and go back to where the object was.
         if (method == "from") { Capture(); Vector3 t = v1; v1 = v0; v0 = t; Apply(v0); fromDone = true; }
     }
-    bool fromDone;
+    bool fromDone, looped;
 
     static T ParseEnum<T>(object o, T fallback) where T : struct
     {
@@ -114,7 +114,7 @@ public class iTween : MonoBehaviour
             waited += dt;
             if (waited < delay) return;
             running = waited - delay;
-            Begin();
+            if (looped) { isRunning = true; Callback("onstart", null); } else Begin();
             if (done) return;
         }
         else running += dt;
@@ -293,7 +293,8 @@ public class iTween : MonoBehaviour
         {
             if (loopType == LoopType.pingPong) reverse = !reverse;
             else if (type != "punch" && type != "value" && type != "audio") Apply(v0);
-            running = 0f;
+            // Each further leg waits "delay" again and calls onstart again.
+            isRunning = false; waited = 0f; looped = true;
         }
         Callback("oncomplete", null);
     }
