@@ -45,8 +45,6 @@ public static partial class PrefabBuilders
 		return go;
 	}
 
-	static UIWidget IdWidget(Transform parent, string name, float x = 0f, float y = 0f) => B.Go(name, parent, x, y).Add<UIWidget>();
-
 	/// <summary>The game's 3D camera, starting behind and above the view point it glides to, and an NGUI camera for the screen.</summary>
 	static (Camera cam3d, Camera ui, GameObject viewPoint) IdentifyCameras(Transform root)
 	{
@@ -73,20 +71,11 @@ public static partial class PrefabBuilders
 		Transform t = root.transform;
 		var cams = IdentifyCameras(t);
 		IdentifyDaldedorTutorial tutorial = root.Add<IdentifyDaldedorTutorial>();
-		UIWidget background = IdWidget(t, "TutorialBackground");
+		UIWidget background = Widget(t, "TutorialBackground");
 		B.Button(background.gameObject, tutorial, "OnBackgroundClick");
-		UIWidget left = IdWidget(t, "LeftCover", -420f, 0f), right = IdWidget(t, "RightCover", 420f, 0f);
+		UIWidget left = Widget(t, "LeftCover", -420f, 0f), right = Widget(t, "RightCover", 420f, 0f);
 		UISprite timer = B.Sprite(t, "TimerSprite", 0f, 330f, 400, 60);
-		var pages = new List<UIWidget>();
-		for (int i = 1; i <= 3; i++) pages.Add(IdWidget(background.transform, "Page" + i));
-		UIWidget nav = IdWidget(t, "PageNav", 0f, -250f);
-		var navButtons = new List<UISprite>();
-		for (int i = 1; i <= 3; i++)
-		{
-			UISprite button = B.Sprite(nav.transform, "PageButton" + i, (i - 2) * 60f, 0f, 40, 40);
-			B.Button(button.gameObject, tutorial, "OnPageBtnClick");
-			navButtons.Add(button);
-		}
+		var (pages, nav, navButtons) = TutorialPages(t, background, tutorial);
 		B.Button(B.Sprite(t, "TutorialPlayButton", 350f, -300f).gameObject, tutorial, "OnPlayBtnClicked");
 		UISprite cursor = B.Sprite(t, "Cursor", 100f, -50f, 200, 200);
 		tutorial.Set(new
@@ -94,7 +83,7 @@ public static partial class PrefabBuilders
 			_3dCamera = cams.cam3d, _cameraViewFromPoint = cams.viewPoint,
 			UICurrentTimeLabel = B.Label(left.transform, "CurrentTimeLabel"), UILiveCurrentTimeLabel = B.Label(left.transform, "LiveCurrentTimeLabel", "", 0f, -40f),
 			UIBestTimeLabel = B.Label(right.transform, "BestTimeLabel"), UILiveBestTimeLabel = B.Label(right.transform, "LiveBestTimeLabel", "", 0f, -40f),
-			_backgroundCoverContainer = background, _timerSprite = timer, _timerCalloutWidget = IdWidget(timer.transform, "TimerCallout", 0f, -60f),
+			_backgroundCoverContainer = background, _timerSprite = timer, _timerCalloutWidget = Widget(timer.transform, "TimerCallout", 0f, -60f),
 			_outsideCircleSprite = B.Sprite(cursor.transform, "OutsideCircle", 0f, 0f, 260, 260),
 			_leftCoverWidget = left, _rightCoverWidget = right, _bottomCoverSprite = B.Sprite(t, "BottomCover", 0f, -350f, 1024, 100),
 			_pageWidgets = pages, _navBtnSprites = navButtons, _navContainer = nav, _cursorSprite = cursor,
@@ -114,7 +103,7 @@ public static partial class PrefabBuilders
 		// The spyglass: reticle, glass, the find (inner) and catch (outer) progress rings, and the detection circle.
 		UISprite reticle = B.Sprite(ui, "Spyglass", 0f, 0f, 800, 800);
 		UISprite outerRing = B.Sprite(reticle.transform, "OuterRing", 0f, 0f, 820, 820);
-		UIWidget left = IdWidget(ui, "LeftCover", -420f, 0f), right = IdWidget(ui, "RightCover", 420f, 0f);
+		UIWidget left = Widget(ui, "LeftCover", -420f, 0f), right = Widget(ui, "RightCover", 420f, 0f);
 		var balls = new UISprite[6];
 		for (int i = 0; i < balls.Length; i++) balls[i] = B.Sprite(right.transform, "CaughtBall" + (i + 1), 0f, 200f - i * 60f, 50, 50);
 		var countdown = new List<GameObject> { B.Go("CountdownGo", ui, 0f, 100f) };
@@ -122,9 +111,9 @@ public static partial class PrefabBuilders
 		for (int i = 1; i <= 3; i++) countdown.Add(B.Sprite(ui, "Countdown" + i, 0f, 100f).gameObject);
 		UITexture gameOver = B.Go("GameOverTexture", ui, 0f, 100f).Add<UITexture>(), success = B.Go("SuccessTexture", ui, 0f, 100f).Add<UITexture>();
 		success.gameObject.SetActive(false);
-		UIWidget frame = IdWidget(ui, "CaptureModeFrame"), innerFrame = IdWidget(frame.transform, "CaptureModeInnerFrame");
+		UIWidget frame = Widget(ui, "CaptureModeFrame"), innerFrame = Widget(frame.transform, "CaptureModeInnerFrame");
 		innerFrame.width = 600;
-		UIWidget info = IdWidget(ui, "DaldedorInfo", 0f, -200f), infoRings = IdWidget(info.transform, "DaldedorAndRings", 0f, 120f);
+		UIWidget info = Widget(ui, "DaldedorInfo", 0f, -200f), infoRings = Widget(info.transform, "DaldedorAndRings", 0f, 120f);
 		UISprite typeSprite = B.Sprite(info.transform, "InfoTypeSprite", 0f, -60f, 300, 40), nameSprite = B.Sprite(info.transform, "InfoNameSprite", 0f, 0f, 300, 40);
 		root.Add<IdentifyDaldedorManager>(new
 		{

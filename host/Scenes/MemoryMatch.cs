@@ -138,16 +138,7 @@ public static partial class PrefabBuilders
 		MemoryMatchTutorial tutorial = root.Add<MemoryMatchTutorial>();
 		UIWidget background = Widget(t, "TutorialBackground");
 		B.Button(background.gameObject, tutorial, "OnBackgroundClick");
-		var pages = new List<UIWidget>();
-		for (int i = 1; i <= 3; i++) pages.Add(Widget(background.transform, "Page" + i, 0f, 200f));
-		UIWidget nav = Widget(t, "PageNav", 0f, -250f);
-		var navButtons = new List<UISprite>();
-		for (int i = 1; i <= 3; i++)
-		{
-			UISprite button = B.Sprite(nav.transform, "PageButton" + i, (i - 2) * 60f, 0f, 40, 40);
-			B.Button(button.gameObject, tutorial, "OnPageBtnClick");
-			navButtons.Add(button);
-		}
+		var (pages, nav, navButtons) = TutorialPages(t, background, tutorial, 200f);
 		B.Button(B.Sprite(nav.transform, "TutorialPlayButton", 350f, -50f).gameObject, tutorial, "OnPlayBtnClicked");
 		tutorial.Set(new
 		{

@@ -17,6 +17,22 @@ public static partial class PrefabBuilders
 
 	static UIWidget Widget(Transform parent, string name, float x = 0f, float y = 0f) => B.Go(name, parent, x, y).Add<UIWidget>();
 
+	/// <summary>A tutorial's three pages on its background, and the page buttons that turn them.</summary>
+	internal static (List<UIWidget> pages, UIWidget nav, List<UISprite> navButtons) TutorialPages(Transform t, UIWidget background, MonoBehaviour tutorial, float pageY = 0f)
+	{
+		var pages = new List<UIWidget>();
+		for (int i = 1; i <= 3; i++) pages.Add(Widget(background.transform, "Page" + i, 0f, pageY));
+		UIWidget nav = Widget(t, "PageNav", 0f, -250f);
+		var navButtons = new List<UISprite>();
+		for (int i = 1; i <= 3; i++)
+		{
+			UISprite button = B.Sprite(nav.transform, "PageButton" + i, (i - 2) * 60f, 0f, 40, 40);
+			B.Button(button.gameObject, tutorial, "OnPageBtnClick");
+			navButtons.Add(button);
+		}
+		return (pages, nav, navButtons);
+	}
+
 	/// <summary>Buttons handing the screen on to the ActivityManager through the root's ActivityScene.</summary>
 	static void SceneButton(GameObject button, GameObject root, string method) => B.Button(button, root.GetComponent<ActivityScene>(), method);
 
@@ -94,16 +110,7 @@ public static partial class PrefabBuilders
 		B.Button(background.gameObject, tutorial, "OnBackgroundClick");
 		UIWidget left = Widget(t, "LeftCover", -420f, 0f), right = Widget(t, "RightCover", 420f, 0f);
 		UISprite timer = B.Sprite(t, "TimerSprite", 0f, 330f, 400, 60);
-		var pages = new List<UIWidget>();
-		for (int i = 1; i <= 3; i++) pages.Add(Widget(background.transform, "Page" + i));
-		UIWidget nav = Widget(t, "PageNav", 0f, -250f);
-		var navButtons = new List<UISprite>();
-		for (int i = 1; i <= 3; i++)
-		{
-			UISprite button = B.Sprite(nav.transform, "PageButton" + i, (i - 2) * 60f, 0f, 40, 40);
-			B.Button(button.gameObject, tutorial, "OnPageBtnClick");
-			navButtons.Add(button);
-		}
+		var (pages, nav, navButtons) = TutorialPages(t, background, tutorial);
 		B.Button(B.Sprite(t, "TutorialPlayButton", 350f, -300f).gameObject, tutorial, "OnPlayBtnClicked");
 		tutorial.Set(new
 		{
