@@ -71,24 +71,13 @@ public static partial class PrefabBuilders
 		Transform t = root.transform;
 		var cams = IdentifyCameras(t);
 		IdentifyDaldedorTutorial tutorial = root.Add<IdentifyDaldedorTutorial>();
-		UIWidget background = Widget(t, "TutorialBackground");
-		B.Button(background.gameObject, tutorial, "OnBackgroundClick");
-		UIWidget left = Widget(t, "LeftCover", -420f, 0f), right = Widget(t, "RightCover", 420f, 0f);
-		UISprite timer = B.Sprite(t, "TimerSprite", 0f, 330f, 400, 60);
-		var (pages, nav, navButtons) = TutorialPages(t, background, tutorial);
-		B.Button(B.Sprite(t, "TutorialPlayButton", 350f, -300f).gameObject, tutorial, "OnPlayBtnClicked");
+		List<UIWidget> pages = TimedTutorial(t, tutorial);
 		UISprite cursor = B.Sprite(t, "Cursor", 100f, -50f, 200, 200);
 		tutorial.Set(new
 		{
 			_3dCamera = cams.cam3d, _cameraViewFromPoint = cams.viewPoint,
-			UICurrentTimeLabel = B.Label(left.transform, "CurrentTimeLabel"), UILiveCurrentTimeLabel = B.Label(left.transform, "LiveCurrentTimeLabel", "", 0f, -40f),
-			UIBestTimeLabel = B.Label(right.transform, "BestTimeLabel"), UILiveBestTimeLabel = B.Label(right.transform, "LiveBestTimeLabel", "", 0f, -40f),
-			_backgroundCoverContainer = background, _timerSprite = timer, _timerCalloutWidget = Widget(timer.transform, "TimerCallout", 0f, -60f),
-			_outsideCircleSprite = B.Sprite(cursor.transform, "OutsideCircle", 0f, 0f, 260, 260),
-			_leftCoverWidget = left, _rightCoverWidget = right, _bottomCoverSprite = B.Sprite(t, "BottomCover", 0f, -350f, 1024, 100),
-			_pageWidgets = pages, _navBtnSprites = navButtons, _navContainer = nav, _cursorSprite = cursor,
+			_outsideCircleSprite = B.Sprite(cursor.transform, "OutsideCircle", 0f, 0f, 260, 260), _cursorSprite = cursor,
 			_page1SpyglassLabel = B.Label(pages[0].transform, "Page1Label"), _page2SpyglassLabel = B.Label(pages[1].transform, "Page2Label"),
-			_page3TimerLabel = B.Label(pages[2].transform, "Page3TimerLabel", "", 0f, 100f), _page3DaldedorLabel = B.Label(pages[2].transform, "Page3DaldedorLabel"),
 		});
 		return root;
 	}

@@ -17,6 +17,28 @@ public static partial class PrefabBuilders
 
 	static UIWidget Widget(Transform parent, string name, float x = 0f, float y = 0f) => B.Go(name, parent, x, y).Add<UIWidget>();
 
+	/// <summary>A timed game's tutorial frame, set on the tutorial: the background a tap turns the page on, the covers with
+	/// the time labels, the timer, the three pages with their buttons and the play button. Returns the pages.</summary>
+	internal static List<UIWidget> TimedTutorial(Transform t, MonoBehaviour tutorial)
+	{
+		UIWidget background = Widget(t, "TutorialBackground");
+		B.Button(background.gameObject, tutorial, "OnBackgroundClick");
+		UIWidget left = Widget(t, "LeftCover", -420f, 0f), right = Widget(t, "RightCover", 420f, 0f);
+		UISprite timer = B.Sprite(t, "TimerSprite", 0f, 330f, 400, 60);
+		var (pages, nav, navButtons) = TutorialPages(t, background, tutorial);
+		B.Button(B.Sprite(t, "TutorialPlayButton", 350f, -300f).gameObject, tutorial, "OnPlayBtnClicked");
+		tutorial.Set(new
+		{
+			UICurrentTimeLabel = B.Label(left.transform, "CurrentTimeLabel"), UILiveCurrentTimeLabel = B.Label(left.transform, "LiveCurrentTimeLabel", "", 0f, -40f),
+			UIBestTimeLabel = B.Label(right.transform, "BestTimeLabel"), UILiveBestTimeLabel = B.Label(right.transform, "LiveBestTimeLabel", "", 0f, -40f),
+			_backgroundCoverContainer = background, _timerSprite = timer, _timerCalloutWidget = Widget(timer.transform, "TimerCallout", 0f, -60f),
+			_leftCoverWidget = left, _rightCoverWidget = right, _bottomCoverSprite = B.Sprite(t, "BottomCover", 0f, -350f, 1024, 100),
+			_pageWidgets = pages, _navBtnSprites = navButtons, _navContainer = nav,
+			_page3TimerLabel = B.Label(pages[2].transform, "Page3TimerLabel", "", 0f, 100f), _page3DaldedorLabel = B.Label(pages[2].transform, "Page3DaldedorLabel"),
+		});
+		return pages;
+	}
+
 	/// <summary>A tutorial's three pages on its background, and the page buttons that turn them.</summary>
 	internal static (List<UIWidget> pages, UIWidget nav, List<UISprite> navButtons) TutorialPages(Transform t, UIWidget background, MonoBehaviour tutorial, float pageY = 0f)
 	{
@@ -106,22 +128,11 @@ public static partial class PrefabBuilders
 		GameObject daldedor = B.Go("TutorialDaldedor", t, -5.8f, 0.8f, 2f);
 		GameObject inner = Mesh("DaldedorQuad", daldedor.transform, 0f, 0f, 0f, new Vector3(1.5f, 1.5f, 0.01f));
 		PokeCaptureTutorial tutorial = root.Add<PokeCaptureTutorial>();
-		UIWidget background = Widget(t, "TutorialBackground");
-		B.Button(background.gameObject, tutorial, "OnBackgroundClick");
-		UIWidget left = Widget(t, "LeftCover", -420f, 0f), right = Widget(t, "RightCover", 420f, 0f);
-		UISprite timer = B.Sprite(t, "TimerSprite", 0f, 330f, 400, 60);
-		var (pages, nav, navButtons) = TutorialPages(t, background, tutorial);
-		B.Button(B.Sprite(t, "TutorialPlayButton", 350f, -300f).gameObject, tutorial, "OnPlayBtnClicked");
+		List<UIWidget> pages = TimedTutorial(t, tutorial);
 		tutorial.Set(new
 		{
 			PokeBall = Ball(t).GetComponent<PokeBall>(), GrassFront = stage.front, GrassBack = stage.back, Camera = stage.rig,
-			UICurrentTimeLabel = B.Label(left.transform, "CurrentTimeLabel"), UILiveCurrentTimeLabel = B.Label(left.transform, "LiveCurrentTimeLabel", "", 0f, -40f),
-			UIBestTimeLabel = B.Label(right.transform, "BestTimeLabel"), UILiveBestTimeLabel = B.Label(right.transform, "LiveBestTimeLabel", "", 0f, -40f),
-			_backgroundCoverContainer = background, _timerSprite = timer, _timerCalloutWidget = Widget(timer.transform, "TimerCallout", 0f, -60f),
-			_leftCoverWidget = left, _rightCoverWidget = right, _bottomCoverSprite = B.Sprite(t, "BottomCover", 0f, -350f, 1024, 100),
-			_pageWidgets = pages, _navBtnSprites = navButtons, _navContainer = nav,
 			_page1DaldedorLabel = B.Label(pages[0].transform, "Page1Label"), _page2ThrowLabel = B.Label(pages[1].transform, "Page2Label"),
-			_page3TimerLabel = B.Label(pages[2].transform, "Page3TimerLabel", "", 0f, 100f), _page3DaldedorLabel = B.Label(pages[2].transform, "Page3DaldedorLabel"),
 			_page3UltraballLabel = B.Label(pages[2].transform, "Page3UltraballLabel", "", 0f, -100f),
 			_daldedorTarget = daldedor, _daldedorInnerTarget = inner,
 			_pokeballStartingPosition = stage.start, _pokeballLaunchingPosition = stage.launch,

@@ -76,6 +76,15 @@ public static partial class PrefabBuilders
 
 	// ---- Shadow quiz ----
 
+	/// <summary>The tent the shadow quiz's camera flies to, for its game and its tutorial.</summary>
+	static object ShadowView(Transform t) => new
+	{
+			_3dCam = Camera3D(t, 0f, 2f, -20f),
+			_introPath = Points(t, "IntroPath", new Vector3(0f, 2f, -20f), new Vector3(3f, 2f, -10f), new Vector3(0f, 2f, -5f)),
+			_cameraLookPoint = B.Go("CameraLookPoint", t, 0f, 2f, 0f).transform,
+			_tentCenter = B.Go("TentCenter", t, 0f, 2f, 10f).transform,
+	};
+
 	[Builds("Prefabs/GuessDaldedor/Game")]
 	static GameObject ShadowGame()
 	{
@@ -85,15 +94,12 @@ public static partial class PrefabBuilders
 		B.Go("Tent", geo.transform, 0f, 0f, 10f);
 		QuizGame game = root.Add<QuizGame>();
 		game.Set(Hud(t));
+		game.Set(ShadowView(t));
 		game.Set(new
 		{
-			_3dCam = Camera3D(t, 0f, 2f, -20f),
 			_daldedorRenderer = Renderer(t, "DaldedorShadow", 0f, 2f, 10f),
 			_quizTime = 30f, _revealTime = 4f,
 			_correctCheckSprite = B.Sprite(t, "CorrectCheck"), _incorrectXSprite = B.Sprite(t, "IncorrectX"),
-			_introPath = Points(t, "IntroPath", new Vector3(0f, 2f, -20f), new Vector3(3f, 2f, -10f), new Vector3(0f, 2f, -5f)),
-			_cameraLookPoint = B.Go("CameraLookPoint", t, 0f, 2f, 0f).transform,
-			_tentCenter = B.Go("TentCenter", t, 0f, 2f, 10f).transform,
 			_buttonCount = 3,
 		});
 		return root;
@@ -118,6 +124,7 @@ public static partial class PrefabBuilders
 			buttons.Add(B.Sprite(t, "TutorialButton" + (i + 1), (i - 1) * 300f, -280f, 250, 120));
 			names[i] = B.Label(buttons[i].transform, "TutorialAnswer" + (i + 1));
 		}
+		tutorial.Set(ShadowView(t));
 		tutorial.Set(new
 		{
 			_backgroundCoverContainer = B.Go("BackgroundCover", t).Add<UIWidget>(),
@@ -128,10 +135,6 @@ public static partial class PrefabBuilders
 			_timerSprite = B.Sprite(t, "TutorialTimer", 0f, 330f, 600, 30),
 			_buttonSprites = buttons,
 			_daldedorShadowWidget = B.Go("DaldedorShadow", t).Add<UIWidget>(),
-			_3dCam = Camera3D(t, 0f, 2f, -20f),
-			_introPath = Points(t, "IntroPath", new Vector3(0f, 2f, -20f), new Vector3(3f, 2f, -10f), new Vector3(0f, 2f, -5f)),
-			_cameraLookPoint = B.Go("CameraLookPoint", t, 0f, 2f, 0f).transform,
-			_tentCenter = B.Go("TentCenter", t, 0f, 2f, 10f).transform,
 			_playBtnSprite = PlayButton(t, tutorial, "OnPlayBtnClicked"),
 			_pokeLabel1 = names[0], _pokeLabel2 = names[1], _pokeLabel3 = names[2],
 			_UIRoot = root,
