@@ -1,5 +1,6 @@
 // Stand-in for the parts every activity scene shares in Unity: the camera, the ActivityManager with
-// its screen prefabs, the stage choice, the counselor's intro, the counselors and the effects.
+// its screen prefabs, the stage choice, the navigation bar's home button, the counselor's intro, the
+// counselors and the effects.
 using UnityEngine;
 
 public static partial class SceneBuilders
@@ -34,6 +35,7 @@ public static partial class SceneBuilders
 		if (Scenes.TryGetValue(scene + "/Set", out var set)) set.Invoke(null, new object[] { root });
 		Activity(root, p + "Tutorial", p + "Game", p + "Completion", p + "Awards", a.baseName == null ? p + "Intro" : null);
 		if (a.baseName != null) StageChoice(root, a.baseName, p + "Intro", scene == "MemoryMatch");
+		B.HomeButton(B.Go("NavUI", root).transform);
 	}
 
 	static ActivityScene Screen(string path) => path == null ? null : Resources.Load<ActivityScene>(path);

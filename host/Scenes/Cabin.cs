@@ -1,5 +1,5 @@
-// Stand-in for the "CounselorCabin" Unity scene: the home button and the pin book (pins tab, rewards tab,
-// completion bar and the pin details modal), with their inspector values.
+// Stand-in for the "CounselorCabin" Unity scene: the home button, the cabin's buttons, and the prefabs of its
+// pin book (pins tab, rewards tab, completion bar and the pin details modal) and photo book, with their inspector values.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,15 +11,33 @@ public static partial class SceneBuilders
 		B.Camera(root);
 		Transform ui = B.Go("UI Root", root).transform;
 		B.HomeButton(ui);
-		// The book waits in the scene switched off; its button opens it (Pinbook.Show wakes it up).
-		Pinbook book = PinbookObject(ui);
-		B.Button(B.Sprite(ui, "PinbookButton", -200f, -250f, 160, 120).gameObject, book, "Show");
+		GameObject buttons = B.Go("CabinButtons", ui);
+		CabinController cabin = ui.gameObject.Add<CabinController>(new
+		{
+			CabinButtons = buttons,
+			PinbookPrefab = Resources.Load<Pinbook>("Prefabs/Cabin/Pinbook"),
+			PhotobookPrefab = Resources.Load<Photobook>("Prefabs/Cabin/Photobook"),
+		});
+		B.Button(B.Sprite(buttons.transform, "PinbookButton", -200f, -250f, 160, 120).gameObject, cabin, "OpenPinbook");
+		B.Button(B.Sprite(buttons.transform, "PhotobookButton", 0f, -250f, 160, 120).gameObject, cabin, "OpenPhotobook");
+		B.Button(B.Sprite(buttons.transform, "CardScannerButton", 200f, -250f, 160, 120).gameObject, cabin, "OpenCardScanner");
+	}
+}
+
+public static partial class PrefabBuilders
+{
+	[Builds("Prefabs/Cabin/Photobook")]
+	static GameObject CabinPhotobook()
+	{
+		GameObject book = Screen("PhotobookScene");
+		Photobook(book, null);
+		return book;
 	}
 
-	static Pinbook PinbookObject(Transform parent)
+	[Builds("Prefabs/Cabin/Pinbook")]
+	static GameObject Pinbook()
 	{
-		GameObject go = B.Go("Pinbook", parent);
-		go.SetActive(false);
+		GameObject go = B.Go("Pinbook", null);
 		Pinbook book = go.Add<Pinbook>();
 		UIWidget Widget(Transform p, string name, float y = 0f) => B.Go(name, p, 0f, y).Add<UIWidget>();
 		UISprite Btn(Transform p, string name, string method, float x, float y)
@@ -88,7 +106,7 @@ public static partial class SceneBuilders
 			_rewardsPrevPageSprite = Btn(rewardsWidget.transform, "RewardsPrevPage", "OnRewardsPrevPageBtnClick", -450f, 0f),
 			_rewardsNextPageSprite = Btn(rewardsWidget.transform, "RewardsNextPage", "OnRewardsNextPageBtnClick", 450f, 0f),
 		});
-		return book;
+		return go;
 	}
 
 	/// <summary>An award's panel: title, best score or time (timed for the activities after the three quizzes), three medals.</summary>

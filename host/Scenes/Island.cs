@@ -30,6 +30,10 @@ public static partial class SceneBuilders
 		UISprite pins = B.Sprite(ui, "PinsPanel", 0f, -120f, 300, 100);
 		B.Button(trainer.gameObject, zoom, "PlayTrainer");
 		B.Button(play.gameObject, zoom, "PlayActivity");
+		IslandController island = root.gameObject.Add<IslandController>(new { ZoomUI = zoom });
+		// The click eater covers the screen outside the zoom UI; a tap on it leaves the zoom.
+		GameObject clickEater = B.Sprite(ui, "BuildingZoomUIClickEater", 0f, 0f, 1024, 768).gameObject;
+		B.Button(clickEater, island, "ZoomOut");
 		zoom.Set(new
 		{
 			ActivityTitlePanel = titlePanel,
@@ -40,9 +44,8 @@ public static partial class SceneBuilders
 			PinsPanelLabel = B.Label(pins.transform, "PinsPanelLabel"),
 			_trainerButtonHighlight = B.Sprite(trainer.transform, "TrainerButtonHighlight"),
 			_playButtonHighlight = B.Sprite(play.transform, "PlayButtonHighlight"),
-			BuildingZoomUIClickEater = B.Go("BuildingZoomUIClickEater", ui).transform,
+			BuildingZoomUIClickEater = clickEater.transform,
 		});
-		root.gameObject.Add<IslandController>(new { ZoomUI = zoom });
 		for (int i = 0; i < Buildings.Length; i++)
 		{
 			var b = Buildings[i];
@@ -54,6 +57,8 @@ public static partial class SceneBuilders
 			{
 				SceneToLoad = b.scene, LocalizationPrefix = b.title.Replace("Title", ""), ActivityTitle = b.title, PinsActive = b.pins,
 				SmallHitBoxRadius = 3f, LargeHitBoxRadius = 5f,
+				BuildingSparkle = B.Go("BuildingSparkle", building.transform).Add<ParticleSystem>(new { playOnAwake = false }),
+				NightLights = new[] { B.Go("NightLight", building.transform, 0f, 12f, 0f).Add<Light>() },
 			});
 		}
 	}

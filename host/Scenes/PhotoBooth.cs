@@ -162,6 +162,7 @@ public static partial class PrefabBuilders
 		});
 	}
 
+	/// <summary>The photo book; the cabin's has no camera screen (capture null) and shows the counselor's back button.</summary>
 	static void Photobook(GameObject root, GameObject capture)
 	{
 		Transform t = root.transform;
@@ -189,7 +190,7 @@ public static partial class PrefabBuilders
 		pb.Set(new
 		{
 			_bookSprite = bookSprite, _modalWidget = modal, _photoItemList = slots,
-			CameraScene = capture.GetComponent<ActivityScene>(),
+			CameraScene = capture?.GetComponent<ActivityScene>(),
 			_daldedorPageLabel = B.Label(bookSprite.transform, "PageLabel"),
 			_daldedorPrevPageSprite = Btn(bookSprite.transform, "PrevPageButton", pb, "OnDaldedorPrevPageBtnClick"),
 			_daldedorNextPageSprite = Btn(bookSprite.transform, "NextPageButton", pb, "OnDaldedorNextPageBtnClick"),
@@ -198,7 +199,7 @@ public static partial class PrefabBuilders
 			_savedConfirm = B.Label(saved.transform, "SavedConfirm"),
 			_deleteTitleLabel = B.Label(delete.transform, "DeleteTitle"), _deleteContentLabel = B.Label(delete.transform, "DeleteContent"),
 			_deleteConfirm = B.Label(delete.transform, "DeleteConfirm"), _deleteCancel = B.Label(delete.transform, "DeleteCancel"),
-			_topBtnSprite = top, _topBtnSprite2 = B.Sprite(t, "TopButtonCabin"), _topBackgroundSprite = B.Sprite(t, "TopBackground"),
+			_topBtnSprite = top, _topBtnSprite2 = Btn(t, "TopButtonCabin", pb, "ReturnToCamera"), _topBackgroundSprite = B.Sprite(t, "TopBackground"),
 			_modalSaved = saved, _modalDelete = delete,
 		});
 	}
