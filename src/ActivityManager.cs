@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class ActivityManager : MonoBehaviour
 {
-	public enum GameEnvironmentType { Grass, Rock, Water, Fire }
+	public enum GameEnvironmentType { Grass, Rock, Water }
 
 	public enum ActivityScreen { Intro, Tutorial, Game, Completion, Awards }
 
@@ -30,11 +30,6 @@ public class ActivityManager : MonoBehaviour
 	public static ActivityManager Instance { get; private set; }
 
 	public GameEnvironmentType EnvironmentType { get; set; }
-
-	public ActivityScreen CurrentScreen
-	{
-		get { return _currentScreen; }
-	}
 
 	private void Awake()
 	{

@@ -14,7 +14,6 @@ public class IslandController : MonoBehaviour
 	{
 		string scene = SceneManager.GetActiveScene().name;
 		(BGAudio.Instance != null ? BGAudio.Instance : BGAudio.CreateBGAudio()).InitBackgroundAudio(scene);
-		Singleton<AnalyticsHelper>.Instance.LogScreen(scene);
 	}
 
 	void OnEnable()

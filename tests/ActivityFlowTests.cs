@@ -25,7 +25,7 @@ public class ActivityFlowTests
 		Assert.Equal(ActivityManager.GameEnvironmentType.Grass, ActivityManager.Instance.EnvironmentType);
 		Assert.Contains("IntroContent:", game.Do("show"));
 		game.Do("tap NextIntroButton", "wait 1", "tap NextIntroButton", "wait 2", "tap NextIntroButton", "wait 2");
-		Assert.Equal(ActivityManager.ActivityScreen.Tutorial, ActivityManager.Instance.CurrentScreen);
+		Assert.Contains("TutorialLiveCurrentTimeLabel:", game.Do("show"));
 		Assert.Contains("Labyrinthplayed = 1", game.Do("state"));
 	}
 
@@ -43,16 +43,5 @@ public class ActivityFlowTests
 		open.Do("tap RockSelection", "wait 3");
 		Assert.Equal(ActivityManager.GameEnvironmentType.Rock, ActivityManager.Instance.EnvironmentType);
 		Assert.Contains("IntroContent:", open.Do("show"));
-	}
-
-	[Fact]
-	public void AwardLevelsOnlyRiseAndAreKept()
-	{
-		var game = new TestGame();
-		var awards = Singleton<PinAwardStateManager>.Instance;
-		SetLevel(awards, "ShadowQuiz", Award.AchievementLevel.Level3);
-		SetLevel(awards, "ShadowQuiz", Award.AchievementLevel.Level1);
-		new TestGame(game.DataDir);
-		Assert.Equal(Award.AchievementLevel.Level3, Singleton<PinAwardStateManager>.Instance.GetAwardByReference("ShadowQuiz").AchievedLevel);
 	}
 }

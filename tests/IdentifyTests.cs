@@ -17,7 +17,7 @@ public class IdentifyTests
 		game.Do("swipe left", "wait 1", "swipe left", "wait 1");
 		Assert.Contains("Page3TimerLabel:", game.Do("show"));
 		game.Do("tap TutorialPlayButton", "wait 3", "wait 5.5");
-		Assert.Equal(ActivityManager.ActivityScreen.Game, ActivityManager.Instance.CurrentScreen);
+		Assert.Contains("LiveCurrentTimeLabel: 0:0", game.Do("show"));   // the game's clock runs
 		return game;
 	}
 

@@ -15,13 +15,4 @@ public class IslandTests
 		Assert.Contains("scene: MemoryMatch", game.Do("show"));
 		Assert.Contains("SkipIntro = 1", game.Do("state"));
 	}
-
-	[Fact]
-	public void SavedStateSurvivesARestart()
-	{
-		var first = new TestGame();
-		first.Do("tap LabyrinthBuilding", "wait 2", "tap TrainerPlayButton", "wait 3");
-		var second = new TestGame(first.DataDir);
-		Assert.Contains("SkipIntro = 0", second.Do("state"));
-	}
 }

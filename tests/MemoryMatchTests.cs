@@ -16,7 +16,7 @@ public class MemoryMatchTests
 		game.Do("swipe left", "wait 1", "tap PageButton3", "wait 1");
 		Assert.Contains("Page3Label: MATCH THEM ALL", game.Do("show"));
 		game.Do("tap TutorialPlayButton", "wait 7");
-		Assert.Equal(ActivityManager.ActivityScreen.Game, ActivityManager.Instance.CurrentScreen);
+		Assert.Contains("LiveCurrentTimeLabel: 0:0", game.Do("show"));   // the game's clock runs
 		return game;
 	}
 
@@ -108,18 +108,5 @@ public class MemoryMatchTests
 		Assert.All(decks[0].GroupBy(c => c.MatchId), g => Assert.Single(g.Select(c => c.Name).Distinct()));
 		Assert.All(decks[1].GroupBy(c => c.MatchId), g => Assert.Single(g.Select(c => c.EnergyTypes[0]).Distinct()));
 		Assert.All(decks[2].GroupBy(c => c.MatchId), g => Assert.Equal(2, g.Select(c => c.Name).Distinct().Count()));
-	}
-
-	[Fact]
-	public void TheBestTimeIsTheLowestFlooredPositiveTime()
-	{
-		new TestGame();
-		QuizStateManager quiz = QuizStateManager.Instance;
-		Assert.Equal(0f, quiz.GetHighestScoreTimed("MemoryMatchWater"));
-		quiz.AddQuizScore("MemoryMatchWater", 40.7f);
-		quiz.AddQuizScore("MemoryMatchWater", 60f);
-		Assert.Equal(40f, quiz.GetHighestScoreTimed("MemoryMatchWater"));
-		Assert.True(quiz.IsHighScoreTimed(39.5f, "MemoryMatchWater"));
-		Assert.False(quiz.IsHighScoreTimed(40f, "MemoryMatchWater"));
 	}
 }

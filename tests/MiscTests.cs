@@ -77,11 +77,13 @@ public class MiscTests
 	{
 		ADBMobile.Calls.Clear();
 		var first = new TestGame();
-		string id = Regex.Match(first.Do("state"), "DeviceGUID = (.*)").Groups[1].Value.Trim();
+		first.Do("tap CabinBuilding", "wait 2", "tap ActivityPlayButton", "wait 3", "tap PinbookButton", "wait 1");
 		first.Do("scene DebugConsole", "twist", "tap Cave Tests", "tap Unlock Legendaries");
 		Singleton<AnalyticsHelper>.Instance.TrackUserState("Debug");
+		string id = Regex.Match(first.Do("state"), "DeviceGUID = (.*)").Groups[1].Value.Trim();
+		Assert.NotEqual("", id);
 		Assert.Contains($"DeviceGUID = {id}", new TestGame(first.DataDir).Do("state"));
-		Assert.Contains(ADBMobile.Calls, c => c.Kind == "TrackAction" && c.Name == "Island" && (string)c.Data["Language"] == "en-US");
+		Assert.Contains(ADBMobile.Calls, c => c.Kind == "TrackAction" && c.Name == "CounselorCabin:Pinbook" && (string)c.Data["Language"] == "en-US");
 		Assert.Contains(ADBMobile.Calls, c => c.Kind == "TrackAction" && c.Name.StartsWith("PinAchieved:") && (string)c.Data["ClientID"] == id);
 		Assert.Contains(ADBMobile.Calls, c => c.Kind == "TrackState" && c.Name == "Debug" && (string)c.Data["ClientID"] == id);
 	}

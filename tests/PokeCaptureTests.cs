@@ -18,7 +18,7 @@ public class PokeCaptureTests
 		game.Do("swipe left", "wait 1", "tap PageButton3", "wait 1");
 		Assert.Contains("Page3UltraballLabel:", game.Do("show"));
 		game.Do("tap TutorialPlayButton", "wait 8");
-		Assert.Equal(ActivityManager.ActivityScreen.Game, ActivityManager.Instance.CurrentScreen);
+		Assert.Contains("LiveCurrentTimeLabel: 0:0", game.Do("show"));   // the game's clock runs
 		return game;
 	}
 
@@ -28,7 +28,7 @@ public class PokeCaptureTests
 	public void CatchingEveryTargetGrantsTheirPinsAndAMedalByTime()
 	{
 		var game = InGame();
-		for (int i = 0; i < 60 && ActivityManager.Instance.CurrentScreen == ActivityManager.ActivityScreen.Game; i++) game.Do(Throw, "wait 1");
+		for (int i = 0; i < 60 && game.Do("show").Contains("LiveCurrentTimeLabel"); i++) game.Do(Throw, "wait 1");
 		game.Do("wait 3");
 		string completion = game.Do("show");
 		Assert.Contains("CompletionTitle: YOU GOT 6 PINS", completion);

@@ -13,6 +13,9 @@ public class QuizTests
 		return "button" + ((right ? correct : (correct + 1) % 3) + 1);
 	}
 
+	/// <summary>The energy quiz's prompt: the energy icon on the tube the creature floats down.</summary>
+	static string TubeIcon() => GameHost.Find("TubeEnergy").GetComponent<UISprite>().spriteName;
+
 	/// <summary>Island, the building, Play, the first-visit tutorial and its Play, the countdown: the first question is up.</summary>
 	static TestGame Start(string building)
 	{
@@ -75,9 +78,11 @@ public class QuizTests
 	public void EnergyQuizPicksTheStrongCreatureAndMovesOnWhenTheCreatureLeaves()
 	{
 		var game = Start("EnergyQuizBuilding");
-		string first = game.Do("show");
+		string first = TubeIcon();
 		game.Do("wait 7");
-		Assert.NotEqual(first, game.Do("show"));
+		Assert.StartsWith("quiz-tube-icon-", first);
+		Assert.StartsWith("quiz-tube-icon-", TubeIcon());
+		Assert.NotEqual(first, TubeIcon());   // the next creature, of the other energy type
 		PlayRightThenWrong<QuizEnergyTypesGame>(game, "EnergyType", 2f, 38f);
 	}
 
