@@ -58,7 +58,6 @@ public static class Pointer
 		g.touchCount = 2;
 		g.twistAngle = angle;
 		EasyTouch.Raise(EasyTouch.EvtType.On_Twist, g);
-		EasyTouch.Raise(EasyTouch.EvtType.On_TwistEnd, g);
 		HostLoop.Run(0.2f, GameHost.FrameTime);
 	}
 
@@ -86,7 +85,6 @@ public static class Pointer
 		g.swipeVector = d * Screen.width / 3f;
 		g.swipeLength = Screen.width / 3f;
 		g.swipe = direction == "left" ? EasyTouch.SwipeType.Left : direction == "right" ? EasyTouch.SwipeType.Right : direction == "up" ? EasyTouch.SwipeType.Up : EasyTouch.SwipeType.Down;
-		EasyTouch.Raise(EasyTouch.EvtType.On_Swipe, g);
 		EasyTouch.Raise(EasyTouch.EvtType.On_SwipeEnd, g);
 		HostLoop.Run(0.2f, GameHost.FrameTime);
 	}

@@ -21,17 +21,14 @@ public class Gesture
 public class EasyTouch : MonoBehaviour
 {
     public enum SwipeType { None, Left, Right, Up, Down, Other }
-    public enum EvtType { None, On_TouchStart, On_TouchDown, On_TouchUp, On_SimpleTap, On_SwipeStart, On_Swipe, On_SwipeEnd, On_Twist, On_TwistEnd, On_PinchIn, On_PinchOut, On_PinchEnd }
+    public enum EvtType { None, On_TouchStart, On_TouchDown, On_TouchUp, On_SimpleTap, On_SwipeEnd, On_Twist, On_PinchIn, On_PinchOut, On_PinchEnd }
 
     public delegate void TouchStartHandler(Gesture gesture);
     public delegate void TouchDownHandler(Gesture gesture);
     public delegate void TouchUpHandler(Gesture gesture);
     public delegate void SimpleTapHandler(Gesture gesture);
-    public delegate void SwipeStartHandler(Gesture gesture);
-    public delegate void SwipeHandler(Gesture gesture);
     public delegate void SwipeEndHandler(Gesture gesture);
     public delegate void TwistHandler(Gesture gesture);
-    public delegate void TwistEndHandler(Gesture gesture);
     public delegate void PinchInHandler(Gesture gesture);
     public delegate void PinchOutHandler(Gesture gesture);
     public delegate void PinchEndHandler(Gesture gesture);
@@ -40,11 +37,8 @@ public class EasyTouch : MonoBehaviour
     public static event TouchDownHandler On_TouchDown;
     public static event TouchUpHandler On_TouchUp;
     public static event SimpleTapHandler On_SimpleTap;
-    public static event SwipeStartHandler On_SwipeStart;
-    public static event SwipeHandler On_Swipe;
     public static event SwipeEndHandler On_SwipeEnd;
     public static event TwistHandler On_Twist;
-    public static event TwistEndHandler On_TwistEnd;
     public static event PinchInHandler On_PinchIn;
     public static event PinchOutHandler On_PinchOut;
     public static event PinchEndHandler On_PinchEnd;
@@ -67,11 +61,8 @@ public class EasyTouch : MonoBehaviour
             case EvtType.On_TouchDown: On_TouchDown?.Invoke(g); break;
             case EvtType.On_TouchUp: On_TouchUp?.Invoke(g); touchCount = 0; break;
             case EvtType.On_SimpleTap: On_SimpleTap?.Invoke(g); break;
-            case EvtType.On_SwipeStart: On_SwipeStart?.Invoke(g); break;
-            case EvtType.On_Swipe: On_Swipe?.Invoke(g); break;
             case EvtType.On_SwipeEnd: On_SwipeEnd?.Invoke(g); break;
             case EvtType.On_Twist: On_Twist?.Invoke(g); break;
-            case EvtType.On_TwistEnd: On_TwistEnd?.Invoke(g); break;
             case EvtType.On_PinchIn: On_PinchIn?.Invoke(g); break;
             case EvtType.On_PinchOut: On_PinchOut?.Invoke(g); break;
             case EvtType.On_PinchEnd: On_PinchEnd?.Invoke(g); break;
@@ -89,7 +80,7 @@ public class EasyTouch : MonoBehaviour
     public static void ResetAll()
     {
         On_TouchStart = null; On_TouchDown = null; On_TouchUp = null; On_SimpleTap = null;
-        On_SwipeStart = null; On_Swipe = null; On_SwipeEnd = null; On_Twist = null; On_TwistEnd = null;
+        On_SwipeEnd = null; On_Twist = null;
         On_PinchIn = null; On_PinchOut = null; On_PinchEnd = null; touchCount = 0;
     }
 }

@@ -8,7 +8,6 @@ public class UIScrollView : MonoBehaviour
 
 	public Movement movement = Movement.Horizontal;
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
-	public Vector3 currentMomentum = Vector3.zero;
 
 	UIPanel mPanel;
 	public UIPanel panel => mPanel != null ? mPanel : (mPanel = GetComponent<UIPanel>());
@@ -33,7 +32,6 @@ public class UIScrollView : MonoBehaviour
 	/// <summary>Moves the content so that its contentPivot point lines up with the same point of the clip region.</summary>
 	public void ResetPosition()
 	{
-		currentMomentum = Vector3.zero;
 		Bounds? content = ContentBounds();
 		UIPanel p = panel;
 		if (content == null || p == null) return;

@@ -85,11 +85,6 @@ public class EventDelegate
 
 public class UICamera : MonoBehaviour
 {
-	/// <summary>The object the current (or last) touch is over; set while events are delivered.</summary>
-	public static GameObject hoveredObject;
-	/// <summary>Name of the event being delivered, or null.</summary>
-	public static string currentEvent;
-
 	/// <summary>
 	/// Sends funcName(obj) to go's components, like NGUI's event delivery: only to active objects. Returns whether
 	/// it was delivered.
@@ -97,14 +92,8 @@ public class UICamera : MonoBehaviour
 	public static bool Notify(GameObject go, string funcName, object obj)
 	{
 		if (go == null || !go.activeInHierarchy) return false;
-		string prevEvent = currentEvent;
-		hoveredObject = go; currentEvent = funcName;
-		try
-		{
-			if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
-			else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
-		}
-		finally { currentEvent = prevEvent; }
+		if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
+		else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 
@@ -177,19 +166,11 @@ public class UIButton : MonoBehaviour
 
 public class UIEventListener : MonoBehaviour
 {
-	public delegate void VoidDelegate(GameObject go);
 	public delegate void BoolDelegate(GameObject go, bool state);
-	public delegate void VectorDelegate(GameObject go, Vector2 delta);
 
-	public VoidDelegate onClick, onDragStart, onDragEnd;
 	public BoolDelegate onPress;
-	public VectorDelegate onDrag;
 
-	void OnClick() => onClick?.Invoke(gameObject);
 	void OnPress(bool pressed) => onPress?.Invoke(gameObject, pressed);
-	void OnDragStart() => onDragStart?.Invoke(gameObject);
-	void OnDrag(Vector2 delta) => onDrag?.Invoke(gameObject, delta);
-	void OnDragEnd() => onDragEnd?.Invoke(gameObject);
 
 	public static UIEventListener Get(GameObject go)
 	{

@@ -33,12 +33,11 @@ public class UIWidget : UIRect
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
-	[System.NonSerialized] public int changeCount;
 
-	public virtual Color color { get => mColor; set { if (mColor != value) { mColor = value; MarkAsChanged(); } } }
+	public virtual Color color { get => mColor; set => mColor = value; }
 	public override float alpha { get => mColor.a; set { Color c = mColor; c.a = value; color = c; } }
-	public virtual int width { get => mWidth; set { mWidth = Mathf.Max(2, value); MarkAsChanged(); } }
-	public virtual int height { get => mHeight; set { mHeight = Mathf.Max(2, value); MarkAsChanged(); } }
+	public virtual int width { get => mWidth; set => mWidth = Mathf.Max(2, value); }
+	public virtual int height { get => mHeight; set => mHeight = Mathf.Max(2, value); }
 
 	/// <summary>Offset of the pivot inside the rectangle: (0,0) bottom-left .. (1,1) top-right.</summary>
 	public Vector2 pivotOffset => PivotOffset(mPivot);
@@ -59,8 +58,6 @@ public class UIWidget : UIRect
 			return new[] { new Vector3(x0, y0), new Vector3(x0, y1), new Vector3(x1, y1), new Vector3(x1, y0) };
 		}
 	}
-
-	public virtual void MarkAsChanged() { changeCount++; }
 }
 
 public class UILabel : UIWidget
@@ -74,7 +71,7 @@ public class UILabel : UIWidget
 	public Overflow overflowMethod = Overflow.ShrinkContent;
 	public Effect effectStyle = Effect.None;
 
-	public string text { get => mText; set { value ??= ""; if (mText != value) { mText = value; MarkAsChanged(); } } }
+	public string text { get => mText; set => mText = value ?? ""; }
 	/// <summary>Height of one printed line: font size plus line spacing.</summary>
 	public float lineHeight => mFontSize + spacingY;
 
@@ -103,8 +100,8 @@ public class UISprite : UIWidget
 	[SerializeField] float mFillAmount = 1f;
 	public Type type = Type.Simple;
 
-	public string spriteName { get => mSpriteName; set { if (mSpriteName != value) { mSpriteName = value; MarkAsChanged(); } } }
-	public float fillAmount { get => mFillAmount; set { float v = Mathf.Clamp01(value); if (mFillAmount != v) { mFillAmount = v; MarkAsChanged(); } } }
+	public string spriteName { get => mSpriteName; set => mSpriteName = value; }
+	public float fillAmount { get => mFillAmount; set => mFillAmount = Mathf.Clamp01(value); }
 }
 
 public class UITexture : UIWidget
@@ -112,8 +109,8 @@ public class UITexture : UIWidget
 	[SerializeField] Texture mTexture;
 	[SerializeField] Material mMat;
 
-	public Texture mainTexture { get => mTexture != null ? mTexture : (mMat != null ? mMat.mainTexture : null); set { mTexture = value; MarkAsChanged(); } }
-	public Material material { get => mMat; set { mMat = value; MarkAsChanged(); } }
+	public Texture mainTexture { get => mTexture != null ? mTexture : (mMat != null ? mMat.mainTexture : null); set => mTexture = value; }
+	public Material material { get => mMat; set => mMat = value; }
 }
 
 public class UIPanel : UIRect

@@ -14,7 +14,6 @@ namespace Prime31
     public static class EtceteraLog
     {
         public static readonly List<string> Calls = new List<string>();        // "method arg1 arg2..."
-        public static readonly List<string> SavedImages = new List<string>();  // files written into the camera roll folder
         public static string CameraRollPath => Path.Combine(Application.persistentDataPath, "CameraRoll");
         internal static void Record(string method, params object[] args) => Calls.Add(method + (args.Length > 0 ? " " + string.Join(" ", args) : ""));
 
@@ -26,7 +25,6 @@ namespace Prime31
             for (int i = 1; File.Exists(dest); i++)
                 dest = Path.Combine(CameraRollPath, Path.GetFileNameWithoutExtension(filePath) + "_" + i + Path.GetExtension(filePath));
             File.Copy(filePath, dest);
-            SavedImages.Add(dest);
             return true;
         }
 

@@ -39,10 +39,9 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		public TextureFormat format { get; private set; }
-		public int mipmapCount { get; private set; } = 1;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) { this.format = format; Alloc(width, height); mipmapCount = mipmap ? 1 + (int)Math.Floor(Math.Log2(Math.Max(1, Math.Max(width, height)))) : 1; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) { this.format = format; Alloc(width, height); }
 		bool HasAlpha => format is TextureFormat.Alpha8 or TextureFormat.ARGB4444 or TextureFormat.RGBA32 or TextureFormat.ARGB32 or TextureFormat.BGRA32 or TextureFormat.RGBA4444 or TextureFormat.RGBAFloat or TextureFormat.DXT5 or TextureFormat.PVRTC_RGBA2 or TextureFormat.PVRTC_RGBA4 or TextureFormat.ETC2_RGBA8;
 		Color32 Store(Color32 c) { if (!HasAlpha) c.a = 255; return c; }
 
