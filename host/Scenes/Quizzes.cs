@@ -158,16 +158,11 @@ public static partial class PrefabBuilders
 			for (int j = 0; j < 3; j++) B.Go("QMark", B.Go("DoorPart" + (j + 1), doors[i], 0f, j, 0f).transform);
 		}
 		geo.Add<QuizEvolutionGeoHolder>(new { _doors = doors });
-		Transform holder = B.Go("CameraHolder", t, 0f, 2f, -20f).transform;
-		Camera3D(holder, 0f, 0f, 0f);
 		QuizEvolutionGame game = root.Add<QuizEvolutionGame>();
+		game.Set(Huts(t));
 		game.Set(Hud(t));
 		game.Set(new
 		{
-			_cameraHolder = holder,
-			_waypoints = Points(t, "Waypoint", new Vector3(0f, 2f, -20f), new Vector3(-3f, 2f, -12f), new Vector3(0f, 2f, -6f)),
-			_hutsCenter = B.Go("HutsCenter", t, 0f, 1f, 10f).transform,
-			_lookPoint = B.Go("LookPoint", t, 0f, 1f, 0f).transform,
 			_quizTime = 45f,
 			_daldedorRenderer1 = Renderer(geo.transform, "Stage1", -4f, 1f, 11f), _daldedorRenderer2 = Renderer(geo.transform, "Stage2", 0f, 1f, 11f),
 			_daldedorRenderer3 = Renderer(geo.transform, "Stage3", 4f, 1f, 11f),
@@ -178,26 +173,33 @@ public static partial class PrefabBuilders
 		return root;
 	}
 
-	[Builds("Prefabs/QuizEvolution/Tutorial")]
-	static GameObject EvolutionTutorial()
+	/// <summary>The huts the evolution quiz's camera walks up to, for its game and its tutorial.</summary>
+	static object Huts(Transform t)
 	{
-		GameObject root = Screen("TutorialScene");
-		Transform t = root.transform;
-		QuizEvolutionTutorial tutorial = root.Add<QuizEvolutionTutorial>();
 		Transform holder = B.Go("CameraHolder", t, 0f, 2f, -20f).transform;
 		Camera3D(holder, 0f, 0f, 0f);
-		tutorial.Set(Callouts(t));
-		tutorial.Set(new
+		return new
 		{
 			_cameraHolder = holder,
 			_waypoints = Points(t, "Waypoint", new Vector3(0f, 2f, -20f), new Vector3(-3f, 2f, -12f), new Vector3(0f, 2f, -6f)),
 			_hutsCenter = B.Go("HutsCenter", t, 0f, 1f, 10f).transform,
 			_lookPoint = B.Go("LookPoint", t, 0f, 1f, 0f).transform,
-			_playBtnSprite = PlayButton(t, tutorial, "OnPlayBtnClicked"),
-			_UIRoot = root,
-		});
-		return root;
+		};
 	}
+
+	/// <summary>The evolution and energy tutorials: the callouts over the view they share with their game, and the play button.</summary>
+	static T CalloutTutorial<T>(System.Func<Transform, object> view) where T : MonoBehaviour
+	{
+		GameObject root = Screen("TutorialScene");
+		Transform t = root.transform;
+		T tutorial = root.Add<T>();
+		tutorial.Set(Callouts(t));
+		tutorial.Set(view(t));
+		return tutorial.Set(new { _playBtnSprite = PlayButton(t, tutorial, "OnPlayBtnClicked"), _UIRoot = root });
+	}
+
+	[Builds("Prefabs/QuizEvolution/Tutorial")]
+	static GameObject EvolutionTutorial() => CalloutTutorial<QuizEvolutionTutorial>(Huts).gameObject;
 
 	/// <summary>The evolution and energy tutorials' callouts, timer and example buttons (property names are their fields).</summary>
 	class TutorialCallouts
@@ -243,20 +245,19 @@ public static partial class PrefabBuilders
 	// ---- Energy types quiz ----
 
 	/// <summary>The river: a camera holder, the tube's path (right to left) and the creature on its stick that floats down it.</summary>
-	static object River(Transform t, out Transform daldedor, out Transform rotX, out Transform rotZ, out MeshRenderer renderer, out Transform stick)
+	static object River(Transform t)
 	{
 		// The environment GameObject.Find("GeoHolder") switches on.
 		B.Go("Environment", B.Go("GeoHolder", t).transform).SetActive(false);
 		Transform holder = B.Go("CameraHolder", t, 0f, 3f, -25f).transform;
 		Camera3D(holder, 0f, 0f, 0f);
-		daldedor = B.Go("DaldedorObject", t, 20f, 0f, 0f).transform;
-		rotX = B.Go("RotationX", daldedor).transform;
-		rotZ = B.Go("RotationZ", rotX).transform;
-		stick = B.Go("Stick", rotZ).transform;
-		renderer = Renderer(stick, "DaldedorOutline", 0f, 1f, 0f);
+		Transform daldedor = B.Go("DaldedorObject", t, 20f, 0f, 0f).transform;
+		Transform rotX = B.Go("RotationX", daldedor).transform, rotZ = B.Go("RotationZ", rotX).transform;
 		return new
 		{
 			_cameraHolder = holder,
+			_daldedorObject = daldedor, _daldedorRotationX = rotX, _daldedorRotationZ = rotZ,
+			_daldedorRenderer = Renderer(B.Go("Stick", rotZ).transform, "DaldedorOutline", 0f, 1f, 0f),
 			_daldedorInnerTubePath = Points(t, "TubePath", new Vector3(20f, 0f, 0f), new Vector3(5f, 0f, 0f), new Vector3(-5f, 0f, 0f), new Vector3(-22f, 0f, 0f)),
 			_walkUpWaypoints = Points(t, "WalkUp", new Vector3(0f, 3f, -25f), new Vector3(2f, 3f, -18f), new Vector3(0f, 3f, -12f)),
 			_riverCenter = B.Go("RiverCenter", t, 0f, 0f, 0f).transform,
@@ -272,13 +273,13 @@ public static partial class PrefabBuilders
 		QuizEnergyTypesGame game = root.Add<QuizEnergyTypesGame>();
 		QuizHud hud = Hud(t);
 		game.Set(hud);
-		game.Set(River(t, out Transform daldedor, out Transform rotX, out Transform rotZ, out MeshRenderer renderer, out Transform stick));
+		game.Set(River(t));
 		var energy = new List<UISprite>();
 		foreach (UIButton b in hud._buttons) energy.Add(B.Sprite(b.transform, "Energy", 80f, 40f, 40, 40));
 		game.Set(new
 		{
 			_quizTime = 45f,
-			_daldedorObject = daldedor, _daldedorRotationX = rotX, _daldedorRotationZ = rotZ, _daldedorRenderer = renderer, _daldedorStick = stick,
+			_daldedorStick = t.Find("DaldedorObject/RotationX/RotationZ/Stick"),
 			_buttonEnergyTextures = energy,
 			_correctCheckSprite = B.Sprite(t, "CorrectCheck"), _incorrectXSprite = B.Sprite(t, "IncorrectX"),
 		});
@@ -288,19 +289,8 @@ public static partial class PrefabBuilders
 	[Builds("Prefabs/QuizEnergyType/Tutorial")]
 	static GameObject EnergyTutorial()
 	{
-		GameObject root = Screen("TutorialScene");
-		Transform t = root.transform;
-		QuizEnergyTypesTutorial tutorial = root.Add<QuizEnergyTypesTutorial>();
-		tutorial.Set(Callouts(t));
-		tutorial.Set(River(t, out Transform daldedor, out Transform rotX, out Transform rotZ, out MeshRenderer renderer, out Transform stick));
-		tutorial.Set(new
-		{
-			_daldedorObject = daldedor, _daldedorRotationX = rotX, _daldedorRotationZ = rotZ, _daldedorRenderer = renderer,
-			_finalTransformPos = B.Go("FinalPos", t, -22f, 0f, 0f).transform,
-			_playBtnSprite = PlayButton(t, tutorial, "OnPlayBtnClicked"),
-			_UIRoot = root,
-		});
-		return root;
+		QuizEnergyTypesTutorial tutorial = CalloutTutorial<QuizEnergyTypesTutorial>(River);
+		return tutorial.Set(new { _finalTransformPos = B.Go("FinalPos", tutorial.transform, -22f, 0f, 0f).transform }).gameObject;
 	}
 
 	// ---- Completion and awards, shared by the quizzes ----
