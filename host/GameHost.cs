@@ -1,4 +1,4 @@
-// The host's command loop: boots the game and carries out the typed commands of DESIGN.md on the
+// The host's command loop: boots the game and carries out the typed commands of README.md on the
 // Unity stand-in. Tests drive this same class.
 using System;
 using System.Globalization;

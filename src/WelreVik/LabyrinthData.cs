@@ -6,8 +6,8 @@ using SimpleJSON;
 
 namespace WelreVik {
     /// <summary>
-    /// Loads every bundled maze layout once at startup and gives out layouts per terrain type in
-    /// rotation.
+    /// Loads every bundled maze layout and every level downloaded earlier once at startup, adds
+    /// levels as they are downloaded, and gives out layouts per terrain type in rotation.
     /// </summary>
     public class LabyrinthData : Singleton<LabyrinthData> {
         const string _labyrinthyDataFilePath = @"Data/Labyrinth/";
@@ -41,8 +41,9 @@ namespace WelreVik {
                 JSONNode jsonNode = LoadData(textAsset);
                 
                 BoardLayout boardLayout = BoardLayout.FromJSON(jsonNode);
-                // Files that parse as JSON but yield no layout are skipped silently; unparseable
-                // JSON throws in LoadData and stops the whole load.
+                // Files that parse as JSON but yield no layout are skipped silently, and so is a
+                // level whose terrain and id are already listed (a bundled one, read first, or a
+                // download read before); unparseable JSON throws in LoadData and stops the whole load.
                 if (boardLayout != null && GetBoardLayout(boardLayout.LevelType, boardLayout.LevelId) == null) {
                     Debug.LogFormat("LabyrinthData.CreateBoardLayoutList() -> processing boardLayout: {0} - {1} - {2}", boardLayout.LevelName, boardLayout.LevelId, boardLayout.LevelType);
                     Singleton<DaldedorQuizData>.Instance.Reset();
