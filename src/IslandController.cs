@@ -30,7 +30,6 @@ public class IslandController : MonoBehaviour
 				nightLight.enabled = night;
 			}
 		}
-		Singleton<AnalyticsHelper>.Instance.LogScreen(scene);
 	}
 
 	void OnEnable()

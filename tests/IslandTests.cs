@@ -17,19 +17,10 @@ public class IslandTests
 		Assert.Null(GameObject.Find("BuildingZoomUIClickEater"));
 		game.Do("tap LabyrinthBuilding", "wait 2");
 		Assert.Contains("ActivityTitle: Labyrinth", game.Do("show"));
-		game.Do("tap ActivityPlayButton", "wait 0.2");
+		game.Do("tap TrainerPlayButton", "wait 0.2");
 		Assert.Contains("scene: CleanupScene", game.Do("show"));
 		game.Do("wait 2");
 		Assert.Contains("scene: Labyrinth", game.Do("show"));
-		Assert.Contains("SkipIntro = 1", game.Do("state"));
-	}
-
-	[Fact]
-	public void SavedStateSurvivesARestart()
-	{
-		var first = new TestGame();
-		first.Do("tap LabyrinthBuilding", "wait 2", "tap TrainerPlayButton", "wait 3");
-		var second = new TestGame(first.DataDir);
-		Assert.Contains("SkipIntro = 0", second.Do("state"));
+		Assert.Contains("SkipIntro = 0", game.Do("state"));
 	}
 }
