@@ -217,10 +217,10 @@ public class LabyrinthGame : MonoBehaviour
         if (_timer == null)
         {
             _timer = gameObject.AddComponent<Timer>();
+            _timer.RegisterOnCompleteCallback(OnTimerComplete);
+            _timer.RegisterOnUpdateCallback(OnTimerUpdate);
         }
         _timer.ResetTimer();
-        _timer.RegisterOnCompleteCallback(OnTimerComplete);
-        _timer.RegisterOnUpdateCallback(OnTimerUpdate);
         _timer.StartTimer(GameTime);
 
         LayoutController.PlaceDaldedor(true);

@@ -32,6 +32,16 @@ public class LabyrinthTests
 	}
 
 	[Fact]
+	public void APickedLevelPlayedToTimeUpSavesOneScoreAndShowsTheCompletionScreen()
+	{
+		var game = new TestGame();
+		game.Do(FirstVisit);
+		game.Do("tap OpenLevelSelectButton", "wait 1", "tap LevelButton(Clone)", "wait 50");
+		Assert.Contains("ToughOneLabel: TRY AGAIN!", game.Do("show"));
+		Assert.Matches("\"scores\":\\[\\{\"score\":45,[^}]*}]", game.Do("state"));
+	}
+
+	[Fact]
 	public void ALevelDownloadedFromTheGameServerIsPlayable()
 	{
 		using var server = new GameServer(Path.Combine(Here(), "LabyrinthServer"));

@@ -140,10 +140,12 @@ public static partial class PrefabBuilders
 		return root;
 	}
 
+	/// <summary>The awards screen with medal times for a 30 s round: a time-up records the whole 30 s and earns nothing.</summary>
 	[Builds("Prefabs/IdentifyDaldedor/Awards")]
 	static GameObject IdentifyAwards()
 	{
 		GameObject root = CaptureAwards("identifyDaldedor");
+		root.GetComponent<PokeCaptureAwards>().Set(new { _bronzeScore = 28f, _silverScore = 26f, _goldScore = 24f });
 		root.Add<IdentifyStageDisabler>();
 		return root;
 	}
