@@ -73,6 +73,7 @@ public class iTween : MonoBehaviour
         return fallback;
     }
     static float ToFloat(object o) => o is IConvertible c ? Convert.ToSingle(c, System.Globalization.CultureInfo.InvariantCulture) : 0f;
+    static float Clerp(float from, float to) => to - from < -180f ? to + 360f : to - from > 180f ? to - 360f : to;
     static Vector3 V3(object o) => o is Vector3 v ? v : o is Vector2 v2 ? (Vector3)v2 : Vector3.zero;
 
     // ---------- public calls ----------
@@ -193,8 +194,9 @@ public class iTween : MonoBehaviour
                     if (args["x"] != null) r.x = ToFloat(args["x"]);
                     if (args["y"] != null) r.y = ToFloat(args["y"]);
                     if (args["z"] != null) r.z = ToFloat(args["z"]);
-                    // Shortest way round on each axis.
-                    v1 = new Vector3(v0.x + Mathf.DeltaAngle(v0.x, r.x), v0.y + Mathf.DeltaAngle(v0.y, r.y), v0.z + Mathf.DeltaAngle(v0.z, r.z));
+                    // As iTween: the target moves by one turn at most towards the current angle, so -15 from 345 stays put
+                    // while 1440 from 0 spins three whole turns.
+                    v1 = new Vector3(Clerp(v0.x, r.x), Clerp(v0.y, r.y), Clerp(v0.z, r.z));
                 }
                 break;
             case "punch":
