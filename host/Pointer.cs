@@ -5,11 +5,14 @@ using UnityEngine;
 
 public static class Pointer
 {
-	/// <summary>Where an object shows on the screen: through the main camera, else the screen centre.</summary>
+	/// <summary>Where an object shows on the screen: a widget through the NGUI camera (orthographic, a pixel a unit, centred on
+	/// the origin, as the scenes lay out their widgets), anything else through the main camera, else the screen centre.</summary>
 	public static Vector3 ScreenPoint(GameObject go)
 	{
+		Vector3 p = go.transform.position;
+		if (go.GetComponent<UIWidget>() != null) return new Vector3(Screen.width / 2f + p.x, Screen.height / 2f + p.y, 0f);
 		Camera cam = Camera.main;
-		if (cam != null && go.GetComponent<UIWidget>() == null) return cam.WorldToScreenPoint(go.transform.position);
+		if (cam != null) return cam.WorldToScreenPoint(p);
 		return new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 	}
 

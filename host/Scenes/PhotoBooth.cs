@@ -26,9 +26,9 @@ public static partial class PrefabBuilders
 		return go;
 	}
 
-	static UISprite Btn(Transform parent, string name, MonoBehaviour target, string method, bool active = true)
+	static UISprite Btn(Transform parent, string name, MonoBehaviour target, string method, bool active = true, float x = 0f, float y = 0f)
 	{
-		UISprite s = B.Sprite(parent, name);
+		UISprite s = B.Sprite(parent, name, x, y);
 		B.Button(s.gameObject, target, method);
 		s.gameObject.SetActive(active);
 		return s;
@@ -132,11 +132,12 @@ public static partial class PrefabBuilders
 			B.Button(decos[i].gameObject, m, "AddDecoration");
 		}
 
-		UISprite editPanel = B.Sprite(t, "EditButtonPanel");
-		Btn(editPanel.transform, "DaldedorButton", m, "ShowDaldedor");
-		Btn(editPanel.transform, "StickerButton", m, "ShowStickers");
-		Btn(editPanel.transform, "DecorationButton", m, "ShowDecorations");
-		Btn(editPanel.transform, "FrameButton", m, "ShowFrames");
+		// The edit buttons line the bottom of the screen, below the photo where the stickers are put.
+		UISprite editPanel = B.Sprite(t, "EditButtonPanel", 0f, -320f);
+		Btn(editPanel.transform, "DaldedorButton", m, "ShowDaldedor", x: -300f);
+		Btn(editPanel.transform, "StickerButton", m, "ShowStickers", x: -100f);
+		Btn(editPanel.transform, "DecorationButton", m, "ShowDecorations", x: 100f);
+		Btn(editPanel.transform, "FrameButton", m, "ShowFrames", x: 300f);
 		UISprite confirmPanel = B.Sprite(t, "ConfirmButtonPanel", 0f, -100f);
 		Btn(confirmPanel.transform, "SaveButton", m, "SavePhotoToPhotoBook");
 		Btn(confirmPanel.transform, "CameraRollButton", m, "SavePhotoToCameraRoll");
@@ -151,8 +152,8 @@ public static partial class PrefabBuilders
 			CameraScene = capture.GetComponent<ActivityScene>(), PhotoBookScene = book.GetComponent<ActivityScene>(),
 			DaldedorPanel = daldedor.gameObject, StickerPanel = stickers.gameObject, FramePanel = frames.gameObject, DecorationPanel = decorations.gameObject,
 			ConfirmButtonPanel = confirmPanel.gameObject, EditButtonPanel = editPanel.gameObject,
-			ConfirmButton = Btn(t, "ConfirmButton", m, "ShowConfirmButtons").gameObject,
-			BackButton = Btn(t, "BackButton", m, "ReturnToCamera").gameObject,
+			ConfirmButton = Btn(t, "ConfirmButton", m, "ShowConfirmButtons", x: 450f, y: -320f).gameObject,
+			BackButton = Btn(t, "BackButton", m, "ReturnToCamera", x: -450f, y: -320f).gameObject,
 			ModalStickers = modal.gameObject,
 			ModalStickersTitle = B.Label(modal.transform, "ModalStickersTitle"), ModalStickersContent = B.Label(modal.transform, "ModalStickersContent"),
 			ModalStickersOk = B.Label(modal.transform, "ModalStickersOk"),
