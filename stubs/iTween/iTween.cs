@@ -73,7 +73,8 @@ public class iTween : MonoBehaviour
         return fallback;
     }
     static float ToFloat(object o) => o is IConvertible c ? Convert.ToSingle(c, System.Globalization.CultureInfo.InvariantCulture) : 0f;
-    static float Clerp(float from, float to) => to - from < -180f ? to + 360f : to - from > 180f ? to - 360f : to;
+    // The shortest way round to the angle, plus the whole turns it names (1440 spins four times).
+    static float Turn(float from, float to) => from + Mathf.DeltaAngle(from, to) + 360f * (int)(to / 360f);
     static Vector3 V3(object o) => o is Vector3 v ? v : o is Vector2 v2 ? (Vector3)v2 : Vector3.zero;
 
     // ---------- public calls ----------
@@ -194,9 +195,7 @@ public class iTween : MonoBehaviour
                     if (args["x"] != null) r.x = ToFloat(args["x"]);
                     if (args["y"] != null) r.y = ToFloat(args["y"]);
                     if (args["z"] != null) r.z = ToFloat(args["z"]);
-                    // As iTween: the target moves by one turn at most towards the current angle, so -15 from 345 stays put
-                    // while 1440 from 0 spins three whole turns.
-                    v1 = new Vector3(Clerp(v0.x, r.x), Clerp(v0.y, r.y), Clerp(v0.z, r.z));
+                    v1 = new Vector3(Turn(v0.x, r.x), Turn(v0.y, r.y), Turn(v0.z, r.z));
                 }
                 break;
             case "punch":
