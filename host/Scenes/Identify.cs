@@ -144,8 +144,7 @@ public static partial class PrefabBuilders
 	[Builds("Prefabs/IdentifyDaldedor/Awards")]
 	static GameObject IdentifyAwards()
 	{
-		GameObject root = CaptureAwards("identifyDaldedor");
-		root.GetComponent<PokeCaptureAwards>().Set(new { _bronzeScore = 28f, _silverScore = 26f, _goldScore = 24f });
+		GameObject root = CaptureAwards("identifyDaldedor", (28f, 26f, 24f));
 		root.Add<IdentifyStageDisabler>();
 		return root;
 	}

@@ -45,13 +45,7 @@ public static partial class PrefabBuilders
 	// After the round: the caught creatures' pins, then the medals by time (the Poke Capture screens, with the Labyrinth's texts).
 	[Builds("Prefabs/Labyrinth/Completion")] static GameObject LabyrinthCompletionScreen() => CaptureCompletion("labyrinth");
 	// Medal times for a 45 s round: a time-up records the whole 45 s and earns nothing.
-	[Builds("Prefabs/Labyrinth/Awards")]
-	static GameObject LabyrinthAwardsScreen()
-	{
-		GameObject root = CaptureAwards("labyrinth");
-		root.GetComponent<PokeCaptureAwards>().Set(new { _bronzeScore = 40f, _silverScore = 36f, _goldScore = 32f });
-		return root;
-	}
+	[Builds("Prefabs/Labyrinth/Awards")] static GameObject LabyrinthAwardsScreen() => CaptureAwards("labyrinth", (40f, 36f, 32f));
 
 	/// <summary>A screen with the maze: stages, board, block prefabs, balls, HUD and level picker, driven by LabyrinthGame.</summary>
 	static GameObject LabyrinthScreen(string name, bool isTutorial)

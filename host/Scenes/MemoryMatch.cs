@@ -169,10 +169,5 @@ public static partial class PrefabBuilders
 
 	/// <summary>The Poke Capture awards screen with the match times: a lost game records the whole 60 s and earns nothing.</summary>
 	[Builds("Prefabs/MemoryMatch/Awards")]
-	static GameObject MemoryMatchAwardsScreen()
-	{
-		GameObject root = CaptureAwards("memoryMatch");
-		root.GetComponent<PokeCaptureAwards>().Set(new { _bronzeScore = 55f, _silverScore = 45f, _goldScore = 35f });
-		return root;
-	}
+	static GameObject MemoryMatchAwardsScreen() => CaptureAwards("memoryMatch", (55f, 45f, 35f));
 }

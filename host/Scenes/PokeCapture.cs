@@ -232,8 +232,9 @@ public static partial class PrefabBuilders
 	[Builds("Prefabs/PokeCapture/Completion")]
 	static GameObject PokeCaptureCompletionScreen() => CaptureCompletion("captureDaldedor");
 
-	/// <summary>The awards screen (PokeCaptureAwards): this run's time, the best time and the three medals by best time.</summary>
-	internal static GameObject CaptureAwards(string localizationPrefix)
+	/// <summary>The awards screen (PokeCaptureAwards): this run's time, the best time and the three medals by best time (the medal
+	/// times fitted to the game's length, else the code's own).</summary>
+	internal static GameObject CaptureAwards(string localizationPrefix, (float bronze, float silver, float gold)? medalTimes = null)
 	{
 		GameObject root = Screen("AwardsScene");
 		Transform t = root.transform;
@@ -254,7 +255,7 @@ public static partial class PrefabBuilders
 		GameObject again = B.Sprite(t, "PlayAgainButton", 200f, -300f).gameObject, exit = B.Sprite(t, "ExitButton", -200f, -300f).gameObject;
 		SceneButton(again, root, "OnPlayButtonClicked");
 		SceneButton(exit, root, "OnContinueButtonClicked");
-		root.Add<PokeCaptureAwards>(new
+		PokeCaptureAwards awards = root.Add<PokeCaptureAwards>(new
 		{
 			_curScore = B.Label(t, "CurrentScore", "", 0f, 250f), _highScore = B.Label(t, "HighScore", "", 0f, 200f), _titleLabel = B.Label(t, "AwardsTitle", "", 0f, 320f),
 			_bronzePane = bronze, _silverPane = silver, _goldPane = gold,
@@ -268,6 +269,7 @@ public static partial class PrefabBuilders
 			_goldLabel = B.Label(gold.transform, "GoldTime", "", 0f, -80f),
 			_UIRoot = root, _localizationPrefix = localizationPrefix,
 		});
+		if (medalTimes is (float b, float s, float g)) awards.Set(new { _bronzeScore = b, _silverScore = s, _goldScore = g });
 		return root;
 	}
 
