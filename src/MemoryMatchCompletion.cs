@@ -234,7 +234,7 @@ public class MemoryMatchCompletion : MonoBehaviour {
 
 		// Item
 		int itemLength = 0;
-		Texture spriteTexture = new Texture();
+		Texture spriteTexture = null;
 		if( _sceneStateManager.Cards.Count > 0 ) {
 			itemLength = _sceneStateManager.Cards.Count;
 		}

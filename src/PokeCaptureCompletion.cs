@@ -250,7 +250,7 @@ public class PokeCaptureCompletion : MonoBehaviour {
 		
 		int count = 0;
 		string number = string.Empty;
-		Texture texture = new Texture();
+		Texture texture = null;
 		string name = string.Empty;
 
 		if(_sceneStateManager.Daldedor.Count > 0) {

@@ -13,6 +13,7 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
+		protected Texture() { }
 		internal int w, h;
 		internal Color32[] px = new Color32[0];
 		public virtual int width { get => w; set => throw new NotSupportedException("width is read-only for this texture"); }
