@@ -178,10 +178,10 @@ public class PokeCaptureManager : MonoBehaviour
 		_currentEnvironment = currentEnvironment;
 		_targetDaldedor = DaldedorQuizData.Instance.GetRandomDaldedor(Targets, _currentEnvironment);
 
-		// Integer division drops the remainder, so up to TargetRails.Length - 1 targets are never
-		// spawned. For example, 7 targets on 3 rails gives 2 per rail and 6 spawned. An empty
-		// TargetRails array throws here.
-		int perRail = Targets / TargetRails.Length;
+		// The division rounds up and the total check stops at Targets, so a remainder goes to the
+		// first rails. For example, 7 targets on 3 rails spawns 3, 3 and 1. An empty TargetRails
+		// array throws here.
+		int perRail = (Targets + TargetRails.Length - 1) / TargetRails.Length;
 		int total = 0;
 		for (int i = 0; i < TargetRails.Length; i++)
 		{

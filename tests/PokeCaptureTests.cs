@@ -8,10 +8,11 @@ public class PokeCaptureTests
 	const string Throw = "drag PokeBall(Clone) 0 200", ThrowWide = "drag PokeBall(Clone) 300 100";
 
 	/// <summary>Island, building, Play, the grass stage, the intro and the tutorial's three pages, then the countdown.</summary>
-	static TestGame InGame()
+	static TestGame InGame(int targets = 3)
 	{
 		var game = new TestGame();
 		game.Do("tap PokeCaptureBuilding", "wait 2", "tap ActivityPlayButton", "wait 3", "tap GrassSelection", "wait 3");
+		Resources.Load<PokeCaptureManager>("Prefabs/PokeCapture/Game").Targets = targets;   // the game screen's inspector value
 		Assert.Contains("IntroContent: FLICK THE BALL", game.Do("show"));
 		game.Do("tap PlayButton", "wait 4");
 		Assert.Contains("Page1Label:", game.Do("show"));
@@ -78,6 +79,13 @@ public class PokeCaptureTests
 		Assert.Equal(1f, manager.UIPokeBalls[0].alpha);
 		game.Do("wait 1");
 		Assert.False(first);
+	}
+
+	[Fact]
+	public void FourTargetsOnThreeRailsAllSpawn()
+	{
+		InGame(4);
+		Assert.Equal(4, Object.FindObjectOfType<PokeBall>().Targets.Count);
 	}
 
 	/// <summary>Tiers are upper bounds on the best time (bronze 80, silver 60, gold 45); the award level only rises.</summary>
