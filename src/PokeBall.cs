@@ -134,9 +134,9 @@ public class PokeBall : MonoBehaviour {
 	}
 
 	private Vector3 CalculateBallVelocity(Vector3 direction) {
-		// The forward factor grows from 13.5 at a swipe of 70 up to 17.5 at a swipe of 200 and
+		// The forward factor grows from 13.5 at a swipe of 70 up to 17.5 at a swipe of 150 and
 		// stays there.
-		float zMultiplier = _throwVelocity < 200 ? (_throwVelocity + 200) / 20 : 350f/20;
+		float zMultiplier = _throwVelocity < 150 ? (_throwVelocity + 200) / 20 : 350f/20;
 		float yMultiplier = _throwVelocity < 300 ? 3.8f : 5.7f;
 		
 		// Set a minimum

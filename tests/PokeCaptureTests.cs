@@ -88,6 +88,17 @@ public class PokeCaptureTests
 		Assert.Equal(4, Object.FindObjectOfType<PokeBall>().Targets.Count);
 	}
 
+	[Fact]
+	public void AFlickJustShortOf200IsNoFasterThanTheCap()
+	{
+		var game = InGame();
+		PokeBall ball = Object.FindObjectOfType<PokeBall>();
+		foreach (DaldedorTarget target in ball.Targets) target.transform.position += new Vector3(0f, 50f, 0f);   // out of the ball's way
+		game.Do("drag PokeBall(Clone) 0 190");
+		Assert.True(ball.IsThrown);
+		Assert.InRange(ball.GetComponent<Rigidbody>().velocity.z, 10f, 0.5f + 17.5f / 1.4f);   // the forward factor stops at 17.5
+	}
+
 	/// <summary>Tiers are upper bounds on the best time (bronze 80, silver 60, gold 45); the award level only rises.</summary>
 	[Theory]
 	[InlineData(85f, 0, "BronzeTime: 1:20")]
