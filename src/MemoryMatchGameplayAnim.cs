@@ -362,7 +362,8 @@ public class MemoryMatchGameplayAnim : MonoBehaviour
 			iTween.ScaleTo(CountdownItems[x].gameObject,iTween.Hash("scale",new Vector3(0,0,0),"time",0));
 		}//eof for
 		
-		iTween.ScaleTo(UIGameOverTexture.gameObject,iTween.Hash("scale",new Vector3(0,0,0),"time",0));
+		// Hidden by deactivating, not by scale: ShowGameOver scales it in from zero to its own size.
+		UIGameOverTexture.gameObject.SetActive(false);
 			
 		// Item 0 is the "go" texture and items 1 to 3 are the digit sprites, so only the "3"
 		// sprite starts enabled.

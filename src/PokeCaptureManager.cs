@@ -492,7 +492,8 @@ public class PokeCaptureManager : MonoBehaviour
 			iTween.ScaleTo(CountdownItems[i].gameObject, iTween.Hash("scale", new Vector3(0, 0, 0), "time", 0));
 		}
 
-		iTween.ScaleTo(UIGameOverTexture.gameObject, iTween.Hash("scale", new Vector3(0, 0, 0), "time", 0));
+		// Hidden by deactivating, not by scale: EndGame scales it in from zero to its own size.
+		UIGameOverTexture.gameObject.SetActive(false);
 
         // Item 0 is the "go" texture, and items 1 to 3 are number sprites. This relies on that
         // order and on having at least 4 items.

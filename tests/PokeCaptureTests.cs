@@ -53,7 +53,11 @@ public class PokeCaptureTests
 		game.Do(ThrowWide);
 		Assert.True(Object.FindObjectOfType<PokeBall>().IsThrown);
 		for (int i = 0; i < 10; i++) game.Do("wait 1", ThrowWide);
-		game.Do("wait 90");
+		var manager = Object.FindObjectOfType<PokeCaptureManager>();
+		game.Do("wait " + (int)(91.5f - manager.gameObject.GetComponents<Timer>().Last().CurrentTime));   // just past time-up
+		Assert.True(manager.UIGameOverTexture.gameObject.activeSelf);
+		Assert.Equal(Vector3.one, manager.UIGameOverTexture.transform.localScale);   // the game-over image pops in to full size
+		game.Do("wait 10");
 		string shown = game.Do("show");
 		Assert.Contains("ToughOneLabel: TRY AGAIN!", shown);
 		Assert.Contains("ReplayLabel:", shown);
