@@ -279,8 +279,8 @@ public class MemoryMatchController : MonoBehaviour
         }
 
         // This can end the game while the MatchResolved tween is still pending. The timer's
-        // callback can also call EndGame.
-        if (_currentMatches == _possibleMatches)
+        // callback can also call EndGame, and a game it already ended is not ended again.
+        if (_quizActive && _currentMatches == _possibleMatches)
         {
             EndGame();
         }
@@ -314,7 +314,11 @@ public class MemoryMatchController : MonoBehaviour
 
     void MatchResolved()
     {
-        EnableControl();
+        // Input stays off once the game has ended.
+        if (_quizActive)
+        {
+            EnableControl();
+        }
 
         for (int i = 0; i < _cardList.Count; i++)
         {

@@ -82,6 +82,18 @@ public class MemoryMatchTests
 	}
 
 	[Fact]
+	public void TimeRunningOutAsTheLastPairMovesForwardEndsTheGameOnce()
+	{
+		var game = InGame();
+		var pairs = Cards().Values.GroupBy(c => c.CardData.MatchId).ToList();
+		foreach (var pair in pairs.Skip(1)) game.Do(Tap(pair.First().name), "wait 0.3", Tap(pair.Last().name), "wait 1.8");
+		Timer timer = Object.FindObjectOfType<MemoryMatchController>().GetComponent<Timer>();
+		game.Do("wait " + (59.5f - timer.CurrentTime).ToString(System.Globalization.CultureInfo.InvariantCulture));
+		game.Do(Tap(pairs[0].First().name), Tap(pairs[0].Last().name), "wait 8");   // time is up while the pair moves forward
+		Assert.Single(Regex.Matches(game.Do("state"), @"""score"":"));
+	}
+
+	[Fact]
 	public void EachDeckDealsNineMatchesAndSendsTheArtAFrameLater()
 	{
 		new TestGame();
