@@ -101,7 +101,7 @@ public class PokeCaptureIntro : MonoBehaviour {
 		iTween.ScaleTo(_playBtn.gameObject, iTween.Hash("scale", new Vector3(1, 1, 1), "time", .4f, "delay", 0.4f, "easeType", "easeOutBack"));
 		iTween.ScaleTo(_tutorialBtn.gameObject, iTween.Hash("scale", new Vector3(1, 1, 1), "time", .4f, "delay", 0.6f, "easeType", "easeOutBack"));
 
-		AudioClip audio = Singleton<LocalizationManager>.Instance.GetAudioClipForKey("quizGuessShadowIntro");
+		AudioClip audio = Singleton<LocalizationManager>.Instance.GetAudioClipForKey("captureDaldedorIntro");
 		Singleton<AudioManager>.Instance.PlayClip(audio);
 	}
 	
