@@ -445,10 +445,9 @@ public class PokeCaptureManager : MonoBehaviour
 
 		if (UIGameOverTexture != null)
 		{
-			// Success requires exactly 6 daldedor in the scene state across sessions, which is not
-			// the same as _currentHits.
-			var feedbackTexture = stateManager.Daldedor.Count == 6 ? UISuccessTexture : UIGameOverTexture;
-			feedbackTexture.mainTexture = stateManager.Daldedor.Count == 6 ? LocalizationManager.Instance.GetTextureForKey("quiz_youdidit") : LocalizationManager.Instance.GetTextureForKey("quiz_gameover");
+			// Success is catching MaxTargets, as for the score below.
+			var feedbackTexture = _currentHits == MaxTargets ? UISuccessTexture : UIGameOverTexture;
+			feedbackTexture.mainTexture = _currentHits == MaxTargets ? LocalizationManager.Instance.GetTextureForKey("quiz_youdidit") : LocalizationManager.Instance.GetTextureForKey("quiz_gameover");
 			feedbackTexture.gameObject.SetActive(true);
 			iTween.ScaleFrom(feedbackTexture.gameObject, iTween.Hash("scale", new Vector3(0, 0, 0), "time", 0.4f, "easeType", "easeOutBack"));
 		}
@@ -595,7 +594,7 @@ public class PokeCaptureManager : MonoBehaviour
 		}
 
 		// Each ultra button works only while its sprite is enabled, the ball is unthrown, and the
-		// ball is at weight 1. Both buttons set weight 2.
+		// ball is at weight 1. The first button sets weight 2, the second weight 3.
 		if (PokeBallWeight2.enabled == true && _pokeBall.Weight == 1)
 		{
 			AudioManager.Instance.PlaySFX("balls_ultra_select");
@@ -615,7 +614,7 @@ public class PokeCaptureManager : MonoBehaviour
 		if (PokeBallWeight3.enabled == true && _pokeBall.Weight == 1)
 		{
 			AudioManager.Instance.PlaySFX("balls_ultra_select");
-			_pokeBall.Weight = 2;
+			_pokeBall.Weight = 3;
 			_pokeBall.SetColor(_pokeBall.Weight);
 			ultraEffects = EffectUtil.ApplyEffects(new string[] { "fx_SPAWN_ULTRABALL" }, _pokeBall.gameObject, _pokeBall.gameObject, 0.2f);
 			iTween.ScaleTo(PokeBallWeight3.gameObject, iTween.Hash("scale", new Vector3(0, 0, 0), "time", 0.5f, "easeType", "easeInBack"));
