@@ -23,7 +23,8 @@ public class LabyrinthLevelManager : Singleton<LabyrinthLevelManager> {
 
 	/// <summary>
 	/// Starts the check on this object's coroutine runner and returns at once. The callback
-	/// receives false when there is no URL, on a request error, or when the manifest is unchanged.
+	/// receives false when there is no URL, on a request error, or when the manifest is unchanged;
+	/// after a new manifest it is called once, when the downloads end, with true if any level was saved.
 	/// </summary>
 	public void CheckIfNewAsync(float timeout, Action<bool> callback)
 	{
@@ -63,21 +64,29 @@ public class LabyrinthLevelManager : Singleton<LabyrinthLevelManager> {
 					// gone even if a download later fails.
 					ClearPersistentStorage();
 					
+					// The downloads run concurrently; each one counts the files it saved, and the
+					// check waits for all of them before it goes on.
+					var saved = 0;
+					var downloads = new List<Coroutine>();
 					foreach(var file in manifest.Files)
 					{
-						// The downloads run concurrently and each one also invokes the callback.
-						// The callback may therefore fire many times, with true or false in any
-						// order.
-						StartCoroutine( DownloadNewFile(file, callback) );
+						downloads.Add( StartCoroutine( DownloadNewFile(file, ok => { if(ok) saved++; }) ) );
+					}
+					foreach(var download in downloads)
+					{
+						yield return download;
 					}
 					
-					// Saved before any download finishes, so failed downloads are not retried on
+					// Saved only once every file is written, so failed downloads are retried on
 					// the next check.
-					PlayerPrefs.SetString( _lastUpdateKey, manifest.LastUpdate );
+					if(saved == downloads.Count)
+					{
+						PlayerPrefs.SetString( _lastUpdateKey, manifest.LastUpdate );
+					}
 					
 					if(callback != null)
 					{
-						callback(true);
+						callback(saved > 0);
 					}
 				}
 				else if(callback != null)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using WelreVik;
@@ -58,6 +59,30 @@ public class LabyrinthTests
 			Assert.Contains("CurrentLevelText: CurrentLevel: Meadow Download", game.Do("show"));
 		}
 		finally { Environment.SetEnvironmentVariable("GAME_SERVER_URL", null); }
+	}
+
+	[Fact]
+	public void ANewManifestIsReportedOnceItsLevelsAreSavedAndAFailedLevelIsFetchedOnTheNextCheck()
+	{
+		string source = Path.Combine(Here(), "LabyrinthServer", "labyrinth"), root = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N")), served = Path.Combine(root, "labyrinth");
+		Directory.CreateDirectory(served);
+		File.Copy(Path.Combine(source, "manifest.json"), Path.Combine(served, "manifest.json"));
+		using var server = new GameServer(root);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		try
+		{
+			var game = new TestGame();
+			string level = Path.Combine(game.DataDir, "Labyrinth", "GrassDownload.json");
+			var calls = new List<string>();
+			void Check() { LabyrinthLevelManager.Instance.CheckIfNewAsync(10f, isNew => calls.Add(isNew + " " + File.Exists(level))); game.Do("wait 2"); }
+			// The manifest's level file is missing at first, then served.
+			Check();
+			File.Copy(Path.Combine(source, "GrassDownload.json"), Path.Combine(served, "GrassDownload.json"));
+			Check();
+			Assert.Equal(new[] { "False False", "True True" }, calls);
+			Assert.Contains("LabyrinthLevelLastUpdate = 2026-12-01", game.Do("state"));
+		}
+		finally { Environment.SetEnvironmentVariable("GAME_SERVER_URL", null); Directory.Delete(root, true); }
 	}
 
 	[Fact]

@@ -7,7 +7,7 @@ using SimpleJSON;
 namespace WelreVik {
     /// <summary>
     /// Loads every bundled maze layout and every level downloaded earlier once at startup, adds
-    /// levels as they are downloaded, and gives out layouts per terrain type in rotation.
+    /// levels once they are downloaded, and gives out layouts per terrain type in rotation.
     /// </summary>
     public class LabyrinthData : Singleton<LabyrinthData> {
         const string _labyrinthyDataFilePath = @"Data/Labyrinth/";
@@ -20,7 +20,7 @@ namespace WelreVik {
 
         void Awake() {
             CreateBoardLayoutList();
-            // Levels the manager downloads join the list as each one is saved.
+            // Levels the manager downloads join the list once its downloads end.
             LabyrinthLevelManager.Instance.CheckIfNewAsync(10f, isNew => { if (isNew) AddBoardLayouts(LoadDownloadedLevels()); });
         }
 
