@@ -209,6 +209,8 @@ public class LabyrinthUIController : MonoBehaviour
 		UITexture gameoverTexture = success ? SuccessTexture : GameOverTexture;
 		gameoverTexture.mainTexture = success ? Singleton<LocalizationManager>.Instance.GetTextureForKey("quiz_youdidit") : Singleton<LocalizationManager>.Instance.GetTextureForKey("quiz_gameover");
 		gameoverTexture.gameObject.SetActive(true);
+		// StartCountDown scales the game-over banner to zero, so its full size is set back first.
+		gameoverTexture.transform.localScale = Vector3.one;
 		iTween.ScaleFrom(gameoverTexture.gameObject, iTween.Hash(
 					"scale", new Vector3(0.0f, 0.0f, 0.0f), 
 					"time", 0.4f, 
