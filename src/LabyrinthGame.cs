@@ -233,7 +233,7 @@ public class LabyrinthGame : MonoBehaviour
 
     private void AnimCamera(float time, float delay)
     {
-        iTween.MoveTo(CameraHolder.gameObject, iTween.Hash("position", new Vector3(0, 14, 0.25f), "time", time, "easetype", "easeInOutSine", "looktime", 0.5f));
+        iTween.MoveTo(CameraHolder.gameObject, iTween.Hash("position", new Vector3(0, 14, 0.25f), "time", time, "delay", delay, "easetype", "easeInOutSine", "looktime", 0.5f));
     }
 
     public void SetStartBlock(GameObject startBlock)

@@ -211,18 +211,20 @@ public class LabyrinthLayoutController : MonoBehaviour
 		
 		switch ( LevelType.ToString() )
 		{
-		// Grass hides the ball counters but leaves the button objects active, so the locked
-		// buttons still show.
+		// Grass hides the ball counters and shows both button objects, so the locked buttons
+		// show even after a Rock or Water level hid one.
 		case "Grass":
 			
 			GrassStage.SetActive(true);
 			
+			DiveBallButton.gameObject.SetActive(true);
 			DiveBallButton.gameObject.GetComponent<Button>().enabled = false;
 			DiveBallButton.enabled = false; 
 			DiveBallLock.enabled = true;
 			DiveBallNumOfBalls.SetActive(false);
 			PokeballDive.SetActive(false);
 				
+			DuskBallButton.gameObject.SetActive(true);
 			DuskBallButton.gameObject.GetComponent<Button>().enabled = false;
 			DuskBallButton.enabled = false;
 			DuskBallLock.enabled = true;
@@ -235,8 +237,8 @@ public class LabyrinthLayoutController : MonoBehaviour
 				
 			RockStage.SetActive(true);
 
-			// Rock and Water deactivate the other ball's button object entirely. Grass never
-			// reactivates it, so after a Rock or Water level that button stays hidden.
+			// Rock and Water deactivate the other ball's button object entirely; Grass and the
+			// other of the two reactivate it.
 			DiveBallButton.gameObject.SetActive(false);
 			DiveBallButton.gameObject.GetComponent<Button>().enabled = false;
 			DiveBallButton.enabled = false;

@@ -59,14 +59,19 @@ public class PokeballController : MonoBehaviour
         _originalScale = BallModel.transform.localScale;
         _sphereCollider = GetComponent<SphereCollider>();
         _originalStarInRotation = StarIn.transform.rotation;
-        // Taken from StarOutCapture, not StarOut, so StarOut plays with the capture emitter's
-        // starting rotation until SetParticleRotation overwrites it.
-        _originalStarOutRotation = StarOutCapture.transform.rotation;
+        _originalStarOutRotation = StarOut.transform.rotation;
         _originalStarOutCaptureRotation = StarOutCapture.transform.rotation;
         _originalJumpStarOutRotation = JumpStarOut.transform.rotation;
         _originalSplashRotation = Splash.transform.rotation;
         _originalSplashCircleRotation = SplashCircle.transform.rotation;
 
+    }
+
+
+    // The material copy made in Awake goes with the ball.
+    private void OnDestroy()
+    {
+        Destroy(_pokeballMaterial);
     }
 
 
@@ -368,10 +373,10 @@ public class PokeballController : MonoBehaviour
             // Rotate pokeball around center
             Vector3 pokeballRelCenter = startPosition - center;
             Vector3 destinationRelCenter = destination - center;
-            // Fraction is read before deltaTime is added, so the first frame stays at the start
-            // point.
-            fractionComplete = timeElapsed / totalTime;
+            // Fraction is read after deltaTime is added, so the last frame reaches the destination
+            // (Slerp clamps the fraction to 1).
             timeElapsed += Time.deltaTime;
+            fractionComplete = timeElapsed / totalTime;
             // Slerp also blends the vector lengths, so the two ends keep their own distances from
             // the centre.
             transform.position = Vector3.Slerp(pokeballRelCenter, destinationRelCenter, fractionComplete);

@@ -18,11 +18,16 @@ public class WaterFloorGenerator : MonoBehaviour
     public void MakeWaterFloor(BoardLayout boardLayout)
     {
         // Destroy is deferred to the end of the frame, so old sections are still present while the
-        // new one is built.
+        // new one is built. Each old section's own mesh goes with it.
         foreach (Transform child in base.transform)
         {
             UnityEngine.Object.Destroy(child.gameObject);
         }
+        foreach (GameObject section in this.levelSections)
+        {
+            UnityEngine.Object.Destroy(section.GetComponent<MeshFilter>().sharedMesh);
+        }
+        this.levelSections.Clear();
         GameObject levelSection = new GameObject();
         MeshFilter filter = levelSection.AddComponent<MeshFilter>();
         MeshCollider collider = levelSection.AddComponent<MeshCollider>();
