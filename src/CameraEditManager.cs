@@ -182,8 +182,8 @@ public class CameraEditManager : MonoBehaviour
 		PhotoBookManager.Instance.CapturedPhoto = null;
 		
 		_stickers.Clear();
-		_energyPins.Clear();
-		_creaturePins.Clear();
+		_energyPins?.Clear();
+		_creaturePins?.Clear();
 		
 		Instantiate(PhotoBookScene);
 		Destroy( gameObject );
@@ -232,9 +232,12 @@ public class CameraEditManager : MonoBehaviour
 	
 	public void ShowFrames()
 	{
-		AudioManager.Instance.PlaySFX( "activities_genericBtnPress" );
-		_activePanel = FramePanel;
-		ShowPanel();
+		if (_activePanel == null)
+		{
+			AudioManager.Instance.PlaySFX( "activities_genericBtnPress" );
+			_activePanel = FramePanel;
+			ShowPanel();
+		}
 	}
 	
 	public void HidePanel()

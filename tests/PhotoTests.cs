@@ -116,6 +116,24 @@ public class PhotoTests
 	}
 
 	[Fact]
+	public void TheEditScreenSavesBeforeItsPinsLoadAndOpensOnePanelAtATime()
+	{
+		var game = Booth(picker: Image("picker.png"));
+		game.Do("tap ImportButton");
+		while (UnityEngine.Object.FindObjectOfType<CameraEditManager>() == null) game.Do("wait 0.1");
+		Assert.Contains("PageLabel: Page 1/1", game.Do("tap ConfirmButton", "tap SaveButton", "wait 2", "show"));
+
+		game.Do("tap TopButton", "wait 1", "tap ImportButton", "wait 4");
+		Transform stickers = GameObject.Find("StickerPanel").transform, frames = GameObject.Find("FramePanel").transform;
+		float y = stickers.position.y;
+		game.Do("tap StickerButton", "wait 1.5", "tap FrameButton", "wait 1.5", "tap CloseStickerPanel", "wait 1.5");
+		Assert.Equal(y, stickers.position.y, 3);
+		Assert.Equal(y, frames.position.y, 3);
+		game.Do("tap FrameButton", "wait 1.5", "tap FrameButton", "wait 1.5", "tap CloseFramePanel", "wait 1.5");
+		Assert.Equal(y, frames.position.y, 3);
+	}
+
+	[Fact]
 	public void ASelectedStickerTurnsAndScalesWithinItsLimitsAndIsDeleted()
 	{
 		var game = Booth(picker: Image("picker.png"));
