@@ -39,6 +39,7 @@ public class Photobook : MonoBehaviour {
 	private Vector3 							_bookStartPos;
 
 	private PhotoButton							_selectedPhoto;
+	private int									_pageLoadInt;
 
 	private void Awake() {
         HideModalWidget();
@@ -189,6 +190,9 @@ public class Photobook : MonoBehaviour {
 
     IEnumerator SetPhotoPage() {
 
+        // A later page load makes this one stale; it stops once its pending photo has been read.
+        int pageLoad = ++_pageLoadInt;
+
         // Each page load creates new Texture2D objects, which Unity does not free on its own. The
         // previous page's textures are destroyed here before replacement.
         foreach(GameObject daldedorGO in _photoItemList) {
@@ -219,6 +223,9 @@ public class Photobook : MonoBehaviour {
 
             using (WWW www = new WWW("file://" + curPhoto.Path)) {
                 yield return www;
+                if (pageLoad != _pageLoadInt) {
+                    yield break;
+                }
                 if(!string.IsNullOrEmpty(www.error)) {
 					Debug.LogError("Unable to load photo: " + curPhoto.Path);
 					// The counter is not advanced on a failed load, so the next photo reuses this

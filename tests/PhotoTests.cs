@@ -134,6 +134,26 @@ public class PhotoTests
 	}
 
 	[Fact]
+	public void PagesTurnedFasterThanTheyLoadShowOnlyTheLastPage()
+	{
+		var game = Booth();
+		PhotoBookManager book = PhotoBookManager.Instance;
+		for (int w = 9; w >= 1; w--)
+		{
+			Photo p = book.CreatePhotoFromTexture(new Texture2D(w, 1));
+			p.Path = p.Path.Replace(".png", w + ".png");
+			book.SavePhoto(p);
+		}
+		game.Do("tap PhotobookButton", "wait 2");
+		Photobook pb = UnityEngine.Object.FindObjectOfType<Photobook>();
+		pb.OnDaldedorNextPageBtnClick();
+		pb.OnDaldedorNextPageBtnClick();
+		Assert.Contains("PageLabel: Page 3/3", game.Do("wait 1", "show"));
+		Assert.Equal(9, SlotTexture(0).width);
+		Assert.Null(SlotTexture(1));
+	}
+
+	[Fact]
 	public void ASelectedStickerTurnsAndScalesWithinItsLimitsAndIsDeleted()
 	{
 		var game = Booth(picker: Image("picker.png"));
