@@ -131,6 +131,7 @@ public class CameraCaptureManager : MonoBehaviour
 	{	
 		TweenAlpha.Begin(TitleLabel.gameObject, 0.5f, 1.0f);
 		TweenAlpha.Begin(WelcomeLabel.gameObject, 0.5f, 1.0f);
+		TweenAlpha.Begin(ImportLabel.gameObject, 0.5f, 1.0f);
 	}
 
 	public void Continue()

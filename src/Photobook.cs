@@ -254,8 +254,8 @@ public class Photobook : MonoBehaviour {
         if (_curDaldedorPageInt == 0) {
             _daldedorPrevPageSprite.gameObject.SetActive(false);
             _daldedorPrevPageSprite.alpha = 0;
-            _daldedorNextPageSprite.gameObject.SetActive(true);
-            _daldedorNextPageSprite.alpha = 1;
+            _daldedorNextPageSprite.gameObject.SetActive(_totalDaldedorPagesInt > 1);
+            _daldedorNextPageSprite.alpha = _totalDaldedorPagesInt > 1 ? 1 : 0;
         }
         else if (_curDaldedorPageInt >= _totalDaldedorPagesInt-1) {
             _daldedorPrevPageSprite.gameObject.SetActive(true);

@@ -67,5 +67,6 @@ public class WebContentDownload : Singleton<WebContentDownload>
 				Singleton<StateManager>.Instance.Save();
             } else {Debug.Log("The dates are currently equal, we should not store a new file");}
         }else{Debug.Log("Could not find the POLICYLASTUPDATED response header value");}
+        wwwUrl.Dispose();
     }
 }
