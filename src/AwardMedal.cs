@@ -13,8 +13,7 @@ public class AwardMedal : MonoBehaviour
 	{
 		if(_particleSystem != null)
 		{
-			// Hidden on start; StartParticles enables emission only, so the object also has to be
-			// activated elsewhere before anything shows.
+			// Hidden on start; StartParticles shows it and enables its emission.
 			_particleSystem.gameObject.SetActive(false);
 		}
 	}
@@ -23,6 +22,7 @@ public class AwardMedal : MonoBehaviour
 	{
 		if(_particleSystem != null)
 		{
+			_particleSystem.gameObject.SetActive(true);
 			ParticleSystem.EmissionModule em = _particleSystem.emission;
 			em.enabled=true;
 		}

@@ -44,7 +44,7 @@ public class ScrollPanelWidget : MonoBehaviour
 
   public void setNumber(string numberStr)
   {
-    _daldedorNumber.text = string.Empty;
+    _daldedorNumber.text = numberStr;
   }
 
   public void setTexture(Texture pokeTexture)

@@ -15,8 +15,10 @@ public class PinbookTests
 		first.Do("tap PokeCaptureBuilding", "wait 2", "tap ActivityPlayButton", "wait 3", "tap GrassSelection", "wait 3", "tap PlayButton", "wait 4",
 			"swipe left", "wait 1", "tap PageButton3", "wait 1", "tap TutorialPlayButton", "wait 8");
 		for (int i = 0; i < 60 && first.Do("show").Contains("LiveCurrentTimeLabel"); i++) first.Do("drag PokeBall(Clone) 0 200", "wait 1");
-		string caught = Regex.Match(first.Do("wait 1", "show"), "DaldedorName: (.+)").Groups[1].Value.Trim();
-		first.Do("tap ContinueButton", "wait 3");   // the awards screen grants the medal
+		string completion = first.Do("wait 1", "show"), caught = Regex.Match(completion, "DaldedorName: (.+)").Groups[1].Value.Trim();
+		Assert.Matches(@"DaldedorNumber: #\d{3}", completion);
+		first.Do("tap ContinueButton", "wait 3");   // the awards screen grants the medal and its particles start
+		Assert.Contains(new[] { "Bronze", "Silver", "Gold" }, m => GameHost.Find(m + "Pane").transform.Find("Particles").gameObject.activeSelf);
 		Assert.NotEqual("", caught);
 
 		var game = new TestGame(first.DataDir);
