@@ -77,7 +77,8 @@ public class SceneTransitionController : Singleton<SceneTransitionController>
 
 	public void LoadLevel (string level)
 	{
-        SceneToLoad = level;
+        if (!_transitioning)
+            SceneToLoad = level;
         StartCoroutine(DoStartTransition(level, _totalTime));
 	}
 
@@ -98,11 +99,11 @@ public class SceneTransitionController : Singleton<SceneTransitionController>
 				
 				float newTopValue = Mathf.SmoothStep(Screen.height, (Screen.height / 2) - _pokeballOffset, time / totalTime);
 
-				_pokeballTopTexture.pixelInset = new Rect(0, newTopValue, _scaledWidth, _scaledHeight);
+				_pokeballTopTexture.pixelInset = new Rect(_pokeballTopTexture.pixelInset.x, newTopValue, _scaledWidth, _scaledHeight);
 				
 				newTopValue = Mathf.SmoothStep((-Screen.height), (-Screen.height / 2) + (Screen.height - _scaledHeight), time / totalTime); //The two pokeballs are disconnected. No ui rendering if you dont include the gap
 
-				_pokeballBottomTexture.pixelInset = new Rect (0, newTopValue, _scaledWidth, _scaledHeight);
+				_pokeballBottomTexture.pixelInset = new Rect (_pokeballBottomTexture.pixelInset.x, newTopValue, _scaledWidth, _scaledHeight);
 
 				yield return true;
 			}
@@ -140,11 +141,11 @@ public class SceneTransitionController : Singleton<SceneTransitionController>
 			
 			float newTopValue = Mathf.SmoothStep((Screen.height / 2) - _pokeballOffset, Screen.height, time / totalTime);
 			
-			_pokeballTopTexture.pixelInset = new Rect(0, newTopValue, _scaledWidth, _scaledHeight);
+			_pokeballTopTexture.pixelInset = new Rect(_pokeballTopTexture.pixelInset.x, newTopValue, _scaledWidth, _scaledHeight);
 			
 			newTopValue = Mathf.SmoothStep((-Screen.height / 2) + (Screen.height - _scaledHeight), -Screen.height, time / totalTime);
 			
-			_pokeballBottomTexture.pixelInset = new Rect(0, newTopValue, _scaledWidth, _scaledHeight);
+			_pokeballBottomTexture.pixelInset = new Rect(_pokeballBottomTexture.pixelInset.x, newTopValue, _scaledWidth, _scaledHeight);
 			
 			yield return true;
 		}

@@ -30,6 +30,14 @@ public class ActivityFlowTests
 	}
 
 	[Fact]
+	public void ASecondSceneButtonTappedDuringTheTransitionIsIgnored()
+	{
+		var game = new TestGame();
+		game.Do("tap CabinBuilding", "wait 2", "tap ActivityPlayButton", "wait 3");
+		Assert.Contains("scene: Island", game.Do("tap HomeButton", "tap CardScannerButton", "wait 3", "show"));
+	}
+
+	[Fact]
 	public void RockAndWaterUnlockOnlyAboveSilverOfThePreviousStage()
 	{
 		var locked = AtStageChoice("MemoryMatchBuilding", a => SetLevel(a, "MemoryMatchGrass", Award.AchievementLevel.Level2));
