@@ -160,7 +160,7 @@ public class RandomMovement : MonoBehaviour
             _parentGameObject.transform.localPosition = new Vector3(_parentGameObject.transform.localPosition.x - (randomMovement/2), _parentGameObject.transform.localPosition.y, _parentGameObject.transform.localPosition.z);
             // The target is read after the step back, so it lies a full randomMovement from the
             // new position; pingPong then loops between the two forever.
-            iTween.MoveTo(_parentGameObject, iTween.Hash("position", new Vector3(_parentGameObject.transform.localPosition.x + (randomMovement/2), _parentGameObject.transform.localPosition.y, _parentGameObject.transform.localPosition.z), "time", randomTime, "easeType", "easeInOutQuad", "looptype", iTween.LoopType.pingPong, "islocal", true));
+            iTween.MoveTo(_parentGameObject, iTween.Hash("position", new Vector3(_parentGameObject.transform.localPosition.x + randomMovement, _parentGameObject.transform.localPosition.y, _parentGameObject.transform.localPosition.z), "time", randomTime, "easeType", "easeInOutQuad", "looptype", iTween.LoopType.pingPong, "islocal", true));
         }
 
         if(MoveY && _firstChild)
@@ -168,7 +168,7 @@ public class RandomMovement : MonoBehaviour
 			randomMovement = UnityEngine.Random.Range(YMoveLowerBound, YMoveUpperBound);
 			randomTime = UnityEngine.Random.Range(YMoveTimeLowerBound, YMoveTimeUpperBound);
             _firstChild.transform.localPosition = new Vector3(_firstChild.transform.localPosition.x, _firstChild.transform.localPosition.y - (randomMovement/2), _firstChild.transform.localPosition.z);
-            iTween.MoveTo(_firstChild, iTween.Hash("position", new Vector3(_firstChild.transform.localPosition.x, _firstChild.transform.localPosition.y + (randomMovement/2), _firstChild.transform.localPosition.z), "time", randomTime, "easeType", "easeInOutQuad", "looptype", iTween.LoopType.pingPong, "islocal", true));
+            iTween.MoveTo(_firstChild, iTween.Hash("position", new Vector3(_firstChild.transform.localPosition.x, _firstChild.transform.localPosition.y + randomMovement, _firstChild.transform.localPosition.z), "time", randomTime, "easeType", "easeInOutQuad", "looptype", iTween.LoopType.pingPong, "islocal", true));
         }
 
         if(MoveZ && _secondChild)
@@ -176,7 +176,7 @@ public class RandomMovement : MonoBehaviour
 			randomMovement = UnityEngine.Random.Range(ZMoveLowerBound, ZMoveUpperBound);
 			randomTime = UnityEngine.Random.Range(ZMoveTimeLowerBound, ZMoveTimeUpperBound);
             _secondChild.transform.localPosition = new Vector3(_secondChild.transform.localPosition.x, _secondChild.transform.localPosition.y, _secondChild.transform.localPosition.z - (randomMovement/2));
-            iTween.MoveTo(_secondChild, iTween.Hash("position", new Vector3(_secondChild.transform.localPosition.x, _secondChild.transform.localPosition.y, _secondChild.transform.localPosition.z + (randomMovement/2)), "time", randomTime, "easeType", "easeInOutQuad", "looptype", iTween.LoopType.pingPong, "islocal", true));
+            iTween.MoveTo(_secondChild, iTween.Hash("position", new Vector3(_secondChild.transform.localPosition.x, _secondChild.transform.localPosition.y, _secondChild.transform.localPosition.z + randomMovement), "time", randomTime, "easeType", "easeInOutQuad", "looptype", iTween.LoopType.pingPong, "islocal", true));
         }
 
         // Rotation follows the same half-range pattern in degrees, so a range of 30 swings 15 each
@@ -188,7 +188,7 @@ public class RandomMovement : MonoBehaviour
             // localEulerAngles comes back in 0..360, so a start near 0 may be read as near 360;
             // the swing keeps its width but its numbers shift by 360.
             _parentGameObject.transform.localRotation = Quaternion.Euler(_parentGameObject.transform.localEulerAngles.x - (randomMovement/2), _parentGameObject.transform.localEulerAngles.y, _parentGameObject.transform.localEulerAngles.z);
-            iTween.RotateTo(_parentGameObject, iTween.Hash("rotation", new Vector3(_parentGameObject.transform.localEulerAngles.x + (randomMovement/2), _parentGameObject.transform.localEulerAngles.y, _parentGameObject.transform.localEulerAngles.z), "time", randomTime, "easeType", "easeInOutQuad", "looptype", iTween.LoopType.pingPong, "isLocal", true));
+            iTween.RotateTo(_parentGameObject, iTween.Hash("rotation", new Vector3(_parentGameObject.transform.localEulerAngles.x + randomMovement, _parentGameObject.transform.localEulerAngles.y, _parentGameObject.transform.localEulerAngles.z), "time", randomTime, "easeType", "easeInOutQuad", "looptype", iTween.LoopType.pingPong, "isLocal", true));
         }
 
         if(RotateY && _firstChild)
@@ -196,7 +196,7 @@ public class RandomMovement : MonoBehaviour
 			randomMovement = UnityEngine.Random.Range(YRotateLowerBound, YRotateUpperBound);
 			randomTime = UnityEngine.Random.Range(YRotateTimeLowerBound, YRotateTimeUpperBound);
             _firstChild.transform.localRotation = Quaternion.Euler(_firstChild.transform.localEulerAngles.x, _firstChild.transform.localEulerAngles.y - (randomMovement/2), _firstChild.transform.localEulerAngles.z);
-            iTween.RotateTo(_firstChild, iTween.Hash("rotation", new Vector3(_firstChild.transform.localEulerAngles.x, _firstChild.transform.localEulerAngles.y + (randomMovement/2), _firstChild.transform.localEulerAngles.z), "time", randomTime, "easeType", "easeInOutQuad", "looptype", iTween.LoopType.pingPong, "isLocal", true));
+            iTween.RotateTo(_firstChild, iTween.Hash("rotation", new Vector3(_firstChild.transform.localEulerAngles.x, _firstChild.transform.localEulerAngles.y + randomMovement, _firstChild.transform.localEulerAngles.z), "time", randomTime, "easeType", "easeInOutQuad", "looptype", iTween.LoopType.pingPong, "isLocal", true));
         }
 
         // With two bool operands the single & gives the same result as &&, but both sides are
@@ -206,7 +206,7 @@ public class RandomMovement : MonoBehaviour
 			randomMovement = UnityEngine.Random.Range(ZRotateLowerBound, ZRotateUpperBound);
 			randomTime = UnityEngine.Random.Range(ZRotateTimeLowerBound, ZRotateTimeUpperBound);
             _secondChild.transform.localRotation = Quaternion.Euler(_secondChild.transform.localEulerAngles.x, _secondChild.transform.localEulerAngles.y, _secondChild.transform.localEulerAngles.z - (randomMovement/2));
-            iTween.RotateTo(_secondChild, iTween.Hash("rotation", new Vector3(_secondChild.transform.localEulerAngles.x, _secondChild.transform.localEulerAngles.y, _secondChild.transform.localEulerAngles.z + (randomMovement/2)), "time", randomTime, "easeType", "easeInOutQuad", "looptype", iTween.LoopType.pingPong, "isLocal", true));
+            iTween.RotateTo(_secondChild, iTween.Hash("rotation", new Vector3(_secondChild.transform.localEulerAngles.x, _secondChild.transform.localEulerAngles.y, _secondChild.transform.localEulerAngles.z + randomMovement), "time", randomTime, "easeType", "easeInOutQuad", "looptype", iTween.LoopType.pingPong, "isLocal", true));
         }
     }
 }

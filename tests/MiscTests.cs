@@ -89,6 +89,24 @@ public class MiscTests
 	}
 
 	[Fact]
+	public void ARandomSwingMovesAndTurnsHalfItsRangeEachSideOfWhereItStarts()
+	{
+		new TestGame();
+		var go = new GameObject("Swing");
+		go.SetActive(false);
+		go.transform.localPosition = new Vector3(10f, 0f, 0f);
+		go.transform.localEulerAngles = new Vector3(0f, 0f, 40f);
+		go.AddComponent<RandomMovement>().Set(new { MoveX = true, XMoveLowerBound = 4f, XMoveUpperBound = 4f, XMoveTimeLowerBound = 1f, XMoveTimeUpperBound = 1f,
+			RotateZ = true, ZRotateLowerBound = 30f, ZRotateUpperBound = 30f, ZRotateTimeLowerBound = 1f, ZRotateTimeUpperBound = 1f });
+		go.SetActive(true);
+		var x = new System.Collections.Generic.List<float>();
+		var z = new System.Collections.Generic.List<float>();
+		for (int i = 0; i < 60; i++) { HostLoop.Frame(GameHost.FrameTime); x.Add(go.transform.localPosition.x); z.Add(go.transform.localEulerAngles.z); }
+		Assert.Equal((8f, 12f), (MathF.Round(x.Min(), 1), MathF.Round(x.Max(), 1)));
+		Assert.Equal((25f, 55f), (MathF.Round(z.Min(), 1), MathF.Round(z.Max(), 1)));
+	}
+
+	[Fact]
 	public void TheTestScenesAnimateTheirPanesButtonsAndScrollItems()
 	{
 		var game = new TestGame();
