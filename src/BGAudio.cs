@@ -108,8 +108,12 @@ public class BGAudio : MonoBehaviour
                 SetVolume(guessDaldedorLevel, .5f);
                 break;
             case "QuizEnergyType":
+            case "Labyrinth":
                 //change audio
                 SetVolume(energyLevel, .5f);
+                break;
+            case "Cave":
+                SetVolume(caveLevel, .5f);
                 break;
             case "QuizEvolution":
                 //change audio

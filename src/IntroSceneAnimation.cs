@@ -180,6 +180,9 @@ public class IntroSceneAnimation : MonoBehaviour
 	
 	public void NextIntroBlurb()
 	{
+		// Set by whichever of play, tutorial or tap gets there first; the screen then only hides
+		// and moves on once.
+		if(isCounselorFading) return;
 		Singleton<AudioManager>.Instance.PlaySFX("activities_dialogAdvancePress");
 		// While text is still typing, a tap only completes it, and on the last line it also turns
 		// the button. A tap after typing has finished moves to the next line or, on the last line,
@@ -238,6 +241,7 @@ public class IntroSceneAnimation : MonoBehaviour
 	
 	public void PlayTutorial()
 	{
+		if(isCounselorFading) return;
 		Singleton<AudioManager>.Instance.PlaySFX("activities_genericBtnPress");
 		StartCoroutine(HideUIAndPlayTutorial());
 		if(!isCounselorFading)
@@ -249,6 +253,7 @@ public class IntroSceneAnimation : MonoBehaviour
 	}
 	public void PlayGame()
 	{
+		if(isCounselorFading) return;
 
 		Singleton<AudioManager>.Instance.PlaySFX("activities_genericBtnPress");
 		StartCoroutine(HideUIAndPlayGame());

@@ -364,6 +364,7 @@ public class ModalWidget : MonoBehaviour
             uiButton.normalSprite = _closeBtnDark;
             _backgroundSpriteCover.spriteName = _cabinModalBlackBackground;
             _backgroundSpriteCover.gameObject.SetActive(true);
+            _blueRectangleSprite.spriteName = _innerRectangleNormal;
             this.SetEnvironment(pin.Daldedor.Environment);
             this.SetLockedType(pin.Daldedor);
             // Empty strings, not null, are passed on purpose. SetStatLabels skips null arguments,

@@ -413,7 +413,8 @@ public class PinAwardStateManager : Singleton<PinAwardStateManager>
     public void ResetAwards()
     {
         // Only the in-memory levels are cleared. The stored keys stay, so a later LoadAwards reads
-        // them back.
+        // them back. LazyInit first, so a first access after this does not load them again.
+        LazyInit();
         LoadAwards();
         
         foreach (Award a in _awards)
@@ -452,6 +453,7 @@ public class PinAwardStateManager : Singleton<PinAwardStateManager>
     public void ResetPins()
     {
         // Only the in-memory flags are cleared; the stored pin keys are not written.
+        LazyInit();
         LoadPins();
         foreach ( Pin p in _pins )
         {
