@@ -1223,20 +1223,25 @@ public class IdentifyDaldedorManager : MonoBehaviour
 
     void EnterFindDaldedorState()
     {
-        _gameState = GameState.FindDaldedor;
-        // The stencil mesh is active only while searching. Every other state switches it off.
-        _spyGlassStencilMesh.SetActive(true);
+        // If the game timer ran out during the zoom back out, the state stays GameOver.
+        if (_gameState != GameState.GameOver)
+        {
+            _gameState = GameState.FindDaldedor;
+            // The stencil mesh is active only while searching. Every other state switches it off.
+            _spyGlassStencilMesh.SetActive(true);
+        }
     }
 
     void EnterTransitionToFindDaldedorState()
     {
         // Coming from Intro there is no zoom to undo, so search begins at once. Input is enabled
-        // here.
+        // here. Once the game is over (the timer ran out while a decoy shrank), search does not
+        // resume.
         if (_gameState == GameState.Intro) {
             EnableCameraControl();
             EnterFindDaldedorState();
         }
-        else {
+        else if (_gameState != GameState.GameOver) {
             _gameState = GameState.TransitionToFindDaldedor;
 
             _innerRadialProgressBar.fillAmount = 0;

@@ -57,21 +57,38 @@ public class IdentifyTests
 		Assert.Single(Hidden(), h => h.Found && h.transform.localScale == Vector3.zero);
 	}
 
+	/// <summary>Puts a decoy in the rightmost spot; a view turned 56 degrees right holds only that spot in the glass.</summary>
+	static Transform DecoyOnTheRight()
+	{
+		Transform decoy = GameObject.Find("HiddenObject_WrongObject_0").transform, spot = GameObject.Find("HidingSpot9").transform;
+		spot.GetChild(0).SetParent(decoy.parent, false);
+		decoy.SetParent(spot, false);
+		return decoy;
+	}
+
 	[Fact]
 	public void AHeldDecoyIsRevealedButNotCountedAndTheRoundEndsAfterThirtySeconds()
 	{
 		var game = InGame();
-		// The decoy is put in the rightmost spot; a view turned 56 degrees right holds only that spot in the glass.
-		Transform decoy = GameObject.Find("HiddenObject_WrongObject_0").transform, spot = GameObject.Find("HidingSpot9").transform;
-		Transform other = spot.GetChild(0), decoySpot = decoy.parent;
-		other.SetParent(decoySpot, false);
-		decoy.SetParent(spot, false);
+		Transform decoy = DecoyOnTheRight();
 		game.Do("drag Spyglass 512 0 0.8s", Hold, "wait 2");
 		Assert.True(decoy.GetComponent<HiddenObject>().Found);
 		Assert.Equal(0, Found(true));
 		Assert.Contains(NoCatch, game.Do("show"));
 		game.Do("wait 30");
 		Assert.Empty(SceneStateManager.Instance.Daldedor);
+		Assert.Contains(@"IdentifyDaldedorGrass"",""scores"":[{""score"":30", game.Do("state"));
+		Assert.Contains("ToughOneLabel: TRY AGAIN!", game.Do("wait 4", "show"));
+	}
+
+	[Fact]
+	public void TimeRunningOutWhileAHeldDecoyShrinksEndsTheRoundAndTheGlassNoLongerAnswers()
+	{
+		var game = InGame();
+		DecoyOnTheRight();
+		// The hold begins about 27.8 s into the round, so the time runs out while the revealed decoy shrinks.
+		game.Do("drag Spyglass 512 0 0.8s", "wait 24.1", "drag Spyglass 0 0 1.2s", "wait 1", "drag Spyglass 0 0 1s");
+		Assert.Equal(Vector3.zero, GameObject.Find("Spyglass").transform.localScale);
 		Assert.Contains(@"IdentifyDaldedorGrass"",""scores"":[{""score"":30", game.Do("state"));
 		Assert.Contains("ToughOneLabel: TRY AGAIN!", game.Do("wait 4", "show"));
 	}
