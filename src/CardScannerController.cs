@@ -186,16 +186,23 @@ public class CardScannerController : MonoBehaviour {
     {
       Texture2D imgTexture1 = card1.GetComponent<Renderer>().material.mainTexture as Texture2D;
 
-      tempCamTexture = new Texture2D(cardWidth, cardHeight, TextureFormat.RGB24, false, false);
+      // The camera may deliver another size than the 1280x720 asked for, so the crop is scaled
+      // to the frame it delivers.
+      float scaleX = cameraTexture.width / (float)cameraWidth;
+      float scaleY = cameraTexture.height / (float)cameraHeight;
+      int cropWidth = (int)(cardWidth * scaleX);
+      int cropHeight = (int)(cardHeight * scaleY);
+
+      tempCamTexture = new Texture2D(cropWidth, cropHeight, TextureFormat.RGB24, false, false);
 
       float topLeftWidth = (cameraWidth - cardWidth) / 2f;
       float topLeftHeight = (cameraHeight - cardHeight) / 2f;
 
-      // The crop is centred on a 1280x720 feed and nudged by (20, 15), so it assumes the camera
-      // delivers that size. Example: (1280-463)/2 = 408.5, truncated to 408, plus 20 gives x 428;
-      // (720-644)/2 = 38, plus 15 gives y 53. That covers x 428..890 and y 53..696, inside the
-      // frame.
-      Color[] colors = cameraTexture.GetPixels((int)topLeftWidth + 20, (int)topLeftHeight + 15, cardWidth, cardHeight);
+      // The crop is centred on a 1280x720 feed and nudged by (20, 15), then scaled to the frame,
+      // so it takes the same part of any frame. Example: (1280-463)/2 = 408.5, truncated to 408,
+      // plus 20 gives x 428; (720-644)/2 = 38, plus 15 gives y 53. That covers x 428..890 and
+      // y 53..696 of a 1280x720 frame, and x 214..444 and y 35..463 of a 640x480 one.
+      Color[] colors = cameraTexture.GetPixels((int)(((int)topLeftWidth + 20) * scaleX), (int)(((int)topLeftHeight + 15) * scaleY), cropWidth, cropHeight);
 
       tempCamTexture.SetPixels(colors);
       
@@ -205,6 +212,8 @@ public class CardScannerController : MonoBehaviour {
       
       Mat img2Mat = new Mat(imgTexture1.height, imgTexture1.width, CvType.CV_8UC3);
       Utils.texture2DToMat(tempCamTexture, img2Mat);
+      // Each attempt makes a new crop texture, so this one is released once it is copied.
+      Destroy(tempCamTexture);
 
       FeatureDetector detector = FeatureDetector.create(5); //ORB
       DescriptorExtractor extractor = DescriptorExtractor.create(3); //ORB
@@ -224,6 +233,10 @@ public class CardScannerController : MonoBehaviour {
       matcher.match(descriptors1, descriptors2, matches);
 
       List<DMatch> goodMatches = matches.toList();
+
+      // The native Mats of this attempt are released, so retries do not pile them up.
+      foreach (Mat mat in new Mat[] { img2Mat, keypoints1, descriptors1, keypoints2, descriptors2, matches })
+        mat.Dispose();
 
       // Walking backwards means RemoveAt never shifts an entry that has not been checked yet.
       for (int i = goodMatches.Count - 1; i >= 0; --i)

@@ -49,4 +49,18 @@ public class CardScannerTests
 		Assert.Contains("FinishText: CARD FOUND!", shown);
 		Assert.DoesNotContain("ReadyButtonLabel", shown);
 	}
+
+	[SkippableFact]
+	public void ThePhotoOfTheCardFromACameraThatDelivers640x480GrantsThePinsToo()
+	{
+		var game = new TestGame();
+		var frame = new UnityEngine.Texture2D(2, 2);
+		frame.LoadImage(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Data", "card-photo.png")));
+		TextureScale.Point(frame, 640, 480);
+		string photo = Path.GetTempFileName();
+		File.WriteAllBytes(photo, frame.EncodeToPNG());
+		Assert.Contains("CongratulationsText: CONGRATULATIONS!", WithPhoto(game, photo, "scene CardScanner", "tap ReadyButton", "wait 1", "tap TakePictureButton", "wait 5", "show"));
+		Assert.Contains("pin_state_dragon = 1", game.Do("state"));
+		File.Delete(photo);
+	}
 }

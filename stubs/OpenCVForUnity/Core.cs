@@ -18,6 +18,7 @@ namespace OpenCVForUnity
 		internal readonly OpenCvSharp.Mat m;
 		public Mat() { m = new OpenCvSharp.Mat(); }
 		public Mat(int rows, int cols, int type) { m = new OpenCvSharp.Mat(rows, cols, (OpenCvSharp.MatType)type); }
+		public void Dispose() { m.Dispose(); }
 	}
 
 	public class MatOfKeyPoint : Mat
