@@ -284,8 +284,9 @@ public class IdentifyDaldedorManager : MonoBehaviour
     void Start()
     {
         SceneStateManager.Instance.ResetState();
-        // The quiz name includes the environment, so best times are stored per stage.
-        SceneStateManager.Instance.QuizName = "IdentifyDaldedor" + ActivityManager.Instance.EnvironmentType.ToString();
+        // The quiz name includes the environment, so best times are stored per stage. Without an
+        // activity manager the stage is Grass, as in Initialize.
+        SceneStateManager.Instance.QuizName = "IdentifyDaldedor" + (ActivityManager.Instance != null ? ActivityManager.Instance.EnvironmentType : ActivityManager.GameEnvironmentType.Grass).ToString();
         DaldedorQuizData.Instance.Reset();
 
         NavUIController.Instance.SetRequireModalBool(true);
@@ -1738,12 +1739,12 @@ public class IdentifyDaldedorManager : MonoBehaviour
         {
             percent = currentTime / _infoSpriteAnimTime;
             currentY = Mathf.SmoothStep(startingY, targetY, percent);
-			_infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.x);
+			_infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.z);
 
             currentTime += Time.deltaTime;
             yield return null; // Wait for UI to update
         }
-		_infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.x);
+		_infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.z);
 
         currentTime = 0f;
         targetY = _infoNameSpriteStartingPositionY;
@@ -1751,12 +1752,12 @@ public class IdentifyDaldedorManager : MonoBehaviour
         {
             percent = currentTime / _infoSpriteAnimTime;
             currentY = Mathf.SmoothStep(startingY, targetY, percent);
-            _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.x);
+            _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.z);
 
             currentTime += Time.deltaTime;
             yield return null; // Wait for UI to update
         }
-        _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.x);
+        _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.z);
 
         currentTime = 0f;
         while (currentTime < _infoTextureZoomTime)
@@ -1819,12 +1820,12 @@ public class IdentifyDaldedorManager : MonoBehaviour
         {
             percent = currentTime / _infoSpriteAnimTime;
             currentY = Mathf.SmoothStep(startingY, targetY, percent);
-            _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.x);
+            _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.z);
 
             currentTime += Time.deltaTime;
             yield return null; // Wait for UI to update
         }
-        _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.x);
+        _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.z);
 
         startingY = _infoTypeSpriteStartingPositionY;
 
@@ -1833,12 +1834,12 @@ public class IdentifyDaldedorManager : MonoBehaviour
         {
             percent = currentTime / _infoSpriteAnimTime;
             currentY = Mathf.SmoothStep(startingY, targetY, percent);
-            _infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.x);
+            _infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.z);
 
             currentTime += Time.deltaTime;
             yield return null; // Wait for UI to update
         }
-        _infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.x);
+        _infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.z);
     }
 
     private void UpdateInfoUI()
@@ -1938,9 +1939,13 @@ public class IdentifyDaldedorManager : MonoBehaviour
         Destroy(_captureDaldedorHoverTimer);
         _captureDaldedorHoverTimer = null;
 
-        _countdownTimer.UnregisterOnCompleteCallback(OnCountDownTimerComplete);
-        Destroy(_countdownTimer);
-        _countdownTimer = null;
+        // The countdown timer exists only once StartCountDown has run, 1.5 s after Start.
+        if (_countdownTimer != null)
+        {
+            _countdownTimer.UnregisterOnCompleteCallback(OnCountDownTimerComplete);
+            Destroy(_countdownTimer);
+            _countdownTimer = null;
+        }
 
         if(_infoUITexture != null)
         {

@@ -47,6 +47,8 @@ public class IdentifyDaldedorTutorial : MonoBehaviour
 	private int _currentPageInt = 1;
 	private int _totalPageInt = 3;
 	
+	private bool _multiTouchWasEnabled;
+	
 	private void Awake()
 	{
 		// Hide must run before anything animates, because it records the laid-out positions, scale
@@ -54,7 +56,8 @@ public class IdentifyDaldedorTutorial : MonoBehaviour
 		Hide ();
 		InitContent();
 		
-		// Only single-touch input is taken while the tutorial runs.
+		// Only single-touch input is taken while the tutorial runs. OnDestroy restores the setting.
+		_multiTouchWasEnabled = Input.multiTouchEnabled;
 		Input.multiTouchEnabled = false;
 	}
 
@@ -417,5 +420,6 @@ public class IdentifyDaldedorTutorial : MonoBehaviour
 		// children.
 		iTween.Stop (this.gameObject, true);
 		EasyTouch.On_SwipeEnd -= On_SwipeEnd;
+		Input.multiTouchEnabled = _multiTouchWasEnabled;
 	}
 }
