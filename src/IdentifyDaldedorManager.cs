@@ -284,8 +284,9 @@ public class IdentifyDaldedorManager : MonoBehaviour
     void Start()
     {
         SceneStateManager.Instance.ResetState();
-        // The quiz name includes the environment, so best times are stored per stage.
-        SceneStateManager.Instance.QuizName = "IdentifyDaldedor" + ActivityManager.Instance.EnvironmentType.ToString();
+        // The quiz name includes the environment, so best times are stored per stage. Without an
+        // activity manager the stage is Grass, as in Initialize.
+        SceneStateManager.Instance.QuizName = "IdentifyDaldedor" + (ActivityManager.Instance != null ? ActivityManager.Instance.EnvironmentType : ActivityManager.GameEnvironmentType.Grass).ToString();
         DaldedorQuizData.Instance.Reset();
 
         NavUIController.Instance.SetRequireModalBool(true);
@@ -1223,20 +1224,25 @@ public class IdentifyDaldedorManager : MonoBehaviour
 
     void EnterFindDaldedorState()
     {
-        _gameState = GameState.FindDaldedor;
-        // The stencil mesh is active only while searching. Every other state switches it off.
-        _spyGlassStencilMesh.SetActive(true);
+        // If the game timer ran out during the zoom back out, the state stays GameOver.
+        if (_gameState != GameState.GameOver)
+        {
+            _gameState = GameState.FindDaldedor;
+            // The stencil mesh is active only while searching. Every other state switches it off.
+            _spyGlassStencilMesh.SetActive(true);
+        }
     }
 
     void EnterTransitionToFindDaldedorState()
     {
         // Coming from Intro there is no zoom to undo, so search begins at once. Input is enabled
-        // here.
+        // here. Once the game is over (the timer ran out while a decoy shrank), search does not
+        // resume.
         if (_gameState == GameState.Intro) {
             EnableCameraControl();
             EnterFindDaldedorState();
         }
-        else {
+        else if (_gameState != GameState.GameOver) {
             _gameState = GameState.TransitionToFindDaldedor;
 
             _innerRadialProgressBar.fillAmount = 0;
@@ -1733,12 +1739,12 @@ public class IdentifyDaldedorManager : MonoBehaviour
         {
             percent = currentTime / _infoSpriteAnimTime;
             currentY = Mathf.SmoothStep(startingY, targetY, percent);
-			_infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.x);
+			_infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.z);
 
             currentTime += Time.deltaTime;
             yield return null; // Wait for UI to update
         }
-		_infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.x);
+		_infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.z);
 
         currentTime = 0f;
         targetY = _infoNameSpriteStartingPositionY;
@@ -1746,12 +1752,12 @@ public class IdentifyDaldedorManager : MonoBehaviour
         {
             percent = currentTime / _infoSpriteAnimTime;
             currentY = Mathf.SmoothStep(startingY, targetY, percent);
-            _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.x);
+            _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.z);
 
             currentTime += Time.deltaTime;
             yield return null; // Wait for UI to update
         }
-        _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.x);
+        _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.z);
 
         currentTime = 0f;
         while (currentTime < _infoTextureZoomTime)
@@ -1814,12 +1820,12 @@ public class IdentifyDaldedorManager : MonoBehaviour
         {
             percent = currentTime / _infoSpriteAnimTime;
             currentY = Mathf.SmoothStep(startingY, targetY, percent);
-            _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.x);
+            _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.z);
 
             currentTime += Time.deltaTime;
             yield return null; // Wait for UI to update
         }
-        _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.x);
+        _infoNameSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.z);
 
         startingY = _infoTypeSpriteStartingPositionY;
 
@@ -1828,12 +1834,12 @@ public class IdentifyDaldedorManager : MonoBehaviour
         {
             percent = currentTime / _infoSpriteAnimTime;
             currentY = Mathf.SmoothStep(startingY, targetY, percent);
-            _infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.x);
+            _infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, currentY, _infoTypeSprite.transform.localPosition.z);
 
             currentTime += Time.deltaTime;
             yield return null; // Wait for UI to update
         }
-        _infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.x);
+        _infoTypeSprite.transform.localPosition = new Vector3(_infoTypeSprite.transform.localPosition.x, targetY, _infoTypeSprite.transform.localPosition.z);
     }
 
     private void UpdateInfoUI()
@@ -1933,9 +1939,13 @@ public class IdentifyDaldedorManager : MonoBehaviour
         Destroy(_captureDaldedorHoverTimer);
         _captureDaldedorHoverTimer = null;
 
-        _countdownTimer.UnregisterOnCompleteCallback(OnCountDownTimerComplete);
-        Destroy(_countdownTimer);
-        _countdownTimer = null;
+        // The countdown timer exists only once StartCountDown has run, 1.5 s after Start.
+        if (_countdownTimer != null)
+        {
+            _countdownTimer.UnregisterOnCompleteCallback(OnCountDownTimerComplete);
+            Destroy(_countdownTimer);
+            _countdownTimer = null;
+        }
 
         if(_infoUITexture != null)
         {
