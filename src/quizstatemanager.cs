@@ -89,7 +89,8 @@ public class QuizStateManager : Singleton<QuizStateManager>
     public bool IsHighScoreTimed(float score, string quizName)
     {
         var currHighest = GetHighestScoreTimed(quizName);
-        return (score < currHighest);
+        // A best of 0 means no timed score is stored yet, so any positive time is the best.
+        return (currHighest == 0.0f) ? (score > 0.0f) : (score < currHighest);
     }
 
     private JSONClass GenerateNewQuizState(string quizName)

@@ -110,6 +110,7 @@ public class QuizTests
 		QuizStateManager q = QuizStateManager.Instance;
 		Assert.Equal(0f, q.GetHighestScore("Q"));
 		Assert.Equal(0f, q.GetHighestScoreTimed("Q"));
+		Assert.True(q.IsHighScoreTimed(30f, "Q"));   // the first timed result is the best
 		q.AddQuizScore("Q", 7.9f);
 		q.AddQuizScore("Q", 0f);
 		q.AddQuizScore("Q", 12.5f);
