@@ -106,7 +106,7 @@ public class QuizStateManager : Singleton<QuizStateManager>
     {
         JSONClass currScore = new JSONClass();
         currScore.Add("score", new JSONData(score));
-        currScore.Add("timestamp", new JSONData((float)System.DateTime.Now.Ticks));
+        currScore.Add("timestamp", new JSONData((double)System.DateTime.Now.Ticks));
 
         return currScore;
     }
