@@ -259,7 +259,7 @@ public class QuizEnergyTypesGame : MonoBehaviour
         // Start the quiz
         Timer startQuizTimer = gameObject.AddComponent<Timer>();
         startQuizTimer.RegisterOnCompleteCallback(StartQuiz);
-        startQuizTimer.StartTimer(0.5f);
+        startQuizTimer.StartTimer(time - delay);
         yield return null;
     }
 
