@@ -247,6 +247,7 @@ public class QuizEnergyTypesTutorial : MonoBehaviour {
 	}
 
 	public void OnPlayBtnClicked() {
+		_playBtnSprite.gameObject.SetActive(false);
 		AnimOut();
 	}
 

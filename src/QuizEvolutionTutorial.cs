@@ -221,6 +221,7 @@ public class QuizEvolutionTutorial : MonoBehaviour
 
     public void OnPlayBtnClicked ()
     {
+        _playBtnSprite.gameObject.SetActive(false);
         AnimOut();
     }
 

@@ -225,6 +225,7 @@ public class TutorialSceneAnimation : MonoBehaviour
 	
 	public void OnPlayBtnClicked()
 	{
+		_playBtnSprite.gameObject.SetActive(false);
 		AnimOut();
 	}
 	
