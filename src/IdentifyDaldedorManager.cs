@@ -1537,7 +1537,8 @@ public class IdentifyDaldedorManager : MonoBehaviour
             iTween.ScaleTo(go, iTween.Hash("scale", new Vector3(0f, 0f, 0f), "time", 0));
         }
 
-        iTween.ScaleTo(_UIGameOverTexture.gameObject, iTween.Hash("scale", new Vector3(0f, 0f, 0f), "time", 0));
+        // Hidden by deactivating, not by scale: the end of the game scales it in from zero to its own size.
+        _UIGameOverTexture.gameObject.SetActive(false);
 
         // Item 0 is the texture that shows the localized "go". Items 1 to 3 are number sprites,
         // and item 3 shows first.

@@ -89,6 +89,7 @@ public class IdentifyTests
 		// The hold begins about 27.8 s into the round, so the time runs out while the revealed decoy shrinks.
 		game.Do("drag Spyglass 512 0 0.8s", "wait 24.1", "drag Spyglass 0 0 1.2s", "wait 1", "drag Spyglass 0 0 1s");
 		Assert.Equal(Vector3.zero, GameObject.Find("Spyglass").transform.localScale);
+		Assert.Equal(Vector3.one, GameObject.Find("GameOverTexture").transform.localScale);   // the game-over image pops in to full size
 		Assert.Contains(@"IdentifyDaldedorGrass"",""scores"":[{""score"":30", game.Do("state"));
 		Assert.Contains("ToughOneLabel: TRY AGAIN!", game.Do("wait 4", "show"));
 	}
