@@ -143,7 +143,7 @@ public class QuizGame : MonoBehaviour
 		if (_gameOverTexture != null)
 		{
 			LocalizationManager localManager = LocalizationManager.Instance;
-			_gameOverTexture.mainTexture = localManager.GetTextureForKey(_gameOverTextureStr) as Texture;
+			_gameOverTexture.mainTexture = localManager.GetTextureForKey(_gameOverTextureStr);
 		}
 		
 		if (_goTexture != null)
