@@ -438,8 +438,8 @@ public class QuizEvolutionGame : MonoBehaviour {
     {
         for (int i = 0; i < _countdownItems.Count - 1; i++)
         {
-            GameObject _countDownSprite = _countdownItems[i].gameObject;
-            iTween.ScaleTo(_countDownSprite, iTween.Hash("scale", new Vector3(0f, 0f, 0f), "time", 0));
+            GameObject countdownItem = _countdownItems[i].gameObject;
+            iTween.ScaleTo(countdownItem, iTween.Hash("scale", new Vector3(0f, 0f, 0f), "time", 0));
         }      
 
         _goTexture.gameObject.transform.localScale = new Vector3(0, 0, 0);
