@@ -807,10 +807,10 @@ public class QuizEnergyTypesGame : MonoBehaviour
     private void OnGameOverTimerComplete()
     {
         // Move to the next scene
-        ActivityScene agame = GetComponent<ActivityScene>();
-        if (agame != null)
+        ActivityScene activityScene = GetComponent<ActivityScene>();
+        if (activityScene != null)
         {
-            agame.OnContinueButtonClicked();
+            activityScene.OnContinueButtonClicked();
         }
     }
 
