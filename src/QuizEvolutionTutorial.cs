@@ -155,25 +155,25 @@ public class QuizEvolutionTutorial : MonoBehaviour
         float delayAmt = 5f;
 
         // A new Timer component is added per step and none are removed here.
-        Timer t01 = gameObject.AddComponent<Timer>();
-        t01.RegisterOnCompleteCallback(AnimBackgroundIn);
-        t01.StartTimer(delayAmt);
+        Timer backgroundTimer = gameObject.AddComponent<Timer>();
+        backgroundTimer.RegisterOnCompleteCallback(AnimBackgroundIn);
+        backgroundTimer.StartTimer(delayAmt);
 
-        Timer t02 = gameObject.AddComponent<Timer>();
-        t02.RegisterOnCompleteCallback(AnimTimerIn);
-        t02.StartTimer(delayAmt + 2f);
+        Timer timerTimer = gameObject.AddComponent<Timer>();
+        timerTimer.RegisterOnCompleteCallback(AnimTimerIn);
+        timerTimer.StartTimer(delayAmt + 2f);
 
-        Timer t03 = gameObject.AddComponent<Timer>();
-        t03.RegisterOnCompleteCallback(AnimShadowIn);
-        t03.StartTimer(delayAmt + 3f);
+        Timer shadowTimer = gameObject.AddComponent<Timer>();
+        shadowTimer.RegisterOnCompleteCallback(AnimShadowIn);
+        shadowTimer.StartTimer(delayAmt + 3f);
 
-        Timer t04 = gameObject.AddComponent<Timer>();
-        t04.RegisterOnCompleteCallback(AnimButtonsIn);
-        t04.StartTimer(delayAmt + 4f);
+        Timer buttonsTimer = gameObject.AddComponent<Timer>();
+        buttonsTimer.RegisterOnCompleteCallback(AnimButtonsIn);
+        buttonsTimer.StartTimer(delayAmt + 4f);
 
-        Timer t05 = gameObject.AddComponent<Timer>();
-        t05.RegisterOnCompleteCallback(AnimPlayBtnIn);
-        t05.StartTimer(delayAmt + 4.5f);
+        Timer playBtnTimer = gameObject.AddComponent<Timer>();
+        playBtnTimer.RegisterOnCompleteCallback(AnimPlayBtnIn);
+        playBtnTimer.StartTimer(delayAmt + 4.5f);
     }
 
     private void AnimBackgroundIn ()
