@@ -220,12 +220,12 @@ public class CompletionSceneAnimation : MonoBehaviour {
         _uiScrollView = _scrollPanel.gameObject.GetComponent<UIScrollView>();
         _uiScrollView.ResetPosition();
         
-        QuizAnswerData promp;
-        QuizAnswerData prediction;
-        GameObject panelPromp;
+        QuizAnswerData answer;
+        QuizAnswerData prompt;
+        GameObject card;
         Texture tex;
         
-        float position = 0.0f;
+        float delay = 0.0f;
         
         int totalCorrect = 0;
         int totalIncorrect = 0;
@@ -238,28 +238,28 @@ public class CompletionSceneAnimation : MonoBehaviour {
         
         for (int i = 0; i < _totalAnswers; i++)
         {
-            prediction = _sceneStateManager.Prompts[i];
+            prompt = _sceneStateManager.Prompts[i];
             
-            panelPromp = NGUITools.AddChild(_scrollPanel.gameObject, DaldedorNGUIPrefab);
+            card = NGUITools.AddChild(_scrollPanel.gameObject, DaldedorNGUIPrefab);
             
-            Vector3 pos = panelPromp.transform.localPosition;
+            Vector3 pos = card.transform.localPosition;
             // Cards sit side by side, 390 units apart and 130 units down: card index 2 is shifted
             // 780 in x.
             pos.x += _prefabWidth * i;
             pos.y -= _prefabHeight;
             
-            panelPromp.transform.localPosition = pos;
+            card.transform.localPosition = pos;
             
             // Cards animate in one after another: 1.0 s for the first, 1.4 s for the third.
-            position = 1.0f + i * 0.2f;
+            delay = 1.0f + i * 0.2f;
             
-            ScrollPanelWidget swp = panelPromp.GetComponent<ScrollPanelWidget>();
-            swp.setName(prediction.AnswerText);
-            swp.setNumber(GetDaldedorNumber(prediction.AnswerDaldedor.Id));
-            tex = Resources.Load(prediction.AnswerDaldedor.TexturePathForResolution(512)) as Texture;
+            ScrollPanelWidget swp = card.GetComponent<ScrollPanelWidget>();
+            swp.setName(prompt.AnswerText);
+            swp.setNumber(GetDaldedorNumber(prompt.AnswerDaldedor.Id));
+            tex = Resources.Load(prompt.AnswerDaldedor.TexturePathForResolution(512)) as Texture;
             swp.SetTextureStr(tex);
 
-            swp.AnimIn(position);
+            swp.AnimIn(delay);
             
             bool correct = false;
 
@@ -267,8 +267,8 @@ public class CompletionSceneAnimation : MonoBehaviour {
             {
 	            // Answers is read at the same index as Prompts, so it must hold at least as many
 	            // entries.
-	            promp = _sceneStateManager.Answers[i];
-	            if (promp.AnswerDaldedor.Id == prediction.AnswerDaldedor.Id)
+	            answer = _sceneStateManager.Answers[i];
+	            if (answer.AnswerDaldedor.Id == prompt.AnswerDaldedor.Id)
 	            {
 	                correct = true;
 	                totalCorrect++;
@@ -283,7 +283,7 @@ public class CompletionSceneAnimation : MonoBehaviour {
 
             if (_localizationPrefix == "quizEnergyTypes")
             {
-                swp.SetEnergyTypeTexture(GetEnergySpriteName(prediction.AnswerDaldedor.Type1));
+                swp.SetEnergyTypeTexture(GetEnergySpriteName(prompt.AnswerDaldedor.Type1));
             }
         }
 
