@@ -293,21 +293,20 @@ public class DaldedorQuizData : Singleton<DaldedorQuizData> {
   }
 
   /// <summary>
-  /// Drops any creature whose Id matches an already-prompted one (add is true when a match is
-  /// found). Creatures of the opposite time are then dropped, and every mode other than Day counts
-  /// as night.
+  /// Drops any creature whose Id matches an already-prompted one. Creatures of the opposite time
+  /// are then dropped, and every mode other than Day counts as night.
   /// </summary>
   private List<Daldedor> FilterList(List<Daldedor> list) {
     List<Daldedor> filteredList = new List<Daldedor>();
     foreach (Daldedor obj in list) {
-      bool add = false;
+      bool alreadyPrompted = false;
       foreach (Daldedor daldedor in _promptedDaldedor) {
         if (obj.Id == daldedor.Id) {
-          add = true;
+          alreadyPrompted = true;
           break;
         }
       }
-      if (!add) {
+      if (!alreadyPrompted) {
         filteredList.Add(obj);
       }
     }
