@@ -858,13 +858,13 @@ public class IdentifyDaldedorManager : MonoBehaviour
                 float minTargetXPosition = _3dCamera.pixelWidth / 10f;
                 float maxTargetXPosition = _3dCamera.pixelWidth - minTargetXPosition - 1f;
 
-                float startXPosition = Random.Range(minTargetXPosition, maxTargetXPosition);
+                float targetXPosition = Random.Range(minTargetXPosition, maxTargetXPosition);
 
-                Vector3 _3dCameradaldedorScreenSpace = _3dCamera.WorldToScreenPoint(_selectedHiddenObject.transform.position);
+                Vector3 daldedorScreenSpace = _3dCamera.WorldToScreenPoint(_selectedHiddenObject.transform.position);
 
                 // The object's own screen y and depth are kept, so it only slides sideways at the
                 // same distance from the camera.
-                Vector3 startingAndTargetScreenPosition = new Vector3(startXPosition, _3dCameradaldedorScreenSpace.y, _3dCameradaldedorScreenSpace.z);
+                Vector3 startingAndTargetScreenPosition = new Vector3(targetXPosition, daldedorScreenSpace.y, daldedorScreenSpace.z);
                 _startingPosition = _selectedHiddenObject.transform.position;
                 _escapeToPosition = _3dCamera.ScreenToWorldPoint(startingAndTargetScreenPosition);
 
