@@ -279,9 +279,9 @@ public class IdentifyDaldedorTutorial : MonoBehaviour
 		
 		AnimBackgroundIn();
 	
-		Timer timer = gameObject.AddComponent<Timer>();
-		timer.RegisterOnCompleteCallback(AnimGUIIn);
-		timer.StartTimer(delayTime + 1f);
+		Timer guiTimer = gameObject.AddComponent<Timer>();
+		guiTimer.RegisterOnCompleteCallback(AnimGUIIn);
+		guiTimer.StartTimer(delayTime + 1f);
 		
 		// Unsubscribed in both OnDisable and OnDestroy. A second Show would add a second handler.
 		EasyTouch.On_SwipeEnd += On_SwipeEnd;
@@ -289,9 +289,9 @@ public class IdentifyDaldedorTutorial : MonoBehaviour
 		
 		_navContainer.alpha = 1f;
 		
-		Timer timer2 = gameObject.AddComponent<Timer>();
-		timer2.RegisterOnCompleteCallback(ShowPage);
-		timer2.StartTimer(delayTime + 2f);
+		Timer pageTimer = gameObject.AddComponent<Timer>();
+		pageTimer.RegisterOnCompleteCallback(ShowPage);
+		pageTimer.StartTimer(delayTime + 2f);
 	}
 	
 	private void ShowPage()
