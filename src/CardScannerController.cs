@@ -215,8 +215,8 @@ public class CardScannerController : MonoBehaviour {
       // Each attempt makes a new crop texture, so this one is released once it is copied.
       Destroy(tempCamTexture);
 
-      FeatureDetector detector = FeatureDetector.create(5); //ORB
-      DescriptorExtractor extractor = DescriptorExtractor.create(3); //ORB
+      FeatureDetector detector = FeatureDetector.create(FeatureDetector.ORB);
+      DescriptorExtractor extractor = DescriptorExtractor.create(DescriptorExtractor.ORB);
 
       MatOfKeyPoint keypoints1 = new MatOfKeyPoint();
       Mat descriptors1 = new Mat();
@@ -228,7 +228,7 @@ public class CardScannerController : MonoBehaviour {
       detector.detect(img2Mat, keypoints2);
       extractor.compute(img2Mat, keypoints2, descriptors2);
 
-      DescriptorMatcher matcher = DescriptorMatcher.create(5);
+      DescriptorMatcher matcher = DescriptorMatcher.create(DescriptorMatcher.BRUTEFORCE_HAMMINGLUT);
       MatOfDMatch matches = new MatOfDMatch();
       matcher.match(descriptors1, descriptors2, matches);
 
