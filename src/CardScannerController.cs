@@ -127,7 +127,7 @@ public class CardScannerController : MonoBehaviour {
 
       // The material gets its own copy of the reference, so the shared textureToMatch asset is not
       // touched.
-      card1.GetComponent<Renderer>().material.mainTexture = Instantiate(textureToMatch) as Texture2D;
+      card1.GetComponent<Renderer>().material.mainTexture = Instantiate(textureToMatch);
 
       Texture2D imgTexture1 = card1.GetComponent<Renderer>().material.mainTexture as Texture2D;
       
