@@ -108,12 +108,12 @@ public class ParentalModal : MonoBehaviour
     void CheckAnswer () {
         _answerInputLabel.text = _yourAnswerString;
         // The string only ever holds the digits pressed and has at least one, so it always parses.
-        int guattype = int.Parse(_yourAnswerString);
+        int guess = int.Parse(_yourAnswerString);
 
-        if (guattype == _answer) {
+        if (guess == _answer) {
 			AcceptParentalModal ();
         }
-        else if (guattype.ToString().Length == _answer.ToString().Length || guattype == 0) {
+        else if (guess.ToString().Length == _answer.ToString().Length || guess == 0) {
 			DenyParentalModal ();
 		}
 	}
