@@ -48,8 +48,8 @@ public class DaldedorData : Singleton<DaldedorData> {
         // Every call parses the nodes again, so callers get fresh Daldedor instances each time.
         foreach(JSONNode node in daldedorDataNode.Childs)
         {
-            Daldedor p = Daldedor.FromJSON(node);
-            daldedors.Add(p);
+            Daldedor daldedor = Daldedor.FromJSON(node);
+            daldedors.Add(daldedor);
         }
         
         return daldedors;
@@ -62,7 +62,7 @@ public class DaldedorData : Singleton<DaldedorData> {
 
     public List<Daldedor> GetAllDaldedor(bool includeSpecial)
     {
-        List<Daldedor> p = new List<Daldedor>();
+        List<Daldedor> daldedors = new List<Daldedor>();
         // Generations are read in enum order, and file order is kept within each.
         foreach(DaldedorGeneration generation in (DaldedorGeneration[])Enum.GetValues(typeof(DaldedorGeneration)))
         {
@@ -71,20 +71,20 @@ public class DaldedorData : Singleton<DaldedorData> {
             foreach (JSONNode node in daldedorDataNode.Childs)
             {
                 Daldedor daldedor = Daldedor.FromJSON(node);
-                p.Add(daldedor);
+                daldedors.Add(daldedor);
             }
         }
 
         // By default, names containing "Alolan" are left out.
         if (!includeSpecial)
-            p = p.FindAll(obj => !obj.IsSpecial);
+            daldedors = daldedors.FindAll(obj => !obj.IsSpecial);
 
-        return p;
+        return daldedors;
     }
 
     public List<Daldedor> GetSpecialDaldedor()
     {
-        List<Daldedor> p = new List<Daldedor>();
+        List<Daldedor> daldedors = new List<Daldedor>();
         foreach (DaldedorGeneration generation in (DaldedorGeneration[])Enum.GetValues(typeof(DaldedorGeneration)))
         {
             JSONNode daldedorDataNode = _data[generation.ToString().ToLower()];
@@ -92,18 +92,18 @@ public class DaldedorData : Singleton<DaldedorData> {
             foreach (JSONNode node in daldedorDataNode.Childs)
             {
                 Daldedor daldedor = Daldedor.FromJSON(node);
-                p.Add(daldedor);
+                daldedors.Add(daldedor);
             }
         }
 
-        p = p.FindAll(obj => obj.IsSpecial);
+        daldedors = daldedors.FindAll(obj => obj.IsSpecial);
 
-        return p;
+        return daldedors;
     }
 
     public List<Daldedor> GetDayDaldedor()
     {
-        List<Daldedor> p = new List<Daldedor>();
+        List<Daldedor> daldedors = new List<Daldedor>();
         foreach (DaldedorGeneration generation in (DaldedorGeneration[])Enum.GetValues(typeof(DaldedorGeneration)))
         {
             JSONNode daldedorDataNode = _data[generation.ToString().ToLower()];
@@ -111,19 +111,19 @@ public class DaldedorData : Singleton<DaldedorData> {
             foreach (JSONNode node in daldedorDataNode.Childs)
             {
                 Daldedor daldedor = Daldedor.FromJSON(node);
-                p.Add(daldedor);
+                daldedors.Add(daldedor);
             }
         }
 
         // Entries marked Both are in neither the day nor the night list.
-        p = p.FindAll(obj => obj.DayOrNight == Daldedor.DayOrNightEnum.Day);
+        daldedors = daldedors.FindAll(obj => obj.DayOrNight == Daldedor.DayOrNightEnum.Day);
 
-        return p;
+        return daldedors;
     }
 
     public List<Daldedor> GetNightDaldedor()
     {
-        List<Daldedor> p = new List<Daldedor>();
+        List<Daldedor> daldedors = new List<Daldedor>();
         foreach (DaldedorGeneration generation in (DaldedorGeneration[])Enum.GetValues(typeof(DaldedorGeneration)))
         {
             JSONNode daldedorDataNode = _data[generation.ToString().ToLower()];
@@ -131,13 +131,13 @@ public class DaldedorData : Singleton<DaldedorData> {
             foreach (JSONNode node in daldedorDataNode.Childs)
             {
                 Daldedor daldedor = Daldedor.FromJSON(node);
-                p.Add(daldedor);
+                daldedors.Add(daldedor);
             }
         }
 
-        p = p.FindAll(obj => obj.DayOrNight == Daldedor.DayOrNightEnum.Night);
+        daldedors = daldedors.FindAll(obj => obj.DayOrNight == Daldedor.DayOrNightEnum.Night);
 
-        return p;
+        return daldedors;
     }
 
     /// <summary>
@@ -146,7 +146,7 @@ public class DaldedorData : Singleton<DaldedorData> {
     /// </summary>
     public Daldedor GetDaldedor(string name)
     {
-        List<Daldedor> pallDaldedor = GetAllDaldedor(true);
-        return pallDaldedor.FirstOrDefault(p => p.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+        List<Daldedor> allDaldedor = GetAllDaldedor(true);
+        return allDaldedor.FirstOrDefault(p => p.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
     }
 }
