@@ -129,33 +129,33 @@ public class AwardWidget : MonoBehaviour
 
     private void SetHighestScore(string activityName)
     {
-        float highestStr = 0.0f;
+        float highestScore = 0.0f;
 
         LocalizationManager localeManager = Singleton<LocalizationManager>.Instance;
-        string key; 
+        string heading; 
         // Case-sensitive substring match anywhere in the name, so "MemoryMatchHard" also counts as
         // a best-time activity.
         if(activityName.IndexOf("PokeCapture") != -1 || activityName.IndexOf("Identify") != -1 || activityName.IndexOf("MemoryMatch") != -1 || activityName.IndexOf("Labyrinth") != -1){
-            key = localeManager.GetStringForKey("dictionaryBestTime");
+            heading = localeManager.GetStringForKey("dictionaryBestTime");
         }else{
-            key = localeManager.GetStringForKey("dictionaryHighScore");
+            heading = localeManager.GetStringForKey("dictionaryHighScore");
         }
 
         // Keep this test identical to the label test above so a time is never shown under the
         // high-score label.
         if(activityName.IndexOf("PokeCapture") != -1 || activityName.IndexOf("Identify") != -1 || activityName.IndexOf("MemoryMatch") != -1 || activityName.IndexOf("Labyrinth") != -1){
-        highestStr = Singleton<QuizStateManager>.Instance.GetHighestScoreTimed(activityName);
+        highestScore = Singleton<QuizStateManager>.Instance.GetHighestScoreTimed(activityName);
         }else{
-        highestStr = Singleton<QuizStateManager>.Instance.GetHighestScore(activityName);
+        highestScore = Singleton<QuizStateManager>.Instance.GetHighestScore(activityName);
         }
-        string highestStrNorm = highestStr.ToString();
+        string highestStrNorm = highestScore.ToString();
         // Minutes formatting follows only the serialized flag, not the activity name tested above.
         if(_isTimed)
         {
-            highestStrNorm = UnitConversion.SecondsToMinutes(highestStr);
+            highestStrNorm = UnitConversion.SecondsToMinutes(highestScore);
         }
 
-        _highScoreLabel.text = key +" "+ highestStrNorm;
+        _highScoreLabel.text = heading +" "+ highestStrNorm;
     }
 
     private void SetAchievedLevel(Award.AchievementLevel level)
