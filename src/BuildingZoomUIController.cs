@@ -127,13 +127,13 @@ public class BuildingZoomUIController : MonoBehaviour
 	{
 		// Hides the trainer button one width to the left and the play button one width to the
 		// right.
-		float howManyButtonWidthsToHide = this.TrainerPlayButton.width;
-		float howManyButtonWidthsToMove = this.ActivityPlayButton.width;
+		float trainerButtonWidth = this.TrainerPlayButton.width;
+		float playButtonWidth = this.ActivityPlayButton.width;
 		
 		iTween.MoveTo(ActivityTitlePanel.gameObject, iTween.Hash("position", new Vector3(0f, 0f, 0f), "time", 0.3f, "delay", 0f, "easetype", "easeInOutSine", "islocal", true));
 		
-		iTween.MoveTo(TrainerPlayButton.gameObject , iTween.Hash("position" , new Vector3(-howManyButtonWidthsToHide , 0 , 0) , "time" , 0.3f , "delay" , 0.1f , "easetype" , "easeInOutSine" , "islocal" , true));
-		iTween.MoveTo(ActivityPlayButton.gameObject , iTween.Hash("position" , new Vector3(howManyButtonWidthsToMove , 0 , 0) , "time" , 0.3f , "delay" , 0.2f , "easetype" , "easeInOutSine" , "islocal" , true));
+		iTween.MoveTo(TrainerPlayButton.gameObject , iTween.Hash("position" , new Vector3(-trainerButtonWidth , 0 , 0) , "time" , 0.3f , "delay" , 0.1f , "easetype" , "easeInOutSine" , "islocal" , true));
+		iTween.MoveTo(ActivityPlayButton.gameObject , iTween.Hash("position" , new Vector3(playButtonWidth , 0 , 0) , "time" , 0.3f , "delay" , 0.2f , "easetype" , "easeInOutSine" , "islocal" , true));
 		
 		if(PinsEnabled)
 		{
