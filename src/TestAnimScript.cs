@@ -51,8 +51,7 @@ public class TestAnimScript : MonoBehaviour
                 "islocal", true));
 
         // Scaling to zero hides each answer button until OnAnimAnswersClick grows it back.
-        foreach (var t in buttons) {
-            var btn = t;
+        foreach (var btn in buttons) {
             iTween.ScaleTo(btn, iTween.Hash("scale", new Vector3(0, 0, 0), "time", 0));
         }
     }
