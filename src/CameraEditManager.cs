@@ -359,9 +359,9 @@ public class CameraEditManager : MonoBehaviour
 	{
         // A copy is iterated, so any change DeleteSticker makes to _stickers cannot break the
         // enumeration.
-        Sticker[] c = new Sticker[_stickers.Count];
-        _stickers.CopyTo(c);
-        foreach (Sticker sticker in c)
+        Sticker[] stickersCopy = new Sticker[_stickers.Count];
+        _stickers.CopyTo(stickersCopy);
+        foreach (Sticker sticker in stickersCopy)
         {
             sticker.DeleteSticker();
         }
