@@ -232,7 +232,7 @@ public class DebugConsole : MonoBehaviour
                 // assignment. For example, 700 px with 21 elements gives 33, which is below 35, so
                 // the menu scrolls.
                 float heightForEach = Screen.height / _currentMenu.ElementCount;
-                tooManyElements = heightForEach < 35f;
+                tooManyElements = heightForEach < DebugMenu._minButtonHeight;
             }
             else
             {
@@ -247,7 +247,7 @@ public class DebugConsole : MonoBehaviour
 
                 // Content height is 35 px per row, counting the menu's elements plus the close and
                 // back buttons added here. For example, 25 elements plus 2 buttons gives 945 px.
-                Rect innerScrollView = new Rect(_currentMenu.GetMenuPositionX(), _currentMenu.GetMenuPositionY(), _currentMenu.GetWidth(), (_currentMenu.ElementCount + totalElementCount) * 35);
+                Rect innerScrollView = new Rect(_currentMenu.GetMenuPositionX(), _currentMenu.GetMenuPositionY(), _currentMenu.GetWidth(), (_currentMenu.ElementCount + totalElementCount) * DebugMenu._minButtonHeight);
 
                 _scrollPosition = GUI.BeginScrollView(outerScrollView, _scrollPosition, innerScrollView, true, true);
 
