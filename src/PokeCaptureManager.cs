@@ -318,7 +318,7 @@ public class PokeCaptureManager : MonoBehaviour
 
 		// The weight before reset is kept, so the miss sound can tell an ultra hit from a normal
 		// one.
-		int threshold = _pokeBall.Weight;
+		int ballWeight = _pokeBall.Weight;
 		target.SetWeight(target._weight - _pokeBall.Weight);
 		target.Speed += 0.01f;
 		// An ultra ball is spent on any accepted hit, whether or not it catches.
@@ -378,7 +378,7 @@ public class PokeCaptureManager : MonoBehaviour
 			iTween.Stop(target.gameObject, true);
 			iTween.PunchRotation(target.gameObject, new Vector3(50, 0, 0), 1.2f);
 			EffectUtil.ApplyEffects(new string[] { "fx_hitBasic_WHITE" }, target.gameObject, target.gameObject, 1, new Vector3(0, 1.5f, 0));
-			if (threshold > 1)			
+			if (ballWeight > 1)			
 			{
 				AudioManager.Instance.PlaySFX("activities_correct");
 			} else {
@@ -453,8 +453,8 @@ public class PokeCaptureManager : MonoBehaviour
 		}
 
 		// Set game score to either completion time or max time
-		float timeLeft = _gameTimer.CurrentTime + 1;
-		stateManager.Score = timeLeft > _gameTime ? _gameTime : timeLeft;
+		float elapsedTime = _gameTimer.CurrentTime + 1;
+		stateManager.Score = elapsedTime > _gameTime ? _gameTime : elapsedTime;
 		
 		// Process SFX and save score
 		if (_currentHits == MaxTargets)
@@ -462,8 +462,8 @@ public class PokeCaptureManager : MonoBehaviour
 			AudioManager.Instance.PlaySFX("FinishGame_Win");
 			// The high score is checked before the score is added. Checking afterwards would
 			// compare the time against itself.
-			stateManager.IsHighScore = QuizStateManager.Instance.IsHighScoreTimed(timeLeft, stateManager.QuizName);
-			QuizStateManager.Instance.AddQuizScore(stateManager.QuizName, timeLeft);
+			stateManager.IsHighScore = QuizStateManager.Instance.IsHighScoreTimed(elapsedTime, stateManager.QuizName);
+			QuizStateManager.Instance.AddQuizScore(stateManager.QuizName, elapsedTime);
 		}
 		else
 		{
