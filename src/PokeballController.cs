@@ -347,8 +347,8 @@ public class PokeballController : MonoBehaviour
     /// </summary>
     public void StartDoMoveLerp(Vector3 destination, float transitionTime)
     {
-        Vector3 destination2 = new Vector3(destination.x, transform.position.y, destination.z);
-        StartCoroutine(DoMoveLerp(destination2, transitionTime));
+        Vector3 destinationAtBallHeight = new Vector3(destination.x, transform.position.y, destination.z);
+        StartCoroutine(DoMoveLerp(destinationAtBallHeight, transitionTime));
     }
 
 
