@@ -102,13 +102,13 @@ public class PokeCaptureAwards : MonoBehaviour
             _playAgainLabel.text = lm.GetStringForKey("dictionaryContinue").ToUpper ();
         }
         if (_bronzeLabel != null) {
-            _bronzeLabel.text = UnitConversion.SecondsToMinutes((float)(_bronzeScore));
+            _bronzeLabel.text = UnitConversion.SecondsToMinutes(_bronzeScore);
         }
         if (_silverLabel != null) {
-            _silverLabel.text = UnitConversion.SecondsToMinutes((float)(_silverScore));
+            _silverLabel.text = UnitConversion.SecondsToMinutes(_silverScore);
         }
         if (_goldLabel != null) {
-            _goldLabel.text = UnitConversion.SecondsToMinutes((float)(_goldScore));
+            _goldLabel.text = UnitConversion.SecondsToMinutes(_goldScore);
         }
         // Score is the run's time in seconds, and GetHighestScoreTimed is shown as the best time
         // for this quiz.
