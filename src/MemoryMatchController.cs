@@ -404,13 +404,13 @@ public class MemoryMatchController : MonoBehaviour
 
     private void RemoveBackgroundAudio()
     {
-        BGAudio fireBGAudio = BGAudio.Instance;
-        if (fireBGAudio == null)
+        BGAudio bgAudio = BGAudio.Instance;
+        if (bgAudio == null)
         {
             // The instance is created if missing, so the fade to silence always has a target.
-            fireBGAudio = BGAudio.CreateBGAudio();
+            bgAudio = BGAudio.CreateBGAudio();
         }
-        fireBGAudio.SetVolume(0, .2f);
+        bgAudio.SetVolume(0, .2f);
     }
 
     #endregion
