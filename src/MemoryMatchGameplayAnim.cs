@@ -347,10 +347,10 @@ public class MemoryMatchGameplayAnim : MonoBehaviour
 	
 	public void ShowGameOver(bool success)
 	{
-		UITexture _tempUITexture = success ? UISuccessTexture : UIGameOverTexture;
-		_tempUITexture.mainTexture = success ?  LocalizationManager.Instance.GetTextureForKey("quiz_youdidit") :  LocalizationManager.Instance.GetTextureForKey("quiz_gameover");
-		_tempUITexture.gameObject.SetActive(true);
-		iTween.ScaleFrom(_tempUITexture.gameObject,iTween.Hash("scale",new Vector3(0,0,0),"time",0.4f,"easeType","easeOutBack"));
+		UITexture feedbackTexture = success ? UISuccessTexture : UIGameOverTexture;
+		feedbackTexture.mainTexture = success ?  LocalizationManager.Instance.GetTextureForKey("quiz_youdidit") :  LocalizationManager.Instance.GetTextureForKey("quiz_gameover");
+		feedbackTexture.gameObject.SetActive(true);
+		iTween.ScaleFrom(feedbackTexture.gameObject,iTween.Hash("scale",new Vector3(0,0,0),"time",0.4f,"easeType","easeOutBack"));
 	}//eof function
 	
 	public void StartCountDown()
