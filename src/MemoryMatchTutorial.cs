@@ -255,7 +255,7 @@ public class MemoryMatchTutorial : MonoBehaviour{
 		float delayValue = 0f;
 		// This is a scale factor, not a z position. Each card pops to 1.8 times its size over 0.3s
 		// and then settles back over 0.2s.
-		float startPosZValue = 1.8f;
+		float popScale = 1.8f;
 		
 		Vector3 animScaleVector;
 		// The final scale is taken from card 0 alone, so all cards are assumed to share one scale.
@@ -266,8 +266,8 @@ public class MemoryMatchTutorial : MonoBehaviour{
 		// Cards are dealt from the last index down, 0.2s apart. With 16 cards the final one starts
 		// 3.0s after the first.
 		for (int i = CardField.FieldItems.Count-1; i >=0 ; i--){
-			animScaleVector = new Vector3(CardField.FieldItems[i].transform.localScale.x * startPosZValue, 
-					CardField.FieldItems[i].transform.localScale.y * startPosZValue, 
+			animScaleVector = new Vector3(CardField.FieldItems[i].transform.localScale.x * popScale, 
+					CardField.FieldItems[i].transform.localScale.y * popScale, 
 					CardField.FieldItems[i].transform.localScale.z);
 			
 			// The onstart and oncomplete callbacks run on this object by name and take the card as
