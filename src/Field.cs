@@ -45,7 +45,7 @@ public class Field : MonoBehaviour
 				Vector3 itemPosition = new Vector3(i * scale.x - offset.x, j * scale.y - offset.y, 0) ;
 				_fieldItemPosition.Add (itemPosition);
 
-				GameObject item = Instantiate(FieldItem, itemPosition, Quaternion.identity) as GameObject;
+				GameObject item = Instantiate(FieldItem, itemPosition, Quaternion.identity);
 				FieldItems.Add(item);
 
 				item.transform.parent = this.gameObject.transform;

@@ -229,7 +229,7 @@ public class LabyrinthTutorial : MonoBehaviour
 		LabyrinthController.PlaceDaldedor(false);
 		AnimBackgroundIn();
 		
-		Timer firstTimer = gameObject.AddComponent<Timer>() as Timer;
+		Timer firstTimer = gameObject.AddComponent<Timer>();
 		firstTimer.RegisterOnCompleteCallback(this.AnimGUIIn);
 		firstTimer.StartTimer(gui_delay_time + 1.0f);
 		
@@ -239,7 +239,7 @@ public class LabyrinthTutorial : MonoBehaviour
 		SetNav();
 		_navContainer.alpha = 1;
 		
-		Timer secondTimer = gameObject.AddComponent<Timer>() as Timer;
+		Timer secondTimer = gameObject.AddComponent<Timer>();
 		secondTimer.RegisterOnCompleteCallback(this.ShowPage);
 		secondTimer.StartTimer(gui_delay_time + 2.0f);
 	}

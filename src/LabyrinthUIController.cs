@@ -340,7 +340,7 @@ public class LabyrinthUIController : MonoBehaviour
 		CountdownItems[1].GetComponent<UISprite>().enabled = false;
 		CountdownItems[2].GetComponent<UISprite>().enabled = false;
 		CountdownItems[3].GetComponent<UISprite>().enabled = true;
-		_countdownTimer = gameObject.AddComponent<Timer>() as Timer;
+		_countdownTimer = gameObject.AddComponent<Timer>();
 		_countdownTimer.RegisterOnCompleteCallback(OnCountDownTimerComplete);
 		_countDown = 3;
 		_countdownTimer.StartTimer(1.0f);
