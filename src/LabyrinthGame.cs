@@ -342,7 +342,7 @@ public class LabyrinthGame : MonoBehaviour
         clickedPokeBall.HideBall();
         clickedPokeBall.MoveBall(_startBlock.transform.position);
 
-        var daldedorName = Singleton<LocalizationManager>.Instance.GetStringForKey(clickedPokeBall.BallName);
+        var ballName = Singleton<LocalizationManager>.Instance.GetStringForKey(clickedPokeBall.BallName);
 
         Singleton<AudioManager>.Instance.PlaySFX("ball_spawn_01");
     }
