@@ -203,13 +203,13 @@ public class LabyrinthLayoutController : MonoBehaviour
 	/// unlocks only the dusk ball and Water unlocks only the dive ball. Any other name leaves all
 	/// three stages hidden and the ball UI unchanged.
 	/// </summary>
-	public void SetEnvironment(ActivityManager.GameEnvironmentType LevelType)
+	public void SetEnvironment(ActivityManager.GameEnvironmentType environment)
 	{
 		GrassStage.SetActive(false);
 		RockStage.SetActive(false);
 		WaterStage.SetActive(false);
 		
-		switch ( LevelType.ToString() )
+		switch ( environment.ToString() )
 		{
 		// Grass hides the ball counters and shows both button objects, so the locked buttons
 		// show even after a Rock or Water level hid one.
