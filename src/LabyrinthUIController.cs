@@ -238,14 +238,14 @@ public class LabyrinthUIController : MonoBehaviour
 	
 	public void UpdateTimerValue(Timer _gameTimer)
 	{
-		float time_remaining = _gameTimer.CurrentTime;
+		float time_elapsed = _gameTimer.CurrentTime;
 		// The shown value is capped at 2:59 and then raised by 1 s, so the display reads 3:00 at
 		// the start and 0:01 in the final second instead of 0:00.
-		if (time_remaining > _gameLength - 1.0f)
+		if (time_elapsed > _gameLength - 1.0f)
 		{
-			time_remaining = _gameLength - 1.0f;
+			time_elapsed = _gameLength - 1.0f;
 		}
-		LiveCurrentTimeLabel.text = UnitConversion.SecondsToMinutes(time_remaining + 1.0f);	// skew up a bit to allow for redzone countdown at 0:03
+		LiveCurrentTimeLabel.text = UnitConversion.SecondsToMinutes(time_elapsed + 1.0f);	// skew up a bit to allow for redzone countdown at 0:03
 		GameProgressBar.value = _gameTimer.PercentComplete();
 		
 		// Flashing starts once the bar passes 85%, which is 27 s left of 180. The flag makes sure
