@@ -239,8 +239,8 @@ public class LabyrinthUIController : MonoBehaviour
 	public void UpdateTimerValue(Timer _gameTimer)
 	{
 		float time_elapsed = _gameTimer.CurrentTime;
-		// The shown value is capped at 2:59 and then raised by 1 s, so the display reads 3:00 at
-		// the start and 0:01 in the final second instead of 0:00.
+		// The shown value is capped at 2:59 and then raised by 1 s, so the display reads 0:01 at
+		// the start and 3:00 in the final second instead of 3:01.
 		if (time_elapsed > _gameLength - 1.0f)
 		{
 			time_elapsed = _gameLength - 1.0f;
